@@ -1,0 +1,48 @@
+using UnityEngine;
+
+/// <summary>
+/// Records each racer's finishing place when it enters this trigger.
+/// </summary>
+public class GameFinishLineScript : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+
+    void OnTriggerEnter(Collider other)
+    {
+        // When the colliding part is a child of the racer, its parent is treated as the racer.
+        // That child is disabled so the same racer cannot trigger again.
+        if (other.transform.parent)
+        {
+            PlayerScript Script = other.transform.parent.gameObject.GetComponent<PlayerScript>();
+
+            GameControllerScript.instance.IncrementPlayersAtFinish(other.transform.parent.tag);
+            if (other.transform.parent.tag == "Player")
+            {
+                // This must be read after IncrementPlayersAtFinish, which sets PositionTaken.
+                GameControllerScript.instance.PlayerPosition = GameControllerScript.instance.PositionTaken;
+                if(GameControllerScript.instance.PlayerPosition == 1)
+                    GameManager.Instance.PlaySoundEffectForFile("dragonvale_races_race_win");
+                else if(GameControllerScript.instance.PlayerPosition == 2 || GameControllerScript.instance.PlayerPosition == 3)
+                    GameManager.Instance.PlaySoundEffectForFile("dragonvale_races_race_place");
+                else
+                    GameManager.Instance.PlaySoundEffectForFile("dragonvale_races_race_lose");
+            
+                GameControllerScript.instance.ShowFinishLineFireWorks();
+            }
+            Script.PlayerPosition = GameControllerScript.instance.PositionTaken;
+            Script.reachedFinishLine = true;
+            other.gameObject.SetActive(false);
+        }
+        else
+        {
+            // A racer hit without a parent is not disabled, so re-entering the trigger counts it
+            // again.
+            PlayerScript Script = other.gameObject.GetComponent<PlayerScript>();
+            GameControllerScript.instance.IncrementPlayersAtFinish(other.tag);
+            Script.PlayerPosition = GameControllerScript.instance.PositionTaken;
+        }
+    }
+}

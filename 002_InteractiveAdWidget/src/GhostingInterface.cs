@@ -1,0 +1,114 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Records the player's position as timed samples for ghost replays. It survives scene loads, and
+/// the first instance to wake becomes the shared instance.
+/// </summary>
+public class GhostingInterface : MonoBehaviour
+{
+	#region Singleton
+	public static GhostingInterface instance ;
+	#endregion
+	public float		m_fDataFeedInterval;
+	public PlatformerController m_Player;
+	
+	public static  bool m_OnFixedUpdate;
+	private float		m_StartTime;
+	private int			m_StartFrameCount;
+	private bool		m_Done;
+	
+	public List<DataFeed> 	 m_DataFeedList = new List<DataFeed>();
+	public List<DataFeed>	 m_LoadedDatafeedList = new List<DataFeed>();
+	
+	void Awake ( ) 
+	{
+		// don't destroy this gameobject when scene loads
+		DontDestroyOnLoad(gameObject);
+		//singleton 
+		if ( instance == null ) 
+		{
+			// Later instances stay alive because of DontDestroyOnLoad, but they are never assigned
+			// here.
+			instance = this; 
+		}
+		
+		//add listeners
+		Messenger.AddListener<GameObject>("PlayerSpawnComplete", PlayerSpawn);
+		Messenger.MarkAsPermanent("PlayerSpawnComplete");
+	}
+	
+	public void FillInTheData ( ) 
+	{
+		if(m_Player != null && GameManager.Instance.m_GameState != GameState.GhostPlay)
+		{
+			// This stores the absolute Time.frameCount, while FixedUpdate stores frames relative
+			// to m_StartFrameCount.
+			DataFeed dataFeed = new DataFeed (Time.frameCount , PlayerStates.Run , m_Player.transform.position , Time.time - m_StartTime);
+			m_DataFeedList.Add( dataFeed );
+		}
+	}
+
+	public void PlayerSpawn(GameObject arg1)
+	{
+		m_Player = arg1.GetComponent<PlatformerController>();
+		if(m_Player != null)
+		{
+			// Recording in FixedUpdate starts only once the spawned object has a
+			// PlatformerController.
+			m_OnFixedUpdate = true;
+		}
+		if(GameManager.Instance.m_GameState == GameState.GhostPlay)
+		m_Player.enabled = true;
+	}
+
+	void FixedUpdate ( ) 
+	{
+		if(m_OnFixedUpdate)
+		{
+			// The start time and start frame are taken on the first fixed step after spawn, so
+			// that sample is frame 0 with 0 elapsed. m_Done is never cleared here.
+			if(!m_Done)
+			{
+				m_StartTime = Time.time;
+				m_StartFrameCount = Time.frameCount;
+				m_Done = true;
+			}
+			// Nothing is recorded during GhostPlay, so a replay does not add to the sample list.
+			if(m_Player != null && GameManager.Instance.m_GameState != GameState.GhostPlay)
+			{
+				
+				DataFeed dataFeed = new DataFeed (Time.frameCount - m_StartFrameCount , PlayerStates.Run , m_Player.transform.position , Time.time - m_StartTime);
+				m_DataFeedList.Add( dataFeed );
+			}
+		}
+	}
+	
+	 public void WriteDataToFile ( ) 
+	 {
+	 }
+	 
+	 public void ReadDataFromFile ( ) 
+	 {
+		 
+	 }
+}
+
+/// <summary>
+/// One recorded sample: frame, state, position and seconds since the first fixed step.
+/// </summary>
+public class DataFeed 
+{
+	public float		  	  m_FrameCount;
+	public PlayerStates 	  m_PlayerState;
+	public Position		      m_PlayerPosition;
+	public float		  	  m_TimeElapsedAfterSpawn;
+	
+	public DataFeed ( float frameCount , PlayerStates playerState , Vector3 playerPosition , float timeElapsedAfterSpawn )
+	{
+		m_FrameCount = frameCount;
+		m_PlayerPosition = new Position(playerPosition.x , playerPosition.y , playerPosition.z);
+		m_PlayerState = playerState;
+		m_TimeElapsedAfterSpawn = timeElapsedAfterSpawn;
+	}
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class RotateScript : MonoBehaviour
+{
+
+    public float m_fMoveSpeed;
+
+    public float angle;
+	// Use this for initialization
+	void Start ()
+	{
+	    
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+        // Uses the fixed timestep rather than the frame time, so the speed per second changes with
+        // the frame rate.
+        transform.RotateAroundLocal(Vector3.forward, m_fMoveSpeed * Time.fixedDeltaTime);
+	}
+}
