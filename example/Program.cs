@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The host program: starts a scene as Unity's first loaded scene and reads commands from standard input,
+/// one a line: tap NAME, touch, key NAME, frames N, wait SECONDS, answer BUTTON, show, quit.
+/// End of input quits.
+/// </summary>
+public static class Program
+{
+	public const string DefaultScene = "MainMenu";
+	public const float SettleSeconds = 2f;
+
+	private static GameObject s_Selected;
+
+	public static int Main(string[] args)
+	{
+		Start(args.Length > 0 ? args[0] : DefaultScene);
+		string line;
+		while (!Engine.QuitRequested && (line = Console.In.ReadLine()) != null)
+			Command(line);
+		Application.Quit();
+		return 0;
+	}
+
+	public static void Start(string sceneName)
+	{
+		Scenes.Register();
+		Engine.LoadFirstLevel(sceneName);
+		Engine.Wait(SettleSeconds);
+	}
+
+	public static void Command(string line)
+	{
+		string[] parts = line.Trim().Split(new char[] { ' ' }, 2);
+		string verb = parts[0].ToLowerInvariant();
+		string argument = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+		switch (verb)
+		{
+			case "":
+				break;
+			case "tap":
+				Tap(argument);
+				break;
+			case "touch":
+				Touch(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+				break;
+			case "key":
+				KeyCode key;
+				if (Enum.TryParse<KeyCode>(argument, true, out key))
+				{
+					Engine.PressKey(key);
+					Engine.Frame();
+				}
+				else
+				{
+					Console.Out.WriteLine("key: unknown key " + argument);
+				}
+				break;
+			case "frames":
+				Engine.Frames(ParseInt(argument, 1));
+				break;
+			case "wait":
+				Engine.Wait(ParseFloat(argument, 1f));
+				break;
+			case "answer":
+				Answer(argument);
+				break;
+			case "show":
+				Show(Console.Out);
+				break;
+			case "quit":
+				Application.Quit();
+				break;
+			default:
+				Console.Out.WriteLine("unknown command: " + line);
+				break;
+		}
+	}
+
+	private static int ParseInt(string text, int fallback)
+	{
+		int value;
+		return int.TryParse(text, out value) ? value : fallback;
+	}
+
+	private static float ParseFloat(string text, float fallback)
+	{
+		float value;
+		return float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value) ? value : fallback;
+	}
+
+	// The active object with that path, else the most recently made active object with that name.
+	public static GameObject Find(string nameOrPath)
+	{
+		GameObject byName = null;
+		foreach (GameObject go in Engine.SceneObjects())
+		{
+			if (!go.activeInHierarchy)
+				continue;
+			if (Engine.PathOf(go) == nameOrPath)
+				return go;
+			if (go.name == nameOrPath || Engine.PathOf(go).EndsWith("/" + nameOrPath))
+				byName = go;
+		}
+		return byName;
+	}
+
+	// A touch on the object: mouse down over it with OnPress(true), then mouse up with OnPress(false) and
+	// OnClick, one frame each. As with NGUI, a disabled collider or input switched off on the UI camera
+	// keeps the widget from getting the events.
+	private static void Tap(string nameOrPath)
+	{
+		GameObject go = Find(nameOrPath);
+		if (go == null)
+		{
+			Console.Out.WriteLine("tap: no active object " + nameOrPath);
+			return;
+		}
+		Camera cam = Camera.main;
+		Vector3 screen = cam != null ? cam.WorldToScreenPoint(go.transform.position) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		screen.z = 0f;
+		Collider collider = go.GetComponent<Collider>();
+		bool reached = (collider == null || collider.enabled) && !InputOff();
+		if (!reached)
+			Console.Out.WriteLine("tap: " + nameOrPath + " does not take the touch");
+		if (reached && s_Selected != go)
+		{
+			if (s_Selected != null)
+				s_Selected.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
+			s_Selected = go;
+			go.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
+		}
+		Engine.PressMouse(screen);
+		if (reached)
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		Engine.Frame();
+		Engine.ReleaseMouse(screen);
+		if (reached && go != null)
+		{
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			if (go != null)
+				go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		}
+		Engine.Frame();
+	}
+
+	private static bool InputOff()
+	{
+		foreach (UICamera c in (UICamera[])UnityEngine.Object.FindObjectsOfType(typeof(UICamera)))
+		{
+			if (!c.useMouse && !c.useTouch)
+				return true;
+		}
+		return false;
+	}
+
+	private static void Touch(Vector3 screen)
+	{
+		Engine.PressMouse(screen);
+		Engine.Frame();
+		Engine.ReleaseMouse(screen);
+		Engine.Frame();
+	}
+
+	private static void Answer(string button)
+	{
+		Console.Out.WriteLine("answer: no alert is waiting");
+	}
+
+	// The loaded scene, then every active label's text and sprite's name, by path.
+	public static void Show(TextWriter output)
+	{
+		output.WriteLine("scene: " + Application.loadedLevelName);
+		foreach (GameObject go in Engine.SceneObjects())
+		{
+			if (!go.activeInHierarchy)
+				continue;
+			foreach (UIWidget w in go.GetComponents<UIWidget>())
+			{
+				if (!w.enabled)
+					continue;
+				UILabel label = w as UILabel;
+				UISprite sprite = w as UISprite;
+				if (label != null)
+					output.WriteLine("label " + Engine.PathOf(go) + ": " + label.text.Replace("\n", "\\n"));
+				else if (sprite != null)
+					output.WriteLine("sprite " + Engine.PathOf(go) + ": " + sprite.spriteName);
+			}
+		}
+	}
+}
