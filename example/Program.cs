@@ -167,7 +167,9 @@ public static class Program
 
 	private static void Answer(string button)
 	{
-		Console.Out.WriteLine("answer: no alert is waiting");
+		if (!Etcetera.Answer(button))
+			Console.Out.WriteLine("answer: no alert is waiting for " + button);
+		Engine.Frame();
 	}
 
 	// The loaded scene, then every active label's text and sprite's name, by path.

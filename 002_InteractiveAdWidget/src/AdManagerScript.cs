@@ -1,5 +1,4 @@
 using UnityEngine;
-using DragonVale;
 
 using System.Collections.Generic;
 

@@ -6,8 +6,6 @@ using UnityEngine;
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Facebook.MiniJSON;
-using DragonVale;
 
 public class GameManager : MonoBehaviour {
 
@@ -912,7 +910,7 @@ public static void RestoreToFactoryDefaults()
 					"DVAppInstalled", 
 					new Dictionary<string, string>
 					{
-						{"VIA", Constants.adType==AdType.hatch? "Hatch" : "Race"}
+						{"VIA", Constants.adType==Constants.AdType.HatchAd? "Hatch" : "Race"}
 					}
 				);
 				

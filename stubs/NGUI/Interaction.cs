@@ -100,9 +100,12 @@ public class UIInput : MonoBehaviour
 
 	public string text { get { return value; } set { this.value = value; } }
 
+	// Typing goes on from the text the label shows.
 	private void OnSelect(bool selected)
 	{
 		m_Selected = selected && enabled;
+		if (m_Selected && label != null)
+			m_Value = label.text;
 	}
 
 	private void Update()

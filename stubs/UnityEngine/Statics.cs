@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's static services: Time (fixed 1/60 s frames times timeScale), Input
-// (set by the host for one frame), Screen, Application (levels, URLs, quit, persistentDataPath from
+// (set by the host for one frame), SystemInfo, Screen, Application (levels, URLs, quit, persistentDataPath from
 // GAME_DATA), Debug (prints), Resources (registered prefabs, files under Resources/, blank placeholders
 // for missing art), PlayerPrefs (a file under persistentDataPath), Physics, Random (seeded from GAME_SEED)
 // and the engine's enums.
@@ -128,6 +128,21 @@ namespace UnityEngine
 			s_MouseDown = false;
 			s_MouseUp = false;
 			s_KeysDown.Clear();
+		}
+	}
+
+	public static class SystemInfo
+	{
+		public static string deviceModel { get { return "Stand-in Android device"; } }
+
+		// Stable for the machine, as a device's identifier is.
+		public static string deviceUniqueIdentifier
+		{
+			get
+			{
+				using (System.Security.Cryptography.SHA1 sha = System.Security.Cryptography.SHA1.Create())
+					return BitConverter.ToString(sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).Replace("-", string.Empty).ToLowerInvariant();
+			}
 		}
 	}
 

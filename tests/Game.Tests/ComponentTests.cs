@@ -425,4 +425,39 @@ public class ComponentTests
 		Assert.Equal("Santa|3", pair.ToString());
 		Assert.Null(Tuple<string, int>.GetCharacterFromString("Santa"));
 	}
+
+	[Fact]
+	public void BuildingScrollsDownAndHidesBelowTheScreenUntilReset()
+	{
+		BuldingMoveScript building = Play.Scene<BuldingMoveScript>(b => b.transform.localPosition = new Vector3(0, -1000, 0));
+		Engine.Frames(2);
+		Assert.Equal(-1000f - 2 * Constants.DEFAULT_GAME_SPEED, building.transform.localPosition.y);
+		Play.Seconds(1f);
+		Assert.False(building.gameObject.activeSelf);
+		building.ResetBuldingMove();
+		Assert.Equal(-1000f, building.transform.localPosition.y);
+		Assert.True(building.m_Scrolling);
+	}
+
+	[Fact]
+	public void SplashShowsTheLoadingBackground()
+	{
+		SplashScript splash = Play.Scene<SplashScript>(s => s.m_Background.gameObject.SetActive(false));
+		Engine.Frame();
+		Assert.True(splash.m_Background.gameObject.activeSelf);
+		Assert.Equal("loading", splash.m_Background.m_Background.spriteName);
+	}
+
+	[Fact]
+	public void PlayerBadgeShowsTheProfileInAGame()
+	{
+		Run.Saved(Play.Fresh());
+		PlayerProfile.PlayerName = "Sam";
+		PlayerProfile.CurrentCharacterName = "Santa";
+		PlayerInfoWidget badge = Play.Scene<PlayerInfoWidget>(b => new GameObject("GameManager"));
+		Engine.Frame();
+		Assert.Equal("Sam", badge.m_PlayerName.text);
+		Assert.Equal("Santa", badge.m_PlayerCharacter.spriteName);
+		Assert.True(badge.m_NetworkBg.transform.localScale.x > 40f);
+	}
 }

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// A place in the level where an AI racer decides what to do about the object ahead.
+/// </summary>
+public class DecisionMakingPoint
+{
+	public Vector3 m_vPosition;
+	public Transform m_Object;
+	public ObjectType m_ObjectType;
+
+	public DecisionMakingPoint(Vector3 position, Transform obj, ObjectType objectType)
+	{
+		m_vPosition = position;
+		m_Object = obj;
+		m_ObjectType = objectType;
+	}
+}

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+/// <summary>
+/// A race level, read with its zone from the "Zones" resource: its number, name, race map and challenges.
+/// </summary>
+public class LevelInfo
+{
+	public int LevelNumber;
+	public string Name;
+	public string MapName;
+
+	[XmlArray("Challenges")]
+	public List<ChallengeInfo> Challenges = new List<ChallengeInfo>();
+
+	[XmlIgnore]
+	public ZoneInfo Zone;
+
+	[XmlIgnore]
+	public string LevelNumberStr
+	{
+		get { return LevelNumber.ToString(); }
+	}
+
+	[XmlIgnore]
+	public int ChallengesCompleted
+	{
+		get { return Util.FilterList(Challenges, c => c.IsCompleted).Count; }
+	}
+
+	// Races on a level use the power table of its zone.
+	[XmlIgnore]
+	public List<PowerStruct> PowerDistribution
+	{
+		get { return Zone.PowerDistribution; }
+	}
+}

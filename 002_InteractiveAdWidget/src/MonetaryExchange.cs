@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Converts amounts between the game's currencies; a gem is worth ten coins, and a conversion rounds up.
+/// </summary>
+public class MonetaryExchange
+{
+	static readonly Dictionary<string, int> s_ValueInCoins = new Dictionary<string, int>
+	{
+		{ "Coin", 1 },
+		{ "Gems", 10 }
+	};
+
+	public static int Convert(string fromCurrency, string toCurrency, int amount)
+	{
+		int coins = amount * s_ValueInCoins[fromCurrency];
+		return (int)Math.Ceiling(coins / (double)s_ValueInCoins[toCurrency]);
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// What an AI decision point stands in front of.
+/// </summary>
+public enum ObjectType
+{
+	PowerUp
+}

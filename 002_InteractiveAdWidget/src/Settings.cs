@@ -1,0 +1,30 @@
+/// <summary>
+/// The player's settings and the game's flags, kept in LocalStorage.
+/// </summary>
+public class Settings
+{
+	public static bool IsBackgroundMusicOn
+	{
+		get { return LocalStorage.Instance.GetBool("is_background_music_on"); }
+		set { LocalStorage.Instance.SetBool("is_background_music_on", value); }
+	}
+
+	public static bool IsSoundFxOn
+	{
+		get { return LocalStorage.Instance.GetBool("is_sound_fx_on"); }
+		set { LocalStorage.Instance.SetBool("is_sound_fx_on", value); }
+	}
+
+	// Set when the player taps install on a cross-promotion ad, until the app is found installed.
+	public static bool IsTappedOnInstallButtonOfDVall
+	{
+		get { return LocalStorage.Instance.GetBool("is_tapped_on_install_button_of_dvall"); }
+		set { LocalStorage.Instance.SetBool("is_tapped_on_install_button_of_dvall", value); }
+	}
+
+	public static bool IsTappedOnInstallButtonOfNJDash
+	{
+		get { return LocalStorage.Instance.GetBool("is_tapped_on_install_button_of_njdash"); }
+		set { LocalStorage.Instance.SetBool("is_tapped_on_install_button_of_njdash", value); }
+	}
+}

@@ -1,0 +1,28 @@
+// Stand-ins for the project's small service wrappers: PushNotificationManager (push notifications),
+// AmazonS3 (the stats upload), RateMeManager (the store's rating page). Nothing leaves the machine; each
+// says what it would have done.
+using System.Collections;
+
+public class PushNotificationManager
+{
+	public static void Register()
+	{
+	}
+}
+
+public class AmazonS3
+{
+	public static IEnumerator PostGameStats(string data)
+	{
+		Util.Log("[Stats upload] " + data.Length + " characters not sent: no upload service");
+		yield break;
+	}
+}
+
+public class RateMeManager
+{
+	public static void ShowRateUs()
+	{
+		Util.Log("[Rate us] the store's rating page would open");
+	}
+}
