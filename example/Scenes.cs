@@ -1,4 +1,5 @@
 using System.Reflection;
+using InteractiveAdWidget;
 using UnityEngine;
 
 /// <summary>
@@ -15,8 +16,13 @@ public static class Scenes
 		Engine.RegisterPrefab("Managers/GhostInterface", GhostInterfacePrefab);
 		Engine.RegisterPrefab("Prefabs/TutorialPrefab", TutorialPrefab);
 		Engine.RegisterPrefab("Prefabs/AccountMigrationPopup", AccountMigrationPopupPrefab);
+		Engine.RegisterPrefab("Prefabs/Ad/Enemy", AdEnemyPrefab);
+		Engine.RegisterPrefab("Prefabs/Ad/Star", AdStarPrefab);
+		Engine.RegisterPrefab("Prefabs/Ad/Bird", AdBirdPrefab);
+		Engine.RegisterPrefab("Prefabs/Ad/Shield", AdShieldPrefab);
 		Engine.RegisterScene("MainMenu", MainMenuScene);
 		Engine.RegisterScene("Loading", LoadingScene);
+		Engine.RegisterScene("AdStartScene", AdStartScene);
 	}
 
 	#region Helpers
@@ -54,6 +60,24 @@ public static class Scenes
 		GameObject label = new GameObject("Label", typeof(UILabel));
 		label.transform.parent = button.transform;
 		label.GetComponent<UILabel>().text = caption;
+	}
+
+	static GameObject At(GameObject go, float x, float y)
+	{
+		go.transform.localPosition = new Vector3(x, y, 0);
+		return go;
+	}
+
+	// A body meeting others by trigger: a trigger collider of the given size and a kinematic rigidbody,
+	// with a tag.
+	static GameObject Body(GameObject go, string tag, float width, float height)
+	{
+		go.tag = tag;
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.size = new Vector3(width, height, 100);
+		box.isTrigger = true;
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		return go;
 	}
 
 	static void Under(Component child, GameObject parent)
@@ -204,6 +228,144 @@ public static class Scenes
 		UiRoot();
 		Initializer();
 		Wiring.Fill(new GameObject("Loading").AddComponent<Loading>());
+	}
+
+	#endregion
+
+	#region The playable ad
+
+	const float AdWallX = 260f;
+
+	static GameObject Sprite(string name, string spriteName)
+	{
+		GameObject go = new GameObject(name);
+		go.AddComponent<UISprite>().spriteName = spriteName;
+		return go;
+	}
+
+	static GameObject AdEnemyPrefab()
+	{
+		GameObject go = Body(Sprite("Enemy", "enemy"), "Enemy", 60, 60);
+		go.GetComponent<UISprite>().enabled = false;
+		go.GetComponent<BoxCollider>().enabled = false;
+		go.AddComponent<EnemyScript>().StarPrefab = Engine.Prefab("Prefabs/Ad/Star");
+		return go;
+	}
+
+	static GameObject AdStarPrefab()
+	{
+		GameObject go = Body(Sprite("Star", "star"), "Enemy", 30, 30);
+		go.AddComponent<StarScript>();
+		return go;
+	}
+
+	static GameObject AdBirdPrefab()
+	{
+		GameObject go = Body(Sprite("Bird", "bird"), "Enemy", 60, 40);
+		go.AddComponent<BirdFlySprite>();
+		return go;
+	}
+
+	// A shield falls with the world.
+	static GameObject AdShieldPrefab()
+	{
+		GameObject go = Body(Sprite("Shield", "shield"), "Power", 50, 50);
+		go.AddComponent<BuldingMoveScript>();
+		return go;
+	}
+
+	// A QUARONEX clip holding its buttons; a button answers a tap through the main camera.
+	static GameObject Clip(InteractiveNinjaAdController ad, string name, Camera camera, params MonoBehaviour[] buttons)
+	{
+		GameObject clip = buttons[0].transform.parent.gameObject;
+		clip.name = name;
+		clip.transform.parent = ad.transform;
+		clip.AddComponent<QUARONEXMovieClip>();
+		foreach (MonoBehaviour button in buttons)
+			Set(button, "m_Camera", camera);
+		clip.SetActive(false);
+		return clip;
+	}
+
+	static T ClipButton<T>(GameObject clip, string caption, float x, float y) where T : MonoBehaviour
+	{
+		GameObject button = new GameObject(caption);
+		button.transform.parent = clip.transform;
+		At(button, x, y);
+		Button(button, caption);
+		return button.AddComponent<T>();
+	}
+
+	static WinLostQuaronexAnimationScript Result(GameObject clip)
+	{
+		WinLostQuaronexAnimationScript result = clip.AddComponent<WinLostQuaronexAnimationScript>();
+		result.m_tx_CorrectTickMark = Resources.Load<Texture2D>("Textures/tick_right");
+		result.m_tx_WrongTickMark = Resources.Load<Texture2D>("Textures/tick_wrong");
+		return result;
+	}
+
+	static void AdStartScene()
+	{
+		Transform root = UiRoot();
+		Initializer();
+		Camera camera = root.GetComponentInChildren<Camera>();
+		InteractiveNinjaAdController ad = new GameObject("InteractiveNinjaAd").AddComponent<InteractiveNinjaAdController>();
+		ad.transform.parent = root;
+		ad.EnemyPrefab = Engine.Prefab("Prefabs/Ad/Enemy");
+		ad.m_BirdPowerPrefab = Engine.Prefab("Prefabs/Ad/Bird");
+		ad.m_ShieldPowerPrefab = Engine.Prefab("Prefabs/Ad/Shield");
+		ChallengesScript challenges = new GameObject("ChallengesPopup").AddComponent<ChallengesScript>();
+		challenges.transform.parent = ad.transform;
+		Wiring.FillList(challenges, "ChallengeItems", 2);
+		ad.ChallengesPopup = Wiring.Fill(challenges);
+		Wiring.FillList(ad, "Walls", 2);
+
+		GameObject win = new GameObject();
+		WinLostQuaronexAnimationScript winResult = Result(win);
+		winResult.m_skipORnextButton = ClipButton<NextButtonScript>(win, "Next", -200, -300).gameObject;
+		ad.m_WinAnimation = Clip(ad, "WinAnimation", camera, winResult.m_skipORnextButton.GetComponent<NextButtonScript>());
+		GameObject lose = new GameObject();
+		WinLostQuaronexAnimationScript loseResult = Result(lose);
+		NextButtonScript skip = ClipButton<NextButtonScript>(lose, "Skip", -200, -300);
+		RetryButtonScript retry = ClipButton<RetryButtonScript>(lose, "Retry", 200, -300);
+		loseResult.m_skipORnextButton = skip.gameObject;
+		loseResult.m_RetryButton = retry.gameObject;
+		ad.m_LoseAnimation = Clip(ad, "LoseAnimation", camera, skip, retry);
+		GameObject install = new GameObject();
+		install.AddComponent<InstallQuaronexAnimationScript>();
+		ad.m_InstallAnimation = Clip(ad, "InstallAnimation", camera, ClipButton<InstallNowButtonScript>(install, "Install", 0, -200), ClipButton<ClosedButtonScript>(install, "Close", 450, 350));
+		Wiring.Fill(ad);
+		Wiring.Fill(winResult);
+		Wiring.Fill(loseResult);
+		Wiring.Fill(install.GetComponent<InstallQuaronexAnimationScript>());
+
+		At(ad.Walls[0].gameObject, -AdWallX - 40, 0);
+		At(ad.Walls[1].gameObject, AdWallX + 40, 0);
+		At(ad.LeftEnemySpawnPlaceholder, -AdWallX, 700);
+		At(ad.RightEnemySpawnPlaceholder, AdWallX, 700);
+		NinjaScript ninja = ad.Ninja;
+		At(Body(ninja.gameObject, "Player", 60, 80), -AdWallX, -250);
+		ninja.m_Controller = ad;
+		ninja.m_LeftWall = ad.LeftEnemySpawnPlaceholder;
+		ninja.m_RightWall = ad.RightEnemySpawnPlaceholder;
+		At(Body(ad.LaundryLine, "Extra", 520, 20), 0, 600).AddComponent<ExtrasItemsScript>();
+		GameObject floor = At(new GameObject("EnemyCollider"), 0, -900);
+		floor.transform.parent = ad.transform;
+		floor.AddComponent<BoxCollider>().size = new Vector3(2000, 100, 100);
+		floor.GetComponent<BoxCollider>().isTrigger = true;
+		floor.AddComponent<EnemyCollider>();
+
+		At(ad.PlayButton, 0, -100).AddComponent<BoxCollider>().size = new Vector3(200, 80, 1);
+		Under(ad.PlayButtonLabel, ad.PlayButton);
+		ad.PlayButtonLabel.text = "try";
+		Button(At(ad.CloseButton, 450, 350), "Close");
+		Label(ad.TryOurMiniGameLabelContainer, "Try our mini game!");
+		Under(ad.ChallengesPopup, ad.gameObject);
+		Under(ad.DistanceLabel, ad.StatLabelsGroup);
+		Under(ad.JumpsLabel, ad.StatLabelsGroup);
+		Under(ad.CountDownImageContainer, ad.StartLabelsContainer);
+		Under(ad.CountDownImage, ad.CountDownImageContainer);
+		ad.CountDownImage.spriteName = "three";
 	}
 
 	#endregion

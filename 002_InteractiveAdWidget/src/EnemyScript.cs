@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Scrolls down at game speed and throws one star once it nears the bottom area.

@@ -126,7 +126,7 @@ public class InteractiveNinjaAdController : MonoBehaviour {
         
         if (GameManager.Instance.didStartAdAfterRace) {
             GameManager.Instance.didStartAdAfterRace = false;
-            if (GameManager.Instance.m_GameMode == GameMode.Custom) {
+            if (GameManager.Instance.m_GameMode == GameMode.SinglePlayer) {
                 GameManager.Instance.m_GameStats = new System.Collections.Generic.Dictionary<string, GameStats>();
                 GameManager.Instance.m_SessionId = Guid.NewGuid();
                 // Starts the refill timer only when energy was full, so spending from a partial

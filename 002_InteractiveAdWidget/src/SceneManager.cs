@@ -34,9 +34,11 @@ public class SceneManager
 		Load(unloadUnusedAssets);
 	}
 
+	// The scene at the bottom is never popped: popping it reloads it.
 	public static void PopScene(bool unloadUnusedAssets)
 	{
-		RemoveTopSceneFromStack();
+		if (_Stack.Count > 1)
+			RemoveTopSceneFromStack();
 		Load(unloadUnusedAssets);
 	}
 

@@ -27,4 +27,15 @@ public class Settings
 		get { return LocalStorage.Instance.GetBool("is_tapped_on_install_button_of_njdash"); }
 		set { LocalStorage.Instance.SetBool("is_tapped_on_install_button_of_njdash", value); }
 	}
+
+	// The ad mini game's run: kept for one showing of the ad, not saved.
+	public static bool isHideSkipButtonOnLostAni;
+	public static bool isCharacterChallengeVisible;
+	public static int RaceCount;
+	public static int NinjaCoverDistance;
+	public static int NinjaCollectCoines;
+	public static int ChallengeCoverDistance;
+	public static int RewardValueForCoverDistance;
+	public static int ChallengeBonusRun;
+	public static int RewardValueForBonusRun;
 }

@@ -28,6 +28,13 @@ public static class Messenger
 			s_PermanentMessages.Add(eventType);
 	}
 
+	// A fresh start of the player: no listeners at all.
+	internal static void Reset()
+	{
+		s_EventTable.Clear();
+		s_PermanentMessages.Clear();
+	}
+
 	public static void Cleanup()
 	{
 		foreach (string eventType in new List<string>(s_EventTable.Keys))

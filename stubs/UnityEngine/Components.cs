@@ -110,7 +110,7 @@ namespace UnityEngine
 
 		public Ray ScreenPointToRay(Vector3 screen)
 		{
-			Vector3 origin = ScreenToWorldPoint(new Vector3(screen.x, screen.y, -farClipPlane));
+			Vector3 origin = ScreenToWorldPoint(new Vector3(screen.x, screen.y, nearClipPlane));
 			return new Ray(origin, Vector3.forward);
 		}
 	}

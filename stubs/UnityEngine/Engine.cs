@@ -199,6 +199,7 @@ namespace UnityEngine
 			Input.EndFrame();
 			Resources.Reset();
 			PlayerPrefs.Reset();
+			Messenger.Reset();
 		}
 
 		#endregion

@@ -17,8 +17,25 @@ public static class Play
 		Directory.CreateDirectory(data);
 		Environment.SetEnvironmentVariable("GAME_DATA", data);
 		Engine.Reset();
-		Messenger.Cleanup();
+		UnityEngine.Random.seed = 7;
+		for (int i = 0; i < 100; i++)
+			SceneManager.RemoveTopSceneFromStack();
 		return data;
+	}
+
+	// The game started in this process the way the example starts it, on the given data folder.
+	public static void Game(string data, string scene)
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA", data);
+		Program.Start(scene);
+	}
+
+	// Runs whole seconds until the condition holds, at most the given number.
+	public static bool Until(Func<bool> condition, int seconds)
+	{
+		for (int i = 0; i < seconds && !condition(); i++)
+			Engine.Wait(1f);
+		return condition();
 	}
 
 	// A scene object carrying the script, its inspector fields wired as the host wires them.

@@ -9,7 +9,7 @@ using System.Text;
 /// </summary>
 public static class Run
 {
-	public static string Example(string data, string commands, string server = null, string scene = null)
+	public static string Example(string data, string commands, string server = null, string scene = null, int seed = 7)
 	{
 		ProcessStartInfo start = new ProcessStartInfo("dotnet");
 		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Example.dll"));
@@ -19,7 +19,7 @@ public static class Run
 		start.RedirectStandardOutput = true;
 		start.UseShellExecute = false;
 		start.Environment["GAME_DATA"] = data;
-		start.Environment["GAME_SEED"] = "7";
+		start.Environment["GAME_SEED"] = seed.ToString();
 		start.Environment["GAME_SERVER"] = server ?? string.Empty;
 		using (Process process = Process.Start(start))
 		{
