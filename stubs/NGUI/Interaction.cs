@@ -323,12 +323,6 @@ public static class NGUITools
 		}
 		return null;
 	}
-
-	public static void SetActive(GameObject go, bool state)
-	{
-		if (go != null)
-			go.SetActive(state);
-	}
 }
 
 public static class NGUIMath

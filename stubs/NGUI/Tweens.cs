@@ -25,12 +25,6 @@ public abstract class UITweener : MonoBehaviour
 	[System.NonSerialized] private bool m_Started;
 	[System.NonSerialized] private float m_StartTime;
 
-	public float tweenFactor
-	{
-		get { return m_Factor; }
-		set { m_Factor = Mathf.Clamp01(value); }
-	}
-
 	private void Update()
 	{
 		float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
@@ -81,16 +75,6 @@ public abstract class UITweener : MonoBehaviour
 	{
 		m_Direction = forward ? 1f : -1f;
 		enabled = true;
-	}
-
-	public void PlayForward()
-	{
-		Play(true);
-	}
-
-	public void PlayReverse()
-	{
-		Play(false);
 	}
 
 	public void ResetToBeginning()

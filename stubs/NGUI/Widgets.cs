@@ -18,7 +18,6 @@ public class UIWidget : MonoBehaviour
 	public int height { get { return m_Height; } set { m_Height = value; } }
 	public int depth { get { return m_Depth; } set { m_Depth = value; } }
 	public Transform cachedTransform { get { return transform; } }
-	public GameObject cachedGameObject { get { return gameObject; } }
 
 	public virtual Material material
 	{
@@ -49,7 +48,6 @@ public class UILabel : UIWidget
 	public UIFont font { get { return m_Font; } set { m_Font = value; } }
 	public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
 	public Effect effectStyle { get { return m_EffectStyle; } set { m_EffectStyle = value; } }
-	public Color effectColor = Color.black;
 }
 
 public class UISprite : UIWidget

@@ -45,13 +45,9 @@ namespace UnityEngine
 	// top edge of the screen, looking along +z.
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = Screen.height / 2f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
-		public float depth;
 		public int cullingMask = -1;
-		public Color backgroundColor = Color.black;
 
 		public static Camera main
 		{
@@ -71,10 +67,6 @@ namespace UnityEngine
 		}
 
 		public static Camera mainCamera { get { return main; } }
-
-		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public float pixelWidth { get { return Screen.width; } }
-		public float pixelHeight { get { return Screen.height; } }
 
 		private float PixelsPerUnit { get { return Screen.height / (2f * Math.Max(orthographicSize, 1e-4f)); } }
 
@@ -96,16 +88,6 @@ namespace UnityEngine
 		{
 			Vector3 s = WorldToScreenPoint(world);
 			return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-		}
-
-		public Vector3 ViewportToWorldPoint(Vector3 viewport)
-		{
-			return ScreenToWorldPoint(new Vector3(viewport.x * Screen.width, viewport.y * Screen.height, viewport.z));
-		}
-
-		public Vector3 ScreenToViewportPoint(Vector3 screen)
-		{
-			return new Vector3(screen.x / Screen.width, screen.y / Screen.height, screen.z);
 		}
 
 		public Ray ScreenPointToRay(Vector3 screen)
@@ -154,7 +136,6 @@ namespace UnityEngine
 				return false;
 			hitInfo.m_Collider = this;
 			hitInfo.m_Distance = d;
-			hitInfo.m_Point = ray.GetPoint(d);
 			return true;
 		}
 	}
@@ -173,34 +154,10 @@ namespace UnityEngine
 		}
 	}
 
-	public class SphereCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-
-		public override Bounds bounds
-		{
-			get
-			{
-				Vector3 s = Abs(transform.lossyScale);
-				float r = radius * Math.Max(s.x, Math.Max(s.y, s.z)) * 2f;
-				return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r));
-			}
-		}
-	}
-
 	public class Rigidbody : Component
 	{
 		public bool isKinematic;
 		public bool useGravity = true;
-		public float mass = 1f;
-		public float drag;
-		public Vector3 velocity;
-
-		public void AddForce(Vector3 force)
-		{
-			velocity += force / Math.Max(mass, 1e-4f);
-		}
 	}
 
 	public class Shader : Object
@@ -215,21 +172,10 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public int width;
-		public int height;
 	}
 
 	public class Texture2D : Texture
 	{
-		public Texture2D()
-		{
-		}
-
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
 	}
 
 	public class Material : Object
@@ -238,24 +184,6 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset;
-		public Vector2 mainTextureScale = Vector2.one;
-
-		public Material()
-		{
-		}
-
-		public Material(Shader shader)
-		{
-			this.shader = shader;
-		}
-
-		public Material(Material source)
-		{
-			shader = source.shader;
-			color = source.color;
-			mainTexture = source.mainTexture;
-			name = source.name;
-		}
 	}
 
 	public class Mesh : Object
@@ -263,14 +191,6 @@ namespace UnityEngine
 		public Vector3[] vertices = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
 		public int[] triangles = new int[0];
-
-		public void RecalculateNormals()
-		{
-		}
-
-		public void RecalculateBounds()
-		{
-		}
 	}
 
 	public class MeshFilter : Component
@@ -321,7 +241,6 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		public float length;
 	}
 
 	// Play state only: no sound is made.
@@ -329,21 +248,14 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
-		public bool loop;
-		public bool mute;
-		public bool playOnAwake = true;
 		[NonSerialized] private bool m_Playing;
-		[NonSerialized] private AudioClip m_LastOneShot;
 
 		public bool isPlaying { get { return m_Playing; } }
-		public AudioClip lastOneShot { get { return m_LastOneShot; } }
 
 		public void Play() { m_Playing = clip != null; }
 		public void Stop() { m_Playing = false; }
 		public void Pause() { m_Playing = false; }
-		public void PlayOneShot(AudioClip oneShot) { m_LastOneShot = oneShot; }
-		public void PlayOneShot(AudioClip oneShot, float volumeScale) { m_LastOneShot = oneShot; }
+		public void PlayOneShot(AudioClip oneShot) { }
 	}
 
 	public class ParticleSystem : Component
@@ -352,7 +264,5 @@ namespace UnityEngine
 
 		public bool isPlaying { get { return m_Playing; } }
 		public void Play() { m_Playing = true; }
-		public void Stop() { m_Playing = false; }
-		public void Clear() { }
 	}
 }

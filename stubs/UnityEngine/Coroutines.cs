@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine's coroutine types: Coroutine, WaitForSeconds, WaitForEndOfFrame and
-// AsyncOperation (the handle of LoadLevelAsync). Engine steps them each frame.
+// Stand-in for the Unity engine's coroutine types: Coroutine, WaitForSeconds and AsyncOperation (the handle of LoadLevelAsync). Engine steps them each frame.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -40,21 +39,10 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_IsDone;
 
 		public bool isDone { get { return m_IsDone; } }
-		public float progress { get { return m_IsDone ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
-		public int priority;
 	}
 }

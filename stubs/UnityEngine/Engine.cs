@@ -110,9 +110,8 @@ namespace UnityEngine
 			}
 			CallAll("Update");
 			RunInvokes();
-			RunCoroutines(false);
+			RunCoroutines();
 			CallAll("LateUpdate");
-			RunCoroutines(true);
 			RunDestroys();
 			if (s_PendingLevel != null)
 			{
@@ -486,7 +485,6 @@ namespace UnityEngine
 			s_Destroys.RemoveAll(delegate(DestroyEntry e) { return Object.IsNull(e.m_Target); });
 			LoadedLevelName = sceneName;
 			LoadedLevel = s_SceneOrder.IndexOf(sceneName);
-			Time.s_LevelLoadTime = Time.time;
 			Action builder;
 			if (s_Scenes.TryGetValue(sceneName, out builder))
 				Build(builder);
@@ -674,11 +672,6 @@ namespace UnityEngine
 			s_Invokes.RemoveAll(delegate(InvokeEntry e) { return e.m_Owner == (object)owner && (method == null || e.m_Method == method); });
 		}
 
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_Invokes.Exists(delegate(InvokeEntry e) { return e.m_Owner == (object)owner && e.m_Method == method; });
-		}
-
 		private static void RunInvokes()
 		{
 			float now = Time.time;
@@ -785,13 +778,9 @@ namespace UnityEngine
 			}
 		}
 
-		private static bool Ready(Coroutine co, bool endOfFrame)
+		private static bool Ready(Coroutine co)
 		{
 			object wait = co.m_Wait;
-			if (wait is WaitForEndOfFrame)
-				return endOfFrame;
-			if (endOfFrame)
-				return false;
 			if (wait is WaitForSeconds)
 				return Time.time + 1e-5f >= co.m_ResumeAt;
 			if (wait is Coroutine)
@@ -801,7 +790,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		private static void RunCoroutines(bool endOfFrame)
+		private static void RunCoroutines()
 		{
 			foreach (Coroutine co in new List<Coroutine>(s_Coroutines))
 			{
@@ -812,9 +801,9 @@ namespace UnityEngine
 					co.m_Done = true;
 					continue;
 				}
-				if (co.m_StartFrame == Time.frameCount && !endOfFrame && !(co.m_Wait is WaitForSeconds))
+				if (co.m_StartFrame == Time.frameCount && !(co.m_Wait is WaitForSeconds))
 					continue;
-				if (Ready(co, endOfFrame))
+				if (Ready(co))
 					Step(co);
 			}
 			s_Coroutines.RemoveAll(delegate(Coroutine c) { return c.m_Done; });

@@ -66,11 +66,6 @@ namespace UnityEngine
 			Engine.ActivationChanged(this, before);
 		}
 
-		public bool CompareTag(string tagName)
-		{
-			return m_Tag == tagName;
-		}
-
 		public T AddComponent<T>() where T : Component
 		{
 			return (T)AddComponent(typeof(T));
@@ -101,16 +96,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components)
-			{
-				if (!c.m_Destroyed && c.GetType().Name == type)
-					return c;
-			}
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> found = new List<T>();
@@ -127,19 +112,6 @@ namespace UnityEngine
 		{
 			T[] all = GetComponentsInChildren<T>(false);
 			return all.Length > 0 ? all[0] : default(T);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			foreach (GameObject go in Engine.Hierarchy(this))
-			{
-				if (!go.activeInHierarchy)
-					continue;
-				Component c = go.GetComponent(type);
-				if (c != null)
-					return c;
-			}
-			return null;
 		}
 
 		public T[] GetComponentsInChildren<T>()
@@ -203,8 +175,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		// A name, or a path of names from a root ("/Root/Child" or "Root/Child"); active objects only.
 		public static GameObject Find(string name)
@@ -234,11 +204,6 @@ namespace UnityEngine
 		{
 			GameObject[] found = FindGameObjectsWithTag(tag);
 			return found.Length > 0 ? found[0] : null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)

@@ -32,20 +32,17 @@ namespace UnityEngine
 		internal static float s_DeltaTime;
 		internal static float s_TimeScale = 1f;
 		internal static float s_Realtime;
-		internal static float s_LevelLoadTime;
 		internal static int s_FrameCount;
 		internal static bool s_InFixedStep;
 		private static float s_FixedDeltaTime = 0.02f;
 
 		public static float time { get { return s_Time; } }
 		public static float deltaTime { get { return s_InFixedStep ? s_FixedDeltaTime : s_DeltaTime; } }
-		public static float smoothDeltaTime { get { return s_DeltaTime; } }
 		public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
 		public static float fixedDeltaTime { get { return s_FixedDeltaTime; } set { s_FixedDeltaTime = value; } }
 		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
 		public static int frameCount { get { return s_FrameCount; } }
 		public static float realtimeSinceStartup { get { return s_Realtime; } }
-		public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
 
 		internal static void BeginFrame()
 		{
@@ -57,7 +54,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			s_Time = s_DeltaTime = s_Realtime = s_LevelLoadTime = 0f;
+			s_Time = s_DeltaTime = s_Realtime = 0f;
 			s_TimeScale = 1f;
 			s_FrameCount = 0;
 			s_FixedDeltaTime = 0.02f;
@@ -74,10 +71,8 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get { return s_MousePosition; } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }
-		public static bool GetMouseButton(int button) { return button == 0 && s_MouseHeld; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && s_MouseUp; }
 		public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return s_KeysDown.Contains(key); }
 		// The characters typed this frame: letters, digits, space, backspace ('\b') and return ('\n').
 		public static string inputString
 		{
@@ -101,8 +96,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static bool anyKeyDown { get { return s_KeysDown.Count > 0 || s_MouseDown; } }
-		public static int touchCount { get { return s_MouseHeld || s_MouseUp ? 1 : 0; } }
 
 		internal static void Press(Vector3 position)
 		{
@@ -163,7 +156,6 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static int targetFrameRate { get; set; }
 		public static string loadedLevelName { get { return Engine.LoadedLevelName; } }
-		public static int loadedLevel { get { return Engine.LoadedLevel; } }
 
 		// A setting: GAME_OFFLINE=1 makes the device look offline.
 		public static NetworkReachability internetReachability
@@ -243,11 +235,6 @@ namespace UnityEngine
 			Write(message == null ? "Null" : message.ToString(), LogType.Log);
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Log(message);
-		}
-
 		public static void LogWarning(object message)
 		{
 			Write("[Warning] " + message, LogType.Warning);
@@ -278,11 +265,6 @@ namespace UnityEngine
 	{
 		private string m_Text;
 
-		public TextAsset()
-		{
-			m_Text = string.Empty;
-		}
-
 		internal TextAsset(string name, string text)
 		{
 			this.name = name;
@@ -290,7 +272,6 @@ namespace UnityEngine
 		}
 
 		public string text { get { return m_Text; } }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(m_Text); } }
 	}
 
 	public static class Resources
@@ -373,45 +354,17 @@ namespace UnityEngine
 
 		private static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue)
+		public static int GetInt(string key)
 		{
 			string v;
 			int result;
-			return Values.TryGetValue(key, out v) && int.TryParse(v, out result) ? result : defaultValue;
+			return Values.TryGetValue(key, out v) && int.TryParse(v, out result) ? result : 0;
 		}
 
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue)
+		public static void SetInt(string key, int value)
 		{
-			string v;
-			float result;
-			return Values.TryGetValue(key, out v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result) ? result : defaultValue;
-		}
-
-		public static string GetString(string key) { return GetString(key, string.Empty); }
-		public static string GetString(string key, string defaultValue)
-		{
-			string v;
-			return Values.TryGetValue(key, out v) ? v : defaultValue;
-		}
-
-		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-		public static void SetFloat(string key, float value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-		public static void SetString(string key, string value) { Set(key, value); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
-
-		public static void Save()
-		{
+			Values[key] = value.ToString();
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
-		}
-
-		private static void Set(string key, string value)
-		{
-			Values[key] = value;
-			Save();
 		}
 
 		internal static void Reset()
@@ -426,35 +379,18 @@ namespace UnityEngine
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{
-			return Raycast(ray, out hitInfo, float.PositiveInfinity, -1);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			return Raycast(ray, out hitInfo, distance, -1);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
-		{
 			hitInfo = new RaycastHit();
 			bool hit = false;
 			foreach (Collider c in Engine.ActiveColliders())
 			{
-				if ((layerMask & (1 << c.gameObject.layer)) == 0)
-					continue;
 				RaycastHit h;
-				if (c.Raycast(ray, out h, distance) && (!hit || h.m_Distance < hitInfo.m_Distance))
+				if (c.Raycast(ray, out h, float.PositiveInfinity) && (!hit || h.m_Distance < hitInfo.m_Distance))
 				{
 					hitInfo = h;
 					hit = true;
 				}
 			}
 			return hit;
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, distance, -1);
 		}
 	}
 
@@ -475,7 +411,6 @@ namespace UnityEngine
 		}
 
 		public static int seed { set { s_Random = new System.Random(value); } }
-		public static float value { get { return (float)s_Random.NextDouble(); } }
 
 		// Integers: max is exclusive; floats: both ends are inclusive.
 		public static int Range(int min, int max)

@@ -39,7 +39,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles
 		{
 			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 lossyScale
@@ -66,13 +65,6 @@ namespace UnityEngine
 					t = t.m_Parent;
 				return t;
 			}
-		}
-
-		public int childCount { get { return m_Children.Count; } }
-
-		public Transform GetChild(int index)
-		{
-			return m_Children[index];
 		}
 
 		public void SetParent(Transform newParent)
@@ -127,11 +119,6 @@ namespace UnityEngine
 			return rotation * d;
 		}
 
-		public Vector3 InverseTransformDirection(Vector3 d)
-		{
-			return Quaternion.Inverse(rotation) * d;
-		}
-
 		public void Translate(Vector3 translation)
 		{
 			Translate(translation, Space.Self);
@@ -143,16 +130,6 @@ namespace UnityEngine
 				position = position + translation;
 			else
 				position = position + TransformDirection(translation);
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z), Space.Self);
-		}
-
-		public void Translate(float x, float y, float z, Space relativeTo)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
 		}
 
 		public void Rotate(Vector3 eulerAngles)
@@ -169,28 +146,10 @@ namespace UnityEngine
 				rotation = q * rotation;
 		}
 
-		public void Rotate(float x, float y, float z)
-		{
-			Rotate(new Vector3(x, y, z), Space.Self);
-		}
-
-		public void Rotate(Vector3 axis, float angle)
-		{
-			m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
-		}
-
 		// Unity 3's call, with the angle in radians.
 		public void RotateAroundLocal(Vector3 axis, float angle)
 		{
 			m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis);
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			Vector3 d = (worldPosition - position).normalized;
-			float yaw = (float)Math.Atan2(d.x, d.z) * Mathf.Rad2Deg;
-			float pitch = -(float)Math.Asin(Mathf.Clamp(d.y, -1f, 1f)) * Mathf.Rad2Deg;
-			rotation = Quaternion.Euler(pitch, yaw, 0);
 		}
 
 		// A child's name, or a path of names ("a/b").
@@ -218,27 +177,6 @@ namespace UnityEngine
 		public Transform FindChild(string name)
 		{
 			return Find(name);
-		}
-
-		public bool IsChildOf(Transform other)
-		{
-			for (Transform t = this; t != null; t = t.m_Parent)
-			{
-				if (t == other)
-					return true;
-			}
-			return false;
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in new List<Transform>(m_Children))
-				child.parent = null;
-		}
-
-		public int GetSiblingIndex()
-		{
-			return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : 0;
 		}
 
 		public IEnumerator GetEnumerator()

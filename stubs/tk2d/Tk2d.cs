@@ -61,11 +61,6 @@ public class tk2dBaseSprite : MonoBehaviour
 		m_Collection = collection;
 		spriteId = id;
 	}
-
-	public void SetSprite(string spriteName)
-	{
-		spriteId = GetSpriteIdByName(spriteName);
-	}
 }
 
 public class tk2dSprite : tk2dBaseSprite
@@ -115,7 +110,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
 	public tk2dBaseSprite Sprite { get { return GetComponent<tk2dBaseSprite>(); } }
 	public tk2dSpriteAnimationClip CurrentClip { get { return m_Current; } }
-	public bool IsPlaying(string clipName) { return m_Playing && m_Current != null && m_Current.name == clipName; }
 
 	public int GetClipIdByName(string clipName)
 	{
