@@ -123,7 +123,7 @@ public class LocalStorage
 
 	public int GetIntOrDefault(string key)
 	{
-		return HasKey(key) ? GetInt(key) : 0;
+		return GetInt(key);
 	}
 
 	public void SetInt(string key, int value)

@@ -133,8 +133,7 @@ namespace UnityEngine
 		{
 			if (value == null)
 				return null;
-			Object unityObject = value as Object;
-			if (unityObject != null || value is Object)
+			if (value is Object)
 			{
 				Object mapped;
 				return map.TryGetValue((Object)value, out mapped) ? mapped : value;

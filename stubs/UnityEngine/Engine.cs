@@ -37,7 +37,7 @@ namespace UnityEngine
 		private static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 		private static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
 		private static readonly List<DestroyEntry> s_Destroys = new List<DestroyEntry>();
-		private static readonly Dictionary<string, MethodInfo[]> s_MethodCache = new Dictionary<string, MethodInfo[]>();
+		private static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> s_MethodCache = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
 		private static Dictionary<long, Collider[]> s_TriggerPairs = new Dictionary<long, Collider[]>();
 		private static long s_NextOrder;
 		private static int s_Building;
@@ -508,9 +508,14 @@ namespace UnityEngine
 
 		private static MethodInfo[] Methods(Type type, string name)
 		{
-			string key = type.AssemblyQualifiedName + "::" + name;
+			Dictionary<string, MethodInfo[]> byName;
+			if (!s_MethodCache.TryGetValue(type, out byName))
+			{
+				byName = new Dictionary<string, MethodInfo[]>();
+				s_MethodCache[type] = byName;
+			}
 			MethodInfo[] found;
-			if (s_MethodCache.TryGetValue(key, out found))
+			if (byName.TryGetValue(name, out found))
 				return found;
 			List<MethodInfo> list = new List<MethodInfo>();
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
@@ -522,7 +527,7 @@ namespace UnityEngine
 				}
 			}
 			found = list.ToArray();
-			s_MethodCache[key] = found;
+			byName[name] = found;
 			return found;
 		}
 
@@ -631,9 +636,7 @@ namespace UnityEngine
 					MonoBehaviour mb = c as MonoBehaviour;
 					if (mb == null || mb.m_Destroyed || !mb.m_Enabled || !mb.m_Started || go.m_Destroyed || !go.activeInHierarchy)
 						continue;
-					MethodInfo[] methods = Methods(mb.GetType(), name);
-					if (methods.Length > 0)
-						CallMessage(mb, name, null, false);
+					CallMessage(mb, name, null, false);
 				}
 			}
 		}
