@@ -460,4 +460,62 @@ public class ComponentTests
 		Assert.Equal("Santa", badge.m_PlayerCharacter.spriteName);
 		Assert.True(badge.m_NetworkBg.transform.localScale.x > 40f);
 	}
+
+	private class CloseProbe : MonoBehaviour
+	{
+		public int m_Calls;
+		private void OnDailyRewardPopupClose() { m_Calls++; }
+	}
+
+	// The daily reward popup as ZoneSelectionScene shows it: five day slots, the mystery box.
+	private DailyRewardsPopupScript RewardsPopup(DailyReward reward)
+	{
+		Play.Game(Play.Fresh(), "MainMenu");
+		DailyRewardsPopupScript popup = Play.Scene<DailyRewardsPopupScript>(p =>
+		{
+			Wiring.FillList(p, "m_RewardsList", 5);
+			for (int i = 0; i < 5; i++)
+			{
+				p.m_RewardsList[i].m_RewardId = i + 1;
+				p.m_RewardsList[i].gameObject.AddComponent<UIPanel>();
+				new List<System.Type> { typeof(UIImageButton), typeof(BoxCollider), typeof(TweenScale) }.ForEach(t => p.m_RewardsList[i].m_RewardButton.AddComponent(t));
+			}
+			new List<System.Type> { typeof(BoxCollider), typeof(TweenScale), typeof(TweenAlpha) }.ForEach(t => p.m_MysteryBox.AddComponent(t));
+			p.m_RewardParticle.gameObject.AddComponent<MeshRenderer>();
+			p.m_Target = new GameObject("ZoneSelectionScene", typeof(CloseProbe));
+		});
+		Engine.Frame();
+		popup.ShowReward(reward);
+		return popup;
+	}
+
+	[Fact]
+	public void DailyRewardLightsTheStreakDayAndPaysItsSlotThenCloses()
+	{
+		DailyRewardsPopupScript popup = RewardsPopup(new DailyReward { StreakLength = 2, AwardType = "Coin", AwardValue = 500 });
+		Assert.False(popup.m_RewardsList[0].m_RewardButton.collider.enabled);
+		Assert.Equal(0.5f, popup.m_RewardsList[0].GetComponent<UIPanel>().alpha);
+		Assert.Equal("Button_Green", popup.m_RewardsList[1].m_RewardBG.spriteName);
+		Assert.False(popup.m_MysteryBox.collider.enabled);
+		Program.Command("tap DailyRewardsPopupScript/m_RewardsList1/m_RewardButton");
+		Assert.False(popup.m_RewardsList[1].m_RewardButton.collider.enabled);
+		Play.Seconds(2f);
+		Assert.Equal(1500, PlayerProfile.Coins);
+		Assert.False(popup.gameObject.activeSelf);
+		Assert.Equal(1, popup.m_Target.GetComponent<CloseProbe>().m_Calls);
+	}
+
+	[Fact]
+	public void MysteryBoxAfterDayFourOpensToItsPrizeAndPaysIt()
+	{
+		DailyRewardsPopupScript popup = RewardsPopup(new DailyReward { StreakLength = 5, AwardType = "Gems", AwardValue = 30 });
+		Program.Command("tap m_MysteryBox");
+		Play.Seconds(0.5f);
+		Assert.False(popup.m_MysteryBox.activeSelf);
+		Assert.Equal("30", popup.m_MysteryRewardCount.text);
+		Assert.Equal("01_hanful_of_gems", popup.m_MysteryRewardSprite.spriteName);
+		Assert.Equal(50, PlayerProfile.CurrentGems);
+		Play.Seconds(2f);
+		Assert.Equal(1, popup.m_Target.GetComponent<CloseProbe>().m_Calls);
+	}
 }
