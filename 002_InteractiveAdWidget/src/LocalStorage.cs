@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 
 /// <summary>
 /// The game's key/value save, kept in a file under persistentDataPath. SaveWithHash writes it together
@@ -54,7 +55,12 @@ public class LocalStorage
 
 	static string Unescape(string text)
 	{
-		return text.Replace("\\n", "\n").Replace("\\t", "\t").Replace("\\\\", "\\");
+		// One pass, so an escaped backslash before an "n" or "t" stays a backslash.
+		return Regex.Replace(text, @"\\(.)", delegate(Match m)
+		{
+			string c = m.Groups[1].Value;
+			return c == "n" ? "\n" : c == "t" ? "\t" : c;
+		});
 	}
 
 	static string Hash(string content)
