@@ -39,7 +39,6 @@ namespace UnityEngine
 		private static readonly List<DestroyEntry> s_Destroys = new List<DestroyEntry>();
 		private static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> s_MethodCache = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
 		private static Dictionary<long, Collider[]> s_TriggerPairs = new Dictionary<long, Collider[]>();
-		private static long s_NextOrder;
 		private static int s_Building;
 		private static bool s_AssetMode;
 		private static float s_FixedAccumulator;
@@ -199,6 +198,7 @@ namespace UnityEngine
 			Resources.Reset();
 			PlayerPrefs.Reset();
 			Messenger.Reset();
+			Application.RegisterLogCallback(null);
 		}
 
 		#endregion
@@ -212,7 +212,6 @@ namespace UnityEngine
 				go.m_IsAsset = true;
 				return;
 			}
-			go.m_Order = s_NextOrder++;
 			s_Objects.Add(go);
 		}
 
@@ -470,11 +469,6 @@ namespace UnityEngine
 			s_PendingOperation = operation;
 		}
 
-		internal static string SceneName(int index)
-		{
-			return index >= 0 && index < s_SceneOrder.Count ? s_SceneOrder[index] : null;
-		}
-
 		private static void DoLoadLevel(string sceneName)
 		{
 			foreach (GameObject go in SceneObjects())
@@ -490,11 +484,7 @@ namespace UnityEngine
 				Build(builder);
 			else
 				Debug.Log(string.Format("[Engine] scene '{0}' is not registered: an empty scene is loaded", sceneName));
-			foreach (GameObject go in SceneObjects())
-			{
-				if (go.activeInHierarchy)
-					SendToComponents(go, "OnLevelWasLoaded", LoadedLevel, true, false);
-			}
+			SendToAll("OnLevelWasLoaded", LoadedLevel, true);
 			if (s_PendingOperation != null)
 			{
 				s_PendingOperation.m_IsDone = true;

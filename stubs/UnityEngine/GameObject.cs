@@ -10,7 +10,6 @@ namespace UnityEngine
 		[NonSerialized] internal List<Component> m_Components = new List<Component>();
 		[NonSerialized] internal bool m_IsAsset;
 		[NonSerialized] internal bool m_DontDestroyOnLoad;
-		[NonSerialized] internal long m_Order;
 		[NonSerialized] private Transform m_Transform;
 		[SerializeField] internal bool m_ActiveSelf = true;
 		[SerializeField] private string m_Tag = "Untagged";

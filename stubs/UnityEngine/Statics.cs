@@ -65,7 +65,6 @@ namespace UnityEngine
 	{
 		private static Vector3 s_MousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 		private static bool s_MouseDown;
-		private static bool s_MouseHeld;
 		private static bool s_MouseUp;
 		private static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
 
@@ -96,19 +95,16 @@ namespace UnityEngine
 			}
 		}
 
-
 		internal static void Press(Vector3 position)
 		{
 			s_MousePosition = position;
 			s_MouseDown = true;
-			s_MouseHeld = true;
 		}
 
 		internal static void Release(Vector3 position)
 		{
 			s_MousePosition = position;
 			s_MouseUp = true;
-			s_MouseHeld = false;
 		}
 
 		internal static void PressKey(KeyCode key)
@@ -148,7 +144,7 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		private static readonly List<LogCallback> s_LogCallbacks = new List<LogCallback>();
+		private static LogCallback s_LogCallback;
 
 		public static bool isPlaying { get { return true; } }
 		// Always false: the editor path would, for one, credit store items without a purchase.
@@ -180,11 +176,6 @@ namespace UnityEngine
 			Engine.LoadLevel(name, null);
 		}
 
-		public static void LoadLevel(int index)
-		{
-			Engine.LoadLevel(Engine.SceneName(index), null);
-		}
-
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
 			AsyncOperation operation = new AsyncOperation();
@@ -208,22 +199,20 @@ namespace UnityEngine
 
 		public static void RegisterLogCallback(LogCallback handler)
 		{
-			s_LogCallbacks.Clear();
-			if (handler != null)
-				s_LogCallbacks.Add(handler);
+			s_LogCallback = handler;
 		}
 
 		internal static void Logged(string condition, string stackTrace, LogType type)
 		{
-			foreach (LogCallback cb in s_LogCallbacks.ToArray())
+			LogCallback callback = s_LogCallback;
+			if (callback == null)
+				return;
+			try
 			{
-				try
-				{
-					cb(condition, stackTrace, type);
-				}
-				catch (Exception)
-				{
-				}
+				callback(condition, stackTrace, type);
+			}
+			catch (Exception)
+			{
 			}
 		}
 	}
