@@ -49,7 +49,10 @@ public static class Program
 				break;
 			case "key":
 				KeyCode key;
-				if (Enum.TryParse<KeyCode>(argument, true, out key))
+				// A lone digit names its number key; other numbers are not key names.
+				if (argument.Length == 1 && char.IsDigit(argument[0]))
+					argument = "Alpha" + argument;
+				if (Enum.TryParse<KeyCode>(argument, true, out key) && char.IsLetter(argument[0]))
 				{
 					Engine.PressKey(key);
 					Engine.Frame();

@@ -343,11 +343,10 @@ public static class Scenes
 		At(ad.Walls[1].gameObject, AdWallX + 40, 0);
 		At(ad.LeftEnemySpawnPlaceholder, -AdWallX, 700);
 		At(ad.RightEnemySpawnPlaceholder, AdWallX, 700);
+		At(ad.m_LeftWallAnchor, -AdWallX, 0);
+		At(ad.m_RightWallAnchor, AdWallX, 0);
 		NinjaScript ninja = ad.Ninja;
 		At(Body(ninja.gameObject, "Player", 60, 80), -AdWallX, -250);
-		ninja.m_Controller = ad;
-		ninja.m_LeftWall = ad.LeftEnemySpawnPlaceholder;
-		ninja.m_RightWall = ad.RightEnemySpawnPlaceholder;
 		At(Body(ad.LaundryLine, "Extra", 520, 20), 0, 600).AddComponent<ExtrasItemsScript>();
 		GameObject floor = At(new GameObject("EnemyCollider"), 0, -900);
 		floor.transform.parent = ad.transform;

@@ -9,8 +9,6 @@ using UnityEngine;
 public class NinjaScript : MonoBehaviour
 {
 	public InteractiveNinjaAdController m_Controller;
-	public GameObject m_LeftWall;
-	public GameObject m_RightWall;
 	public float m_fJumpTime = 0.2f;
 	public float m_fPowerTime = 3f;
 
@@ -33,7 +31,7 @@ public class NinjaScript : MonoBehaviour
 
 	float WallX(bool left)
 	{
-		return (left ? m_LeftWall : m_RightWall).transform.position.x;
+		return (left ? m_Controller.m_LeftWallAnchor : m_Controller.m_RightWallAnchor).transform.position.x;
 	}
 
 	void PlaceOnWall()

@@ -1,6 +1,7 @@
 // Stand-in for the project's game-server wrapper: an in-memory server. Its online profiles are read at
 // start from the JSON file that env GAME_SERVER names ({"profiles": {"<player id>": {"current_zone": 3,
-// "coins": 5000, ...}}}), else it holds none; its clock is the machine's. A device is linked to a player's
+// "coins": 5000, ...}}}), else it holds none, and so are its settings ({"settings": {"latest_version": 1.3,
+// "force_update": true, "detailed_stats": true}}, else none of them); its clock is the machine's. A device is linked to a player's
 // online profile once it syncs to it or restores from it (kept in LocalStorage "facebook_user_id").
 using System;
 using System.Collections.Generic;
@@ -11,30 +12,41 @@ public class SocialManager
 	static readonly string[] PROFILE_KEYS = { "current_zone", "current_trophies", "coins", "current_gems", "player_name", "current_character", "characters_owned" };
 
 	static Dictionary<string, IDictionary<string, object>> _Profiles;
+	static IDictionary<string, object> _Settings;
 
 	static Dictionary<string, IDictionary<string, object>> Profiles
 	{
 		get
 		{
 			if (_Profiles == null)
-				_Profiles = Load();
+				Load();
 			return _Profiles;
 		}
 	}
 
-	static Dictionary<string, IDictionary<string, object>> Load()
+	static void Load()
 	{
-		Dictionary<string, IDictionary<string, object>> profiles = new Dictionary<string, IDictionary<string, object>>();
+		_Profiles = new Dictionary<string, IDictionary<string, object>>();
+		_Settings = new Dictionary<string, object>();
 		string file = Environment.GetEnvironmentVariable("GAME_SERVER");
 		if (string.IsNullOrEmpty(file) || !File.Exists(file))
-			return profiles;
+			return;
 		IDictionary<string, object> server = (IDictionary<string, object>)SimpleJson.SimpleJson.DeserializeObject(File.ReadAllText(file));
 		if (server.ContainsKey("profiles"))
 		{
 			foreach (KeyValuePair<string, object> profile in (IDictionary<string, object>)server["profiles"])
-				profiles[profile.Key] = (IDictionary<string, object>)profile.Value;
+				_Profiles[profile.Key] = (IDictionary<string, object>)profile.Value;
 		}
-		return profiles;
+		if (server.ContainsKey("settings"))
+			_Settings = (IDictionary<string, object>)server["settings"];
+	}
+
+	// A setting of the server, or the given default when it has none.
+	static object Setting(string key, object fallback)
+	{
+		if (_Profiles == null)
+			Load();
+		return _Settings.ContainsKey(key) ? _Settings[key] : fallback;
 	}
 
 	internal static IDictionary<string, object> StoredProfile(string playerId)
@@ -60,13 +72,12 @@ public class SocialManager
 
 	public static void GetSettingsDetailStats(Action<bool> callback)
 	{
-		callback(false);
+		callback(Convert.ToBoolean(Setting("detailed_stats", false)));
 	}
 
-	// No newer version is published, so no update is forced.
 	public static void GetLatestVersion(Action<float, bool> callback)
 	{
-		callback(0f, false);
+		callback(Convert.ToSingle(Setting("latest_version", 0f), System.Globalization.CultureInfo.InvariantCulture), Convert.ToBoolean(Setting("force_update", false)));
 	}
 
 	// Uploads the local progress as the signed-in player's online profile.
@@ -96,7 +107,7 @@ public class SocialManager
 			if (profile.ContainsKey(key) && profile[key] != null)
 				LocalStorage.Instance.SetString(key, Convert.ToString(profile[key], System.Globalization.CultureInfo.InvariantCulture));
 		}
-		LinkDevice(FacebookSDK.LOCAL_PLAYER_ID);
+		LinkDevice(GameManager.Instance.Facebook.UserId);
 		PlayerProfile.Save();
 		return true;
 	}

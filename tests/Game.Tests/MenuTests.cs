@@ -32,7 +32,7 @@ public class MenuTests
 		Assert.Contains("scene: ZoneSelectionScene", Run.Example(data, "tap m_PlayButton;wait 1;show"));
 		Assert.Contains("scene: StoreFrontScene", Run.Example(data, "tap m_StoreButton;wait 1;show"));
 		string friends = Run.Example(data, "tap m_FriendsButton;wait 1;show");
-		Assert.True(friends.IndexOf("FBLogin-Connect") < friends.IndexOf("scene: FriendsCornerScene"));
+		Assert.Matches("(?s)FBLogin-Connect.*scene: FriendsCornerScene", friends);
 	}
 
 	[Fact]
@@ -44,7 +44,7 @@ public class MenuTests
 			+ "tap m_EmailButton;tap m_ResetProgress;tap m_CancelButton");
 		Assert.Contains("m_SettingsGroup/m_SoundButton/Label: Off", output);
 		Assert.Contains("m_SettingsGroup/m_SoundFxButton/Label: Off", output);
-		Assert.True(output.IndexOf("m_ButtonImage: fb_logout") < output.LastIndexOf("m_ButtonImage: fb_login"));
+		Assert.Matches("(?s)m_ButtonImage: fb_logout.*m_ButtonImage: fb_login", output);
 		Assert.Contains("[Mail] support request: version 1.2, user NA", output);
 		LocalStorage saved = Run.Saved(data);
 		Assert.Equal("ali", saved.GetString("player_name"));
@@ -62,16 +62,24 @@ public class MenuTests
 	public void AchievementsSignInThenShow()
 	{
 		string output = Run.Example(Run.ReturningPlayer(), "tap m_AchievementsButton;tap m_AchievementsButton");
-		Assert.True(output.IndexOf("authenticationSucceededEvent: local-player") < output.IndexOf("[Achievements]"));
+		Assert.Matches(@"(?s)authenticationSucceededEvent: local-player.*\[Achievements\]", output);
+	}
+
+	[Fact]
+	public void ANewerForcedVersionOnTheServerAsksForTheUpdate()
+	{
+		string server = Run.Server("{}", "{\"latest_version\": 1.3, \"force_update\": true}");
+		string output = Run.Example(Run.ReturningPlayer(), "answer Update", server);
+		Assert.Matches(@"(?s)\[Alert\] Update Required: .*\[Application.OpenURL\] http://bit.ly/tinyrunandroid", output);
+		Assert.DoesNotContain("[Alert] Update Required", Run.Example(Run.ReturningPlayer(), "show", Run.Server("{}", "{\"latest_version\": 1.2, \"force_update\": true}")));
 	}
 
 	[Fact]
 	public void BackKeyAsksToQuitAndYesEndsTheGame()
 	{
 		string output = Run.Example(Run.ReturningPlayer(), "key Escape;answer No;show;key Escape;answer Yes;show");
-		Assert.Contains("[Alert] Quit: Do you want to quit the game? [Yes] [No]", output);
+		Assert.Matches(@"(?s)\[Alert\] Quit: Do you want to quit the game\? \[Yes\] \[No\].*scene: MainMenu.*\[Alert\] Quit", output);
 		int secondAlert = output.LastIndexOf("[Alert] Quit");
-		Assert.True(output.IndexOf("scene: MainMenu") < secondAlert);
 		Assert.DoesNotContain("scene:", output.Substring(secondAlert));
 	}
 
@@ -133,14 +141,16 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ChangedSaveIsRejected()
+	public void SaveReadsBackAsWrittenAndAChangedSaveIsRejected()
 	{
 		string data = Play.Fresh();
 		LocalStorage storage = Run.Saved(data);
 		storage.SetInt("coins", 250);
+		storage.SetString("player_name", "C:\\new\tname\nline");
 		storage.SaveWithHash();
 		storage.ValidateStorage();
 		Assert.Equal(250, storage.GetInt("coins"));
+		Assert.Equal("C:\\new\tname\nline", storage.GetString("player_name"));
 		string file = Path.Combine(data, "LocalStorage.txt");
 		File.WriteAllText(file, File.ReadAllText(file).Replace("coins\t250", "coins\t99999"));
 		storage.ValidateStorage();

@@ -33,12 +33,12 @@ public static class Run
 		}
 	}
 
-	// A game server whose online profile for the local player is the given JSON object.
-	public static string Server(string profileJson)
+	// A game server whose online profile for the local player is the given JSON object, with the given settings.
+	public static string Server(string profileJson, string settingsJson = "{}")
 	{
 		string file = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
 		Directory.CreateDirectory(Path.GetDirectoryName(file));
-		File.WriteAllText(file, "{\"profiles\": {\"local-player\": " + profileJson + "}}");
+		File.WriteAllText(file, "{\"profiles\": {\"local-player\": " + profileJson + "}, \"settings\": " + settingsJson + "}");
 		return file;
 	}
 
