@@ -8,17 +8,14 @@ using UnityEngine;
 
 public delegate void Callback();
 public delegate void Callback<T>(T arg1);
-public delegate void Callback<T, U>(T arg1, U arg2);
 
 public static class Messenger
 {
 	private static readonly Dictionary<string, Delegate> s_EventTable = new Dictionary<string, Delegate>();
 	private static readonly List<string> s_PermanentMessages = new List<string>();
-	private static GameObject s_Helper;
 
 	public static void AssignMessengerHelper(GameObject helper)
 	{
-		s_Helper = helper;
 		UnityEngine.Object.DontDestroyOnLoad(helper);
 	}
 
@@ -53,18 +50,6 @@ public static class Messenger
 		s_EventTable[eventType] = Delegate.Combine(current, listener);
 	}
 
-	private static void Remove(string eventType, Delegate listener)
-	{
-		Delegate current;
-		if (!s_EventTable.TryGetValue(eventType, out current))
-			return;
-		current = Delegate.Remove(current, listener);
-		if (current == null)
-			s_EventTable.Remove(eventType);
-		else
-			s_EventTable[eventType] = current;
-	}
-
 	private static T Listeners<T>(string eventType) where T : class
 	{
 		Delegate d;
@@ -78,10 +63,6 @@ public static class Messenger
 
 	public static void AddListener(string eventType, Callback handler) { Add(eventType, handler); }
 	public static void AddListener<T>(string eventType, Callback<T> handler) { Add(eventType, handler); }
-	public static void AddListener<T, U>(string eventType, Callback<T, U> handler) { Add(eventType, handler); }
-	public static void RemoveListener(string eventType, Callback handler) { Remove(eventType, handler); }
-	public static void RemoveListener<T>(string eventType, Callback<T> handler) { Remove(eventType, handler); }
-	public static void RemoveListener<T, U>(string eventType, Callback<T, U> handler) { Remove(eventType, handler); }
 
 	public static void Broadcast(string eventType)
 	{
@@ -95,13 +76,6 @@ public static class Messenger
 		Callback<T> callback = Listeners<Callback<T>>(eventType);
 		if (callback != null)
 			callback(arg1);
-	}
-
-	public static void Broadcast<T, U>(string eventType, T arg1, U arg2)
-	{
-		Callback<T, U> callback = Listeners<Callback<T, U>>(eventType);
-		if (callback != null)
-			callback(arg1, arg2);
 	}
 }
 

@@ -1,5 +1,5 @@
-// Stand-in for the NGUI asset's input and layout pieces: UIEventListener (fires onClick/onPress when the
-// object gets the OnClick/OnPress message), UIImageButton, UIInput (typed into with the host's key
+// Stand-in for the NGUI asset's input and layout pieces: UIEventListener (fires onClick when the object
+// gets the OnClick message), UIImageButton, UIInput (typed into with the host's key
 // command while selected), UIToggle, UISlider, UIGrid, UIScrollView, UICenterOnChild, UIPlayTween,
 // EventDelegate, NGUITools and NGUIMath.
 using System.Collections.Generic;
@@ -8,11 +8,8 @@ using UnityEngine;
 public class UIEventListener : MonoBehaviour
 {
 	public delegate void VoidDelegate(GameObject go);
-	public delegate void BoolDelegate(GameObject go, bool state);
 
 	public VoidDelegate onClick;
-	public BoolDelegate onPress;
-	public BoolDelegate onSelect;
 
 	public static UIEventListener Get(GameObject go)
 	{
@@ -27,23 +24,10 @@ public class UIEventListener : MonoBehaviour
 		if (onClick != null)
 			onClick(gameObject);
 	}
-
-	private void OnPress(bool isPressed)
-	{
-		if (onPress != null)
-			onPress(gameObject, isPressed);
-	}
-
-	private void OnSelect(bool selected)
-	{
-		if (onSelect != null)
-			onSelect(gameObject, selected);
-	}
 }
 
 public class UIImageButton : MonoBehaviour
 {
-	public UISprite target;
 	public string normalSprite;
 	public string hoverSprite;
 	public string pressedSprite;
@@ -219,8 +203,6 @@ public class UIScrollView : MonoBehaviour
 		get { return NGUIMath.CalculateRelativeWidgetBounds(transform); }
 	}
 
-	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
-
 	public void ResetPosition()
 	{
 		transform.localPosition = Vector3.zero;
@@ -228,7 +210,8 @@ public class UIScrollView : MonoBehaviour
 	}
 }
 
-// Centres the scroll view it sits in on one of its children.
+// Centres the scroll view it sits in on one of its children: the view's centre is where the view stood
+// before it was scrolled.
 public class UICenterOnChild : MonoBehaviour
 {
 	[System.NonSerialized] private GameObject m_Centered;
@@ -244,7 +227,7 @@ public class UICenterOnChild : MonoBehaviour
 		{
 			if (!child.gameObject.activeSelf)
 				continue;
-			float d = Mathf.Abs(view.InverseTransformPoint(child.position).x);
+			float d = Mathf.Abs(view.localPosition.x + view.InverseTransformPoint(child.position).x);
 			if (d < best)
 			{
 				best = d;
@@ -259,7 +242,7 @@ public class UICenterOnChild : MonoBehaviour
 	{
 		Transform view = transform.parent != null ? transform.parent : transform;
 		Vector3 offset = view.InverseTransformPoint(target.position);
-		view.localPosition -= new Vector3(offset.x, offset.y, 0f);
+		view.localPosition = new Vector3(-offset.x, -offset.y, view.localPosition.z);
 		m_Centered = target.gameObject;
 	}
 }

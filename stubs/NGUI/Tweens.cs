@@ -7,11 +7,9 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Style { Once, Loop, PingPong }
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
+	public enum Style { Once, PingPong }
 
 	public Style style = Style.Once;
-	public Method method = Method.Linear;
 	public float delay;
 	public float duration = 1f;
 	public bool ignoreTimeScale = true;
@@ -37,11 +35,7 @@ public abstract class UITweener : MonoBehaviour
 		if (now < m_StartTime)
 			return;
 		m_Factor += (duration > 0f ? delta / duration : 1f) * m_Direction;
-		if (style == Style.Loop && m_Factor > 1f)
-		{
-			m_Factor -= Mathf.Floor(m_Factor);
-		}
-		else if (style == Style.PingPong && (m_Factor > 1f || m_Factor < 0f))
+		if (style == Style.PingPong && (m_Factor > 1f || m_Factor < 0f))
 		{
 			m_Factor = m_Factor > 1f ? 2f - m_Factor : -m_Factor;
 			m_Direction = -m_Direction;
@@ -59,14 +53,7 @@ public abstract class UITweener : MonoBehaviour
 
 	public void Sample(float factor, bool isFinished)
 	{
-		float f = Mathf.Clamp01(factor);
-		if (method == Method.EaseIn)
-			f = f * f;
-		else if (method == Method.EaseOut)
-			f = 1f - (1f - f) * (1f - f);
-		else if (method == Method.EaseInOut)
-			f = f < 0.5f ? 2f * f * f : 1f - 2f * (1f - f) * (1f - f);
-		OnUpdate(f, isFinished);
+		OnUpdate(Mathf.Clamp01(factor), isFinished);
 	}
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
@@ -90,15 +77,9 @@ public class TweenScale : UITweener
 	public Vector3 from = Vector3.one;
 	public Vector3 to = Vector3.one;
 
-	public Vector3 scale
-	{
-		get { return transform.localScale; }
-		set { transform.localScale = value; }
-	}
-
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		transform.localScale = from * (1f - factor) + to * factor;
+		transform.localScale = Vector3.Lerp(from, to, factor);
 	}
 }
 
@@ -107,15 +88,9 @@ public class TweenPosition : UITweener
 	public Vector3 from;
 	public Vector3 to;
 
-	public Vector3 position
-	{
-		get { return transform.localPosition; }
-		set { transform.localPosition = value; }
-	}
-
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		transform.localPosition = from * (1f - factor) + to * factor;
+		transform.localPosition = Vector3.Lerp(from, to, factor);
 	}
 }
 
@@ -151,6 +126,6 @@ public class TweenAlpha : UITweener
 
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		alpha = from + (to - from) * factor;
+		alpha = Mathf.Lerp(from, to, factor);
 	}
 }

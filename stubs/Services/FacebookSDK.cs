@@ -3,8 +3,8 @@
 // or AlreadyExists with the online profile when the game-server stand-in holds one for that player that
 // this device is not linked to.
 using System;
+using System.Collections;
 using System.Collections.Generic;
-using UnityEngine;
 
 public class FacebookSDK
 {
@@ -24,32 +24,24 @@ public class FacebookSDK
 		return m_LoggedIn;
 	}
 
-	// Runs the login's answer on the next frame.
-	class LoginAnswer : MonoBehaviour
-	{
-		public Action m_Answer;
-
-		void Update()
-		{
-			Destroy(gameObject);
-			m_Answer();
-		}
-	}
-
 	public void Login(Action<FacebookAuthStatus, IDictionary<string, object>> callback)
 	{
 		m_LoggedIn = true;
-		new GameObject("FacebookLogin").AddComponent<LoginAnswer>().m_Answer = delegate
+		Coroutiner.StartCoroutine(AnswerLogin(callback));
+	}
+
+	// The login's answer comes on the next frame.
+	IEnumerator AnswerLogin(Action<FacebookAuthStatus, IDictionary<string, object>> callback)
+	{
+		yield return null;
+		IDictionary<string, object> online = SocialManager.StoredProfile(LOCAL_PLAYER_ID);
+		if (online != null && !SocialManager.IsDeviceLinked(LOCAL_PLAYER_ID))
 		{
-			IDictionary<string, object> online = SocialManager.StoredProfile(LOCAL_PLAYER_ID);
-			if (online != null && !SocialManager.IsDeviceLinked(LOCAL_PLAYER_ID))
-			{
-				callback(FacebookAuthStatus.AlreadyExists, online);
-				return;
-			}
-			SocialManager.LinkDevice(LOCAL_PLAYER_ID);
-			callback(FacebookAuthStatus.Success, UserProfile());
-		};
+			callback(FacebookAuthStatus.AlreadyExists, online);
+			yield break;
+		}
+		SocialManager.LinkDevice(LOCAL_PLAYER_ID);
+		callback(FacebookAuthStatus.Success, UserProfile());
 	}
 
 	public void Logout()

@@ -1,6 +1,6 @@
 // Stand-in for the 2D Toolkit asset (tk2d): sprite collections that name their sprites, sprites that
 // show one of them, an animator that plays clips from a library (a one-shot clip ends after its frames
-// and raises AnimationCompleted), and the tk2d camera with its resolution overrides and zoom.
+// and raises AnimationCompleted), and the tk2d camera with its resolution overrides and zoom (applied every frame).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -179,6 +179,12 @@ public class tk2dCamera : MonoBehaviour
 	{
 		get { return m_ZoomFactor; }
 		set { m_ZoomFactor = value; }
+	}
+
+	// The zoom takes effect each frame, as a tk2d camera applies it while enabled.
+	private void LateUpdate()
+	{
+		UpdateCameraMatrix();
 	}
 
 	// Keeps the Unity camera's size in step with the zoom and the current resolution override.
