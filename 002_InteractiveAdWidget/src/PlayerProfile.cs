@@ -9,6 +9,8 @@ using System.Collections.Generic;
 public class PlayerProfile
 {
 	const int MAX_ENERGY_POINTS = 5;
+	const int ENERGY_REFILL_MINUTES = 10;
+	const int ENERGY_REFILL_GEMS = 10;
 	const int STARTING_COINS = 1000;
 	const int STARTING_GEMS = 20;
 
@@ -95,6 +97,26 @@ public class PlayerProfile
 	{
 		get { return Storage.GetInt("current_energy"); }
 		set { Storage.SetInt("current_energy", value); }
+	}
+
+	// Minutes for one energy point to refill.
+	public static int TimeToRefill
+	{
+		get { return ENERGY_REFILL_MINUTES; }
+	}
+
+	public static int GemsRequiredToRefillEnergy
+	{
+		get { return ENERGY_REFILL_GEMS; }
+	}
+
+	// Fills the energy for gems; the first refill marks the free first-time refill as used.
+	public static void RefillEnergy()
+	{
+		CurrentGems -= GemsRequiredToRefillEnergy;
+		CurrentEnergyPoints = MAX_ENERGY_POINTS;
+		LastEnergyRefillTime = DateTime.Now;
+		Storage.SetBool("is_firsttime_refill_done", true);
 	}
 
 	public static DateTime LastEnergyRefillTime
