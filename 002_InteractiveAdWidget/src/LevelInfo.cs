@@ -2,13 +2,17 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 
 /// <summary>
-/// A race level, read with its zone from the "Zones" resource: its number, name, race map and challenges.
+/// A race level, read with its zone from the "Zones" resource: its number, name, race map, trophies per
+/// place and challenges.
 /// </summary>
 public class LevelInfo
 {
 	public int LevelNumber;
 	public string Name;
 	public string MapName;
+
+	// Trophies for the first, second and third place.
+	public List<int> TrophiesAwarded = new List<int>();
 
 	[XmlArray("Challenges")]
 	public List<ChallengeInfo> Challenges = new List<ChallengeInfo>();

@@ -28,6 +28,16 @@ public class Settings
 		set { LocalStorage.Instance.SetBool("is_tapped_on_install_button_of_njdash", value); }
 	}
 
+	// What the game server said at start (GameManager stores it).
+	public static bool IsDetailedStatsEnabled
+	{
+		get { return LocalStorage.Instance.GetBool("detailed_stats"); }
+	}
+
+	// Ads are on; nothing in the game turns them off. A race sets IsShowAd, and the map shows the ad.
+	public static bool IsAdEnabled = true;
+	public static bool IsShowAd;
+
 	// The ad mini game's run: kept for one showing of the ad, not saved.
 	public static bool isHideSkipButtonOnLostAni;
 	public static bool isCharacterChallengeVisible;

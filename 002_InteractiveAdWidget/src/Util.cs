@@ -56,6 +56,16 @@ public class Util
 		return default(T);
 	}
 
+	public static bool Contains<T>(IEnumerable<T> items, T item)
+	{
+		foreach (T each in items)
+		{
+			if (EqualityComparer<T>.Default.Equals(each, item))
+				return true;
+		}
+		return false;
+	}
+
 	public static int CurrentUTCTimestamp
 	{
 		get { return (int)(DateTime.UtcNow - UNIX_EPOCH).TotalSeconds; }

@@ -14,4 +14,8 @@ public class ZoneInfo
 
 	[XmlArray("PowerDistribution")]
 	public List<PowerStruct> PowerDistribution = new List<PowerStruct>();
+
+	// The player's friends who are in this zone, as the game server last gave them.
+	[XmlIgnore]
+	public List<FacebookFriend> Friends = new List<FacebookFriend>();
 }

@@ -1,7 +1,9 @@
 // Stand-ins for the project's small service wrappers: PushNotificationManager (push notifications),
-// AmazonS3 (the stats upload), RateMeManager (the store's rating page). Nothing leaves the machine; each
-// says what it would have done.
+// AmazonS3 (the stats upload), RateMeManager (the store's rating page), ImageDownloader (a friend's
+// picture: a blank placeholder texture named after its URL, nothing downloaded). Nothing leaves the
+// machine; each says what it would have done.
 using System.Collections;
+using UnityEngine;
 
 public class PushNotificationManager
 {
@@ -24,5 +26,17 @@ public class RateMeManager
 	public static void ShowRateUs()
 	{
 		Util.Log("[Rate us] the store's rating page would open");
+	}
+}
+
+public class ImageDownloader : MonoBehaviour
+{
+	public void ShowImageFromURL(string url)
+	{
+		UITexture picture = GetComponent<UITexture>();
+		if (picture == null)
+			return;
+		picture.mainTexture = new Texture2D();
+		picture.mainTexture.name = url;
 	}
 }

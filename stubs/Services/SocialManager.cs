@@ -1,8 +1,13 @@
 // Stand-in for the project's game-server wrapper: an in-memory server. Its online profiles are read at
 // start from the JSON file that env GAME_SERVER names ({"profiles": {"<player id>": {"current_zone": 3,
 // "coins": 5000, ...}}}), else it holds none, and so are its settings ({"settings": {"latest_version": 1.3,
-// "force_update": true, "detailed_stats": true}}, else none of them); its clock is the machine's. A device is linked to a player's
-// online profile once it syncs to it or restores from it (kept in LocalStorage "facebook_user_id").
+// "force_update": true, "detailed_stats": true}}, else none of them), the player's friends ({"friends":
+// [{"id": "1001", "name": "Ann Lee", "first_name": "Ann", "trophies": 40, "zone": 2, "races": 12,
+// "wins": 5, "hits": 30, "deaths": 4, "levels": {"1": {"bt": 41.5, "cc": [1, 0, 1]}}}]}, a stat left
+// out reads "NA") and the gifts waiting for the player ({"gifts": [{"from": "1001", "name": "Ann",
+// "type": "energy"}, {"from": "1002", "type": "request"}]}); its clock is the machine's. A device is
+// linked to a player's online profile once it syncs to it or restores from it (kept in LocalStorage
+// "facebook_user_id").
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,6 +18,8 @@ public class SocialManager
 
 	static Dictionary<string, IDictionary<string, object>> _Profiles;
 	static IDictionary<string, object> _Settings;
+	static List<IDictionary<string, object>> _Friends;
+	static List<Gift> _Gifts;
 
 	static Dictionary<string, IDictionary<string, object>> Profiles
 	{
@@ -28,6 +35,8 @@ public class SocialManager
 	{
 		_Profiles = new Dictionary<string, IDictionary<string, object>>();
 		_Settings = new Dictionary<string, object>();
+		_Friends = new List<IDictionary<string, object>>();
+		_Gifts = new List<Gift>();
 		string file = Environment.GetEnvironmentVariable("GAME_SERVER");
 		if (string.IsNullOrEmpty(file) || !File.Exists(file))
 			return;
@@ -39,6 +48,26 @@ public class SocialManager
 		}
 		if (server.ContainsKey("settings"))
 			_Settings = (IDictionary<string, object>)server["settings"];
+		if (server.ContainsKey("friends"))
+		{
+			foreach (object friend in (List<object>)server["friends"])
+				_Friends.Add((IDictionary<string, object>)friend);
+		}
+		if (server.ContainsKey("gifts"))
+		{
+			foreach (object gift in (List<object>)server["gifts"])
+				_Gifts.Add(new Gift((IDictionary<string, object>)gift));
+		}
+	}
+
+	static List<FacebookFriend> Friends
+	{
+		get
+		{
+			if (_Profiles == null)
+				Load();
+			return _Friends.ConvertAll(f => new FacebookFriend(f));
+		}
 	}
 
 	// A setting of the server, or the given default when it has none.
@@ -110,5 +139,102 @@ public class SocialManager
 		LinkDevice(GameManager.Instance.Facebook.UserId);
 		PlayerProfile.Save();
 		return true;
+	}
+
+	public static void SyncAll(Action<bool> callback)
+	{
+		if (GameManager.Instance.Facebook.IsLoggedIn)
+			SyncProfile(callback);
+		else
+			callback(false);
+	}
+
+	public static void Backup(Action<bool> callback)
+	{
+		SyncProfile(callback);
+	}
+
+	public static void GetFriendsCorner(Action<List<FacebookFriend>> callback)
+	{
+		callback(Friends);
+	}
+
+	public static void GetFriendsPlayingForRequest(Action<List<FacebookFriend>> callback)
+	{
+		callback(Friends);
+	}
+
+	// Each zone gets the friends who are in it now.
+	public static void GetFriendsInZones(Action<List<FacebookFriend>> callback)
+	{
+		List<FacebookFriend> friends = Friends;
+		foreach (ZoneInfo zone in ZoneManager.AllZones)
+			zone.Friends = Util.FilterList(friends, f => f.ZoneNumber == zone.Number);
+		callback(friends);
+	}
+
+	// The friends who have raced the level, fastest first, with their best time and challenges there.
+	public static void GetFriendsInLevel(LevelInfo level, Action<List<FacebookFriend>> callback)
+	{
+		if (_Profiles == null)
+			Load();
+		List<FacebookFriend> friends = new List<FacebookFriend>();
+		string levelKey = level.LevelNumber.ToString();
+		foreach (IDictionary<string, object> friend in _Friends)
+		{
+			IDictionary<string, object> levels = friend.ContainsKey("levels") ? (IDictionary<string, object>)friend["levels"] : null;
+			if (levels == null || !levels.ContainsKey(levelKey))
+				continue;
+			Dictionary<string, object> row = new Dictionary<string, object>(friend);
+			foreach (KeyValuePair<string, object> value in (IDictionary<string, object>)levels[levelKey])
+				row[value.Key] = value.Value;
+			friends.Add(new FacebookFriend(row));
+		}
+		friends.Sort((a, b) => a.BestTime.CompareTo(b.BestTime));
+		callback(friends);
+	}
+
+	// The energy friends sent comes first; else their requests for energy.
+	public static void GetGiftsToShow(Action<GiftPopupType, List<Gift>> callback)
+	{
+		if (_Profiles == null)
+			Load();
+		List<Gift> received = Util.FilterList(_Gifts, g => !g.IsRequest);
+		if (received.Count > 0)
+			callback(GiftPopupType.AcceptGift, received);
+		else
+			callback(GiftPopupType.SendGift, Util.FilterList(_Gifts, g => g.IsRequest));
+	}
+
+	// Each accepted gift is one energy point, up to the maximum.
+	public static void GiftAccept(List<Gift> gifts, Action<bool> callback)
+	{
+		foreach (Gift gift in gifts)
+			_Gifts.Remove(gift);
+		PlayerProfile.CurrentEnergyPoints = Math.Min(PlayerProfile.MaxEnergyPoints, PlayerProfile.CurrentEnergyPoints + gifts.Count);
+		Util.Log("[Server] " + gifts.Count + " gifts accepted");
+		callback(true);
+	}
+
+	// The checked requests are answered with energy; the others are passed over. Both leave the server.
+	public static void GiftSend(List<Gift> selected, List<Gift> unselected, Action<bool> callback)
+	{
+		foreach (Gift gift in selected)
+		{
+			_Gifts.Remove(gift);
+			Util.Log("[Server] energy sent to " + gift.Name);
+		}
+		if (unselected != null)
+		{
+			foreach (Gift gift in unselected)
+				_Gifts.Remove(gift);
+		}
+		callback(true);
+	}
+
+	public static void GiftRequest(List<FacebookFriend> friends)
+	{
+		foreach (FacebookFriend friend in friends)
+			Util.Log("[Server] energy asked of " + friend.Name);
 	}
 }
