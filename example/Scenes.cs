@@ -109,6 +109,34 @@ public static class Scenes
 		return tween;
 	}
 
+	// The HUD bar at the top of the menu screens: the player badge, the counts, the energy bar with its
+	// points (each with the tweens of its drop animation) and the add button.
+	public static HudBarScript HudBar(Transform parent)
+	{
+		HudBarScript hud = new GameObject("HudBar").AddComponent<HudBarScript>();
+		hud.transform.parent = parent;
+		At(hud.gameObject, 0, 500);
+		hud.m_energyBar = new GameObject("EnergyBar").AddComponent<EnergyBarScript>();
+		hud.m_energyBar.transform.parent = hud.transform;
+		Wiring.FillList(hud.m_energyBar, "m_EnergyPointsList", PlayerProfile.MaxEnergyPoints);
+		foreach (GameObject point in hud.m_energyBar.m_EnergyPointsList)
+		{
+			point.AddComponent<UISprite>().spriteName = "energy";
+			point.AddComponent<TweenPosition>().enabled = false;
+			point.AddComponent<TweenAlpha>().enabled = false;
+		}
+		Wiring.Fill(hud);
+		hud.m_PlayerHudBG.AddComponent<BoxCollider>();
+		hud.m_AddButton.AddComponent<UIImageButton>();
+		Button(hud.m_AddButton, "+");
+		hud.m_AddButton.AddComponent<UISprite>().spriteName = "hud_add_icon";
+		foreach (GameObject part in new GameObject[] { hud.m_BackgroundTexture, hud.m_PlayerAvatar })
+			part.AddComponent<UISprite>();
+		hud.m_PlayerName.AddComponent<UILabel>();
+		hud.m_BackButton.AddComponent<UISprite>();
+		return hud;
+	}
+
 	#endregion
 
 	#region Managers
