@@ -23,6 +23,8 @@ public static class Scenes
 		Engine.RegisterScene("MainMenu", MainMenuScene);
 		Engine.RegisterScene("Loading", LoadingScene);
 		Engine.RegisterScene("AdStartScene", AdStartScene);
+		Engine.RegisterPrefab("Prefabs/FriendsCornerScoreItem", FriendScorePrefab);
+		Engine.RegisterScene("FriendsCornerScene", FriendsCornerScene);
 	}
 
 	#region Helpers
@@ -393,6 +395,43 @@ public static class Scenes
 		Under(ad.CountDownImageContainer, ad.StartLabelsContainer);
 		Under(ad.CountDownImage, ad.CountDownImageContainer);
 		ad.CountDownImage.spriteName = "three";
+	}
+
+	#endregion
+
+	#region Friends
+
+	// A friend's picture: a texture that the picture stand-in fills.
+	static void Picture(GameObject picture)
+	{
+		picture.AddComponent<UITexture>();
+		picture.AddComponent<ImageDownloader>();
+	}
+
+	static GameObject FriendScorePrefab()
+	{
+		FriendsCornerScoreItem row = new GameObject("FriendsCornerScoreItem").AddComponent<FriendsCornerScoreItem>();
+		row.gameObject.AddComponent<JuneDragablePanelContent>();
+		Wiring.Fill(row);
+		Picture(row.m_ProfilePic);
+		Label(row.m_Overlay, "No races yet");
+		row.m_Overlay.SetActive(false);
+		return row.gameObject;
+	}
+
+	static void FriendsCornerScene()
+	{
+		Transform root = UiRoot();
+		Initializer();
+		FriendsCornerScene corner = new GameObject("FriendsCornerScene").AddComponent<FriendsCornerScene>();
+		corner.transform.parent = root;
+		corner.m_ScorePrefab = Engine.Prefab("Prefabs/FriendsCornerScoreItem");
+		Wiring.Fill(corner);
+		Button(corner.m_BackButton, "Back");
+		Under(corner.m_ScoresGrid, corner.m_ScoresDragablePanel.gameObject);
+		corner.m_ScoresDragablePanel.m_MainGrid = corner.m_ScoresGrid.transform;
+		corner.m_ScoresGrid.gameObject.SetActive(false);
+		corner.m_NoFriendsFoundMessage.text = "No friends found";
 	}
 
 	#endregion
