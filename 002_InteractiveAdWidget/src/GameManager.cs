@@ -445,12 +445,14 @@ public class GameManager : MonoBehaviour {
 		Messenger.MarkAsPermanent("UpdatePlayerStats");
 	}
 	
-	//This just flags the game manager that the player has spawned
+	//On Go the single player racers start running and the minimap takes them in
 	private void StartEngine(GameObject go)
 	{
 		if(m_GameMode == GameMode.SinglePlayer)
 		{
-
+			foreach (PlayerController player in m_InGamePlayers)
+				player.GetComponent<PlatformControllerBase>().StartRunning();
+			Minimap.instance.PopulateMinimap(go);
 		}
 	}
 	

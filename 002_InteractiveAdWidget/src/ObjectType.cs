@@ -3,5 +3,7 @@
 /// </summary>
 public enum ObjectType
 {
-	PowerUp
+	PowerUp,
+	Jumper,
+	JumpPoint
 }

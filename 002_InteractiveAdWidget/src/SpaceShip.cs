@@ -86,6 +86,7 @@ public class SpaceShip : MonoBehaviour
         {
             // Starts the take-off timer when the player boards; the player object is destroyed.
             m_fSavedTime = Time.time;
+            m_bTakeOffMode = true;
             TakeOffFromPlanet();
             Destroy(incoming.gameObject);
             

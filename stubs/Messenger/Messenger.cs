@@ -1,6 +1,7 @@
 // Stand-in for the "Messenger" broadcaster: typed listeners per event name, Broadcast calls each one,
 // MarkAsPermanent keeps an event's listeners over a level load, and the MessengerHelper object clears the
-// others when a level is loaded. AssignMessengerHelper hands the messenger the helper object the game
+// others when a level is loaded: those of the objects the load destroyed, as the new level's objects have
+// listened in their Awake by then. AssignMessengerHelper hands the messenger the helper object the game
 // made, which then lives across levels.
 using System;
 using System.Collections.Generic;
@@ -36,8 +37,18 @@ public static class Messenger
 	{
 		foreach (string eventType in new List<string>(s_EventTable.Keys))
 		{
-			if (!s_PermanentMessages.Contains(eventType))
+			if (s_PermanentMessages.Contains(eventType))
+				continue;
+			Delegate kept = null;
+			foreach (Delegate listener in s_EventTable[eventType].GetInvocationList())
+			{
+				if (!(listener.Target is UnityEngine.Object) || (UnityEngine.Object)listener.Target != null)
+					kept = Delegate.Combine(kept, listener);
+			}
+			if (kept == null)
 				s_EventTable.Remove(eventType);
+			else
+				s_EventTable[eventType] = kept;
 		}
 	}
 
