@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Reflection;
 using InteractiveAdWidget;
 using UnityEngine;
@@ -23,6 +25,7 @@ public static class Scenes
 		Engine.RegisterScene("MainMenu", MainMenuScene);
 		Engine.RegisterScene("Loading", LoadingScene);
 		Engine.RegisterScene("AdStartScene", AdStartScene);
+		RegisterRace();
 	}
 
 	#region Helpers
@@ -45,12 +48,13 @@ public static class Scenes
 		return root.transform;
 	}
 
-	static void Initializer()
+	static GameInitializer Initializer()
 	{
 		GameInitializer initializer = new GameObject("GameInitializer").AddComponent<GameInitializer>();
 		Set(initializer, "m_GameManager", Engine.Prefab("Managers/GameManager"));
 		Set(initializer, "m_FlurrySessionManager", Engine.Prefab("Managers/FlurrySessionManager"));
 		initializer.m_GhostInterfacePrefab = Engine.Prefab("Managers/GhostInterface");
+		return initializer;
 	}
 
 	// A tappable button: a collider and a caption.
@@ -147,7 +151,23 @@ public static class Scenes
 		go.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("Sounds/MenuMusic");
 		GameManager manager = go.AddComponent<GameManager>();
 		manager.m_fAppVersion = 1.2f;
-		manager.m_fGravity = 9.8f;
+		manager.m_fGravity = 1500f;
+		manager.m_fGameMoveSpeed = 300f;
+		manager.m_fGameJumpSpeed = 600f;
+		manager.m_fSpeedRunFactor = 2f;
+		manager.m_fRetainSpeedInvokeInterval = 0.5f;
+		manager.m_fRetainSpeedFactor = 0.9f;
+		manager.m_bPowerCollectionProbability = true;
+		// A sheet per character: its family is its name, its collection its atlas.
+		List<CharacterSheet> sheets = new List<CharacterSheet>();
+		foreach (Character character in Util.DeSerializeFromResource<List<Character>>("Characters"))
+		{
+			CharacterSheet sheet = new CharacterSheet();
+			sheet.m_sCharacterFamily = character.Name;
+			sheet.m_CollectionName = character.CharacterAtlas;
+			sheets.Add(sheet);
+		}
+		manager.m_CharacterSheets = sheets.ToArray();
 		return go;
 	}
 
@@ -393,6 +413,223 @@ public static class Scenes
 		Under(ad.CountDownImageContainer, ad.StartLabelsContainer);
 		Under(ad.CountDownImage, ad.CountDownImageContainer);
 		ad.CountDownImage.spriteName = "three";
+	}
+
+	#endregion
+
+	#region The race
+
+	// Every zone level's race map, the racers and their characters' art, and the race's prefabs.
+	static void RegisterRace()
+	{
+		Engine.RegisterPrefab("Managers/AIManager", delegate { return new GameObject("AIManager", typeof(AIManager)); });
+		Engine.RegisterPrefab("Characters/GenericPlayer", delegate { return Racer("GenericPlayer", "Player", typeof(PlatformerController)); });
+		Engine.RegisterPrefab("Characters/GenericAIPlayer", delegate { return Racer("GenericAIPlayer", "AIPlayer", typeof(PlatformControllerBase)); });
+		Engine.RegisterPrefab("Prefabs/PowerIntroPopup", PowerIntroPopupPrefab);
+		Engine.RegisterPrefab("Prefabs/Missile", delegate { return new GameObject("Missile", typeof(tk2dSprite)); });
+		Engine.RegisterPrefab("Prefabs/MinimapThumb", delegate { return new GameObject("Thumb", typeof(UISprite)); });
+		foreach (Character character in Util.DeSerializeFromResource<List<Character>>("Characters"))
+		{
+			string atlas = character.CharacterAtlas, name = character.Name;
+			Engine.RegisterPrefab(string.Format("CharacterAtlases/{0}/{0}", atlas), delegate { return new GameObject(atlas, typeof(tk2dSpriteCollectionData)); });
+			Engine.RegisterPrefab("CharacterAnimations/" + name + "SpriteAnimation", delegate { return Animations(name + "SpriteAnimation", name + "Run").gameObject; });
+		}
+		foreach (LevelInfo level in ZoneManager.AllLevels)
+			Engine.RegisterScene(level.MapName, RaceMap);
+	}
+
+	static tk2dSpriteAnimation Animations(string name, params string[] clips)
+	{
+		tk2dSpriteAnimation library = new GameObject(name).AddComponent<tk2dSpriteAnimation>();
+		library.clips = new tk2dSpriteAnimationClip[clips.Length];
+		for (int i = 0; i < clips.Length; i++)
+		{
+			library.clips[i] = new tk2dSpriteAnimationClip();
+			library.clips[i].name = clips[i];
+			library.clips[i].wrapMode = i > 0 ? tk2dSpriteAnimationClip.WrapMode.Once : tk2dSpriteAnimationClip.WrapMode.Loop;
+		}
+		return library;
+	}
+
+	// A racer whose position is its feet, with the camera's follow point ahead of it and two trails.
+	static GameObject Racer(string name, string tag, Type controller)
+	{
+		GameObject go = Body(new GameObject(name, typeof(tk2dSprite), typeof(tk2dSpriteAnimator), typeof(AnimationControl), controller), tag, 60, 80);
+		go.GetComponent<BoxCollider>().center = new Vector3(0, 40, 0);
+		PlayerController player = go.AddComponent<PlayerController>();
+		player.m_TrailObjectArray = new PlayerTrail[2];
+		for (int i = 0; i < player.m_TrailObjectArray.Length; i++)
+		{
+			GameObject trail = new GameObject("Trail" + i, typeof(tk2dSprite));
+			Under(trail, go);
+			player.m_TrailObjectArray[i] = trail.AddComponent<PlayerTrail>();
+			player.m_TrailObjectArray[i].m_ParentSprite = go.GetComponent<tk2dSpriteAnimator>();
+		}
+		Under(new GameObject("FollowTransform"), go);
+		go.transform.Find("FollowTransform").localPosition = new Vector3(250, 100, 0);
+		return go;
+	}
+
+	static GameObject PowerIntroPopupPrefab()
+	{
+		PowerIntroPopup popup = new GameObject("PowerIntroPopup", typeof(UIPanel)).AddComponent<PowerIntroPopup>();
+		Wiring.FillList(popup, "m_Powers", 3);
+		Wiring.Fill(popup);
+		Button(popup.m_BreatButton, "Great!");
+		return popup.gameObject;
+	}
+
+	// A level object at (x, y) meeting the racers through a trigger of the given size.
+	static T Thing<T>(string name, float x, float y, float width, float height) where T : Component
+	{
+		GameObject go = At(new GameObject(name), x, y);
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.size = new Vector3(width, height, 100);
+		box.isTrigger = true;
+		return go.AddComponent<T>();
+	}
+
+	// A platform from x0 to x1 whose top is at y, on the ground layer.
+	static void Ground(float x0, float x1, float top)
+	{
+		GameObject go = At(new GameObject("Platform", typeof(Platform)), (x0 + x1) / 2, top - 10);
+		go.layer = LayerMask.NameToLayer("Ground");
+		go.AddComponent<BoxCollider>().size = new Vector3(x1 - x0, 20, 100);
+	}
+
+	static void Pause(HUDManager hud, GameObject button, string caption)
+	{
+		Button(button, caption);
+		Under(button, hud.m_PauseMenu);
+	}
+
+	static HUDManager Hud()
+	{
+		GameObject root = new GameObject("UI Root", typeof(UIRoot));
+		root.layer = LayerMask.NameToLayer("HUD");
+		GameObject cam = new GameObject("HUDCamera", typeof(Camera), typeof(UICamera));
+		cam.GetComponent<Camera>().cullingMask = 1 << root.layer;
+		Under(cam, root);
+		HUDManager hud = new GameObject("HUD").AddComponent<HUDManager>();
+		hud.gameObject.layer = root.layer;
+		Under(hud, root);
+		hud.m_energyBar = new GameObject("m_energyBar").AddComponent<EnergyBarScript>();
+		Under(hud.m_energyBar, hud.gameObject);
+		Wiring.FillList(hud.m_energyBar, "m_EnergyPointsList", PlayerProfile.MaxEnergyPoints);
+		Wiring.Fill(hud.m_energyBar);
+		// An energy point drops and fades; once dropped, the race starts over.
+		foreach (GameObject point in hud.m_energyBar.m_EnergyPointsList)
+		{
+			point.AddComponent<UISprite>().spriteName = "energy";
+			TweenPosition drop = Slide(point, hud.gameObject);
+			drop.callWhenFinished = "RestartRace";
+			point.AddComponent<TweenAlpha>().enabled = false;
+		}
+		Wiring.FillList(hud, "m_ChallengesList", 3);
+		Wiring.Fill(hud);
+		hud.m_fConsoleWindowDisplayTime = 3f;
+		Button(hud.m_PauseButton, "Pause");
+		Button(hud.m_JumpButton.gameObject, "Jump");
+		Pause(hud, hud.m_HomeButton, "Home");
+		Pause(hud, hud.m_ReplayButton, "Replay");
+		hud.m_ReplayButton.AddComponent<UIPanel>();
+		Pause(hud, hud.m_ResumeButton, "Resume");
+		Under(hud.m_energyBar, hud.m_PauseMenu);
+		foreach (UIChallengeItem row in hud.m_ChallengesList)
+			Under(row, hud.m_PauseMenu);
+		hud.m_PauseMenu.SetActive(false);
+		// The count down: each number grows in, and its end shows the next one.
+		hud.m_CounterSprite.AddComponent<UISprite>();
+		TweenScale count = hud.m_CounterSprite.AddComponent<TweenScale>();
+		count.duration = 0.6f;
+		count.enabled = false;
+		hud.m_CounterSprite.SetActive(false);
+		// A power's icon slides in, then pulses.
+		foreach (GameObject icon in new GameObject[] { hud.m_SpeedPower, hud.m_EggPower, hud.m_PortalPower, hud.m_ShieldPower, hud.m_IcePower, hud.m_TrapPower })
+		{
+			icon.AddComponent<UISprite>();
+			Slide(icon, hud.gameObject).callWhenFinished = "PowerAnimationDone";
+			TweenScale pulse = icon.AddComponent<TweenScale>();
+			pulse.style = UITweener.Style.PingPong;
+			pulse.enabled = false;
+			icon.SetActive(false);
+		}
+		hud.m_PowerFrame.AddComponent<TweenAlpha>().enabled = false;
+		Button(hud.m_PopUpWindow.m_OkButton, "OK");
+		Button(hud.m_PopUpWindow.m_CancelButton, "Cancel");
+		hud.m_PopUpWindow.gameObject.SetActive(false);
+		Label(hud.m_JumpTutorial, "Tap to jump");
+		Label(hud.m_PowerTutorial, "Pick up a power");
+		hud.m_JumpTutorial.SetActive(false);
+		hud.m_PowerTutorial.SetActive(false);
+		return hud;
+	}
+
+	// A race map: the start places with the player standing on the last, the ground and two raised
+	// platforms, the level's objects, and the spaceship at the end; the race HUD with its minimap.
+	static void RaceMap()
+	{
+		Set(Initializer(), "m_AiManagerPrefab", Engine.Prefab("Managers/AIManager"));
+		LevelSpawnPoint[] places = new LevelSpawnPoint[4];
+		for (int i = 0; i < places.Length; i++)
+		{
+			places[i] = At(new GameObject("LevelSpawnPoint" + i), -80 * i, 0).AddComponent<LevelSpawnPoint>();
+			places[i].m_iStartingPosition = i;
+		}
+		places[3].m_bIsOccupied = true;
+		GameObject player = (GameObject)UnityEngine.Object.Instantiate(Engine.Prefab("Characters/GenericPlayer"), places[3].transform.position, Quaternion.identity);
+		player.name = "Player";
+		GameObject cam = new GameObject("Main Camera", typeof(Camera), typeof(tk2dCamera), typeof(AudioSource));
+		cam.tag = "MainCamera";
+		cam.AddComponent<CameraControl>().m_LastSpawnPoint = places[3].gameObject;
+		new GameObject("GameTimer", typeof(GameTimer));
+		// The sky keeps its distance from the camera, which follows the player and outlives it.
+		At(new GameObject("Sky", typeof(Sky)), 0, 500).AddComponent<SkyControl>().m_Player = cam.transform;
+
+		Ground(-400, 1300, 0);
+		Ground(1300, 2400, 0);
+		Ground(2400, 3600, 0);
+		Ground(600, 1000, 40);
+		Ground(1800, 2000, 40);
+		Star(450, 40);
+		Thing<SpeedBoost>("SpeedBoost", 800, 100, 100, 20);
+		PowerUps power = Thing<PowerUps>("PowerUp", 1000, 40, 40, 40);
+		power.gameObject.AddComponent<tk2dSprite>();
+		power.gameObject.AddComponent<tk2dSpriteAnimator>().Library = Animations("PowerUpAnimation", "PickUp", "PickUpCollection");
+		Under(power.m_SFX = new GameObject("SFX", typeof(ParticleSystem)), power.gameObject);
+		Thing<LvSectionCheckpoint>("Checkpoint", 1100, 40, 10, 10);
+		Thing<JumpTrigger>("JumpPad", 1300, 5, 60, 10).m_fForceFeedBack = 600f;
+		At(new GameObject("JumpDecisionPoint"), 1750, 0).AddComponent<JumpDecisionPoint>().m_fDecisionMakingDistance = 50f;
+		Star(1900, 100);
+		Thing<PlatformAnimationTrigger>("PlatformAnimationTrigger", 2100, 0, 200, 1000).gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		ShootUp jumper = Thing<ShootUp>("Jumper", 2300, 5, 60, 10);
+		jumper.m_fShootForce = 700f;
+		jumper.gameObject.AddComponent<AudioSource>();
+		jumper.gameObject.AddComponent<tk2dSpriteAnimator>().Library = Animations("JumperAnimation", "Jump");
+		Thing<LvSectionCheckpoint>("Checkpoint", 2500, 40, 10, 10);
+		MissileLauncher launcher = At(new GameObject("MissileLauncher"), 2700, 70).AddComponent<MissileLauncher>();
+		launcher.transform.rotation = Quaternion.Euler(0, 180, 0);
+		launcher.m_Missile = Engine.Prefab("Prefabs/Missile");
+		launcher.m_fInitialDelay = 0.5f;
+		SpaceShip ship = Thing<SpaceShip>("SpaceShip", 3000, 100, 100, 200);
+		ship.gameObject.AddComponent<tk2dSpriteAnimator>().Library = Animations("SpaceShipAnimation", "SpaceShipHover", "SpaceShipHoodOpen", "SpaceShipHoodClose");
+		ship.m_TakeOffTime = 1f;
+
+		HUDManager hud = Hud();
+		Minimap minimap = new GameObject("Minimap", typeof(UISlider)).AddComponent<Minimap>();
+		Under(minimap, hud.gameObject);
+		minimap.m_ThumbSpritePrefab = Engine.Prefab("Prefabs/MinimapThumb");
+		minimap.m_WinningPoint = ship.transform;
+		Wiring.Fill(minimap);
+	}
+
+	static void Star(float x, float y)
+	{
+		Stars star = Thing<Stars>("Star", x, y, 30, 30);
+		star.gameObject.AddComponent<tk2dSprite>();
+		StarAnimation fly = star.gameObject.AddComponent<StarAnimation>();
+		fly.m_fEffectSpeed = 5f;
+		fly.m_vTargetScreenPosition = new Vector3(100, Screen.height - 50, 0);
 	}
 
 	#endregion
