@@ -436,6 +436,41 @@ public static class Scenes
 		}
 		foreach (LevelInfo level in ZoneManager.AllLevels)
 			Engine.RegisterScene(level.MapName, RaceMap);
+		Engine.RegisterScene("ChallengeScene", ChallengeScene);
+	}
+
+	// The level's challenges and trophies, the friends' best times on it, Play, Back and the upgrade button.
+	static void ChallengeScene()
+	{
+		Transform root = UiRoot();
+		Initializer();
+		ChallengePopupScript screen = new GameObject("ChallengeScene").AddComponent<ChallengePopupScript>();
+		screen.transform.parent = root;
+		screen.m_AccoutMigrationPopupPrefab = Engine.Prefab("Prefabs/AccountMigrationPopup");
+		screen.m_FriendsList = new List<FriendListItem>();
+		for (int i = 0; i < 3; i++)
+		{
+			FriendListItem friend = new GameObject("Friend" + i).AddComponent<FriendListItem>();
+			Wiring.FillList(friend, "m_StarsList", 3);
+			Wiring.Fill(friend).m_Time.AddComponent<UILabel>();
+			friend.m_ProfilePic.AddComponent<UITexture>();
+			friend.m_ProfilePic.AddComponent<ImageDownloader>();
+			screen.m_FriendsList.Add(friend);
+		}
+		Wiring.FillList(screen, "m_ChallengesList", 3);
+		Wiring.Fill(screen);
+		foreach (FriendListItem friend in screen.m_FriendsList)
+			Under(friend, screen.m_FriendsGrid);
+		Button(screen.m_PlayButton, "Play");
+		Button(screen.m_BackButton, "Back");
+		Button(screen.m_UpgradeCharacterButton, "Upgrade");
+		Under(screen.m_UpgradeCharacterSprite, screen.m_UpgradeCharacterButton);
+		screen.m_UpgradeCharacterButton.AddComponent<TweenPosition>().enabled = false;
+		screen.m_UpgradeCharacterButton.SetActive(false);
+		screen.m_FacebookLoginButton.gameObject.AddComponent<BoxCollider>();
+		Button(screen.m_Popup.m_OkButton, "OK");
+		Button(screen.m_Popup.m_CancelButton, "Cancel");
+		screen.m_Popup.gameObject.SetActive(false);
 	}
 
 	static tk2dSpriteAnimation Animations(string name, params string[] clips)
@@ -473,7 +508,7 @@ public static class Scenes
 	static GameObject PowerIntroPopupPrefab()
 	{
 		PowerIntroPopup popup = new GameObject("PowerIntroPopup", typeof(UIPanel)).AddComponent<PowerIntroPopup>();
-		Wiring.FillList(popup, "m_Powers", 3);
+		Wiring.FillList(popup, "m_Powers", 2);
 		Wiring.Fill(popup);
 		Button(popup.m_BreatButton, "Great!");
 		return popup.gameObject;
@@ -589,10 +624,10 @@ public static class Scenes
 		Ground(-400, 1300, 0);
 		Ground(1300, 2400, 0);
 		Ground(2400, 3600, 0);
-		Ground(600, 1000, 40);
+		Ground(500, 1000, 40);
 		Ground(1800, 2000, 40);
 		Star(450, 40);
-		Thing<SpeedBoost>("SpeedBoost", 800, 100, 100, 20);
+		Thing<SpeedBoost>("SpeedBoost", 750, 100, 100, 20);
 		PowerUps power = Thing<PowerUps>("PowerUp", 1000, 40, 40, 40);
 		power.gameObject.AddComponent<tk2dSprite>();
 		power.gameObject.AddComponent<tk2dSpriteAnimator>().Library = Animations("PowerUpAnimation", "PickUp", "PickUpCollection");

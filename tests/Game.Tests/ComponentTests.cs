@@ -199,7 +199,6 @@ public class ComponentTests
 		Engine.Frames(3);
 		Assert.True(player == null);
 		Assert.Equal("SpaceShipHoodClose", ship.GetComponent<tk2dSpriteAnimator>().CurrentClip.name);
-		ship.m_bTakeOffMode = true;
 		Play.Seconds(0.5f);
 		Assert.Null(completed);
 		Play.Seconds(1f);
