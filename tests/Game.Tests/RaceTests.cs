@@ -200,4 +200,123 @@ public class RaceTests
 		Play.Seconds(1f);
 		Assert.DoesNotContain("new powers", Screen());
 	}
+
+	// A challenge of level 1 with one condition on one column.
+	static ChallengeInfo Challenge(string type, string column, string op, float value)
+	{
+		ChallengeInfo challenge = new ChallengeInfo();
+		challenge.Level = ZoneManager.GetLevelInfoByLevelNumber(1);
+		challenge.Name = "Test";
+		challenge.TypeOfChallenge = type;
+		challenge.AwardType = "Gem";
+		challenge.AwardValue = 2;
+		Condition condition = new Condition();
+		condition.Challenge = challenge;
+		condition.Property = new string[] { column };
+		condition.Operator = op;
+		condition.Value = value;
+		condition.FailureResponse = "got {0}";
+		challenge.Conditions = new List<Condition> { condition };
+		return challenge;
+	}
+
+	static GameStats Row(string name, bool ai, int position, int coins)
+	{
+		GameStats row = new GameStats();
+		row.player_name = name;
+		row.is_ai = ai;
+		row.level_number = 1;
+		row.ending_pos = position;
+		row.coins_earned_in_race = coins;
+		return row;
+	}
+
+	static void Storage()
+	{
+		Run.Saved(Play.Fresh());
+		Database.MigrateSchemaToLatest();
+	}
+
+	[Theory]
+	[InlineData("eq", true)]
+	[InlineData("NE", false)]
+	[InlineData("gt", false)]
+	[InlineData("gte", true)]
+	[InlineData("lt", false)]
+	[InlineData("lte", true)]
+	[InlineData("about", false)]
+	public void ASingleRaceConditionComparesTheRowsColumnWithItsValue(string op, bool met)
+	{
+		Storage();
+		string message;
+		Assert.Equal(met, Challenge("SingleRace", "ending_pos", op, 2f).Conditions[0].CheckIfMatches(Row("Sam", false, 2, 0), out message));
+		Assert.Equal(met ? string.Empty : "got 2", message);
+		Assert.False(Challenge("SingleRace", "ending_pos", "lte", 2f).CheckStatus(Row("Sam", false, 0, 0)));
+	}
+
+	[Fact]
+	public void AMultiRaceChallengeAddsThePlayersEarlierRacesOnTheLevelAndPaysOnce()
+	{
+		Storage();
+		GameStats other = Row("Sam", false, 1, 1000);
+		other.level_number = 2;
+		GameStats.HandleGameOver(new List<GameStats> { Row("Sam", false, 2, 120), Row("Robot", true, 1, 500), Row("Sam", false, 3, 100), other });
+		ChallengeInfo challenge = Challenge("MultiRace", "coins_earned_in_race", "gte", 300f);
+		string message;
+		Assert.False(challenge.CheckStatus(Row("Sam", false, 1, 50), out message));
+		Assert.Equal("got 270", message);
+		GameStats row = Row("Sam", false, 1, 80);
+		Assert.True(challenge.UpdateStatus(row));
+		Assert.Equal(2, row.gems_earned);
+		Assert.Equal("Test", row.challenges_completed);
+		Assert.True(challenge.IsCompleted);
+		Assert.True(challenge.IsRecentlyCompleted);
+		Assert.False(challenge.IsRecentlyCompleted);
+	}
+
+	[Fact]
+	public void GameOverStoresEveryRacersRowAndCountsOnlyThePlayersSinglePlayerRaces()
+	{
+		Storage();
+		GameStats online = Row("Sam", false, 1, 0);
+		online.is_multiplayer = true;
+		GameStats.HandleGameOver(new List<GameStats> { Row("Sam", false, 1, 150), Row("Robot", true, 2, 0), Row("Pirate", true, 3, 0) });
+		GameStats.HandleGameOver(new List<GameStats> { Row("Sam", false, 3, 0), online });
+		Assert.Equal(5L, Database.ExecuteScalar("SELECT COUNT(*) FROM stats"));
+		Assert.Equal(150.0, Database.ExecuteScalar("SELECT TOTAL(coins_earned_in_race) FROM stats WHERE player_name='Sam'"));
+		Assert.Equal(2, LocalStorage.Instance.GetInt("total_races"));
+		Assert.Equal(1, LocalStorage.Instance.GetInt("total_races_won"));
+	}
+
+	[Fact]
+	public void APickupGivesAPowerFromTheTableOfTheRacersRankAndTheLastPlacesTable()
+	{
+		FirstRace();
+		List<PowerStruct> tables = new List<PowerStruct>();
+		foreach (PowerUpType type in new PowerUpType[] { PowerUpType.Egg, PowerUpType.Shield, PowerUpType.Trap, PowerUpType.TimeFreeze })
+		{
+			PowerStruct table = new PowerStruct();
+			table.m_PowerList.Add(new Power(PowerUpType.SuperRun));
+			Power power = new Power(type);
+			power.m_fWaitage = 10f;
+			table.m_PowerList.Add(power);
+			tables.Add(table);
+		}
+		GameManager.Instance.m_PowerCollectionControlList = tables;
+		PowerUps pickup = null;
+		Engine.Build(delegate { pickup = new GameObject("PowerUp", typeof(BoxCollider), typeof(tk2dSprite), typeof(tk2dSpriteAnimator)).AddComponent<PowerUps>(); });
+		Engine.Frame();
+		PlayerController player = Player();
+		PowerUpType[] byRank = { PowerUpType.Egg, PowerUpType.Shield, PowerUpType.Trap };
+		for (int rank = 1; rank <= byRank.Length; rank++)
+		{
+			player.m_iPlayerCurrentRank = rank;
+			pickup.ChangeState(player.gameObject);
+			Assert.Equal(byRank[rank - 1], player.m_CurrentPower.m_PowerType);
+		}
+		GameManager.Instance.m_LobbyPlayers.RemoveAt(3);
+		pickup.ChangeState(player.gameObject);
+		Assert.Equal(PowerUpType.TimeFreeze, player.m_CurrentPower.m_PowerType);
+		Assert.Equal("Time", HUDManager.Instance.m_IcePower.GetComponent<UISprite>().spriteName);
+	}
 }
