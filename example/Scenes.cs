@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Reflection;
+using DragonVale.Constants;
 using InteractiveAdWidget;
 using UnityEngine;
 
@@ -23,6 +25,13 @@ public static class Scenes
 		Engine.RegisterScene("MainMenu", MainMenuScene);
 		Engine.RegisterScene("Loading", LoadingScene);
 		Engine.RegisterScene("AdStartScene", AdStartScene);
+		foreach (string dragon in new string[] { "Fire", "Copper", "Poison", "Forge", "Ice", "Brass" })
+		{
+			string path = dragon + "SpinePrefab";
+			Engine.RegisterPrefab(path, delegate { return DragonPrefab(path); });
+		}
+		Engine.RegisterPrefab("Prefabs/Fireworks", delegate { return Sprite("Fireworks", "fireworks"); });
+		Engine.RegisterScene("MainScene", MainScene);
 	}
 
 	#region Helpers
@@ -365,6 +374,72 @@ public static class Scenes
 		Under(ad.CountDownImageContainer, ad.StartLabelsContainer);
 		Under(ad.CountDownImage, ad.CountDownImageContainer);
 		ad.CountDownImage.spriteName = "three";
+	}
+
+	#endregion
+
+	#region The dragon race
+
+	const float DragonTrackLength = 3000f;
+
+	// A racing dragon: its sprite, the booster flame, and the part that meets the finish line.
+	static GameObject DragonPrefab(string path)
+	{
+		GameObject go = Sprite(path, path.Replace("SpinePrefab", "_dragon").ToLowerInvariant());
+		PlayerScript racer = go.AddComponent<PlayerScript>();
+		racer.Booster = new GameObject("Booster", typeof(MeshRenderer));
+		Under(racer.Booster, go);
+		GameObject hit = new GameObject("Hit");
+		hit.AddComponent<BoxCollider>().size = new Vector3(100, 80, 100);
+		Under(hit, go);
+		return go;
+	}
+
+	static void MainScene()
+	{
+		Transform root = UiRoot();
+		Initializer();
+		Camera guiCamera = root.GetComponentInChildren<Camera>();
+		guiCamera.tag = "Untagged";
+		GameObject raceCamera = new GameObject("Main Camera", typeof(Camera), typeof(CameraFollow));
+		raceCamera.tag = "MainCamera";
+		raceCamera.transform.position = new Vector3(0, 0, -100);
+
+		GUIManager gui = new GameObject("GUIManager").AddComponent<GUIManager>();
+		gui.transform.parent = root;
+		gui.GUICamera = guiCamera;
+		Wiring.Fill(gui);
+		Under(gui.m_GameLabel, gui.m_GamePanel);
+		Under(gui.m_PositionLabel, gui.m_GamePanel);
+		Under(gui.m_TutorialBoard, gui.m_TutorialPanel);
+		Label(gui.m_TutorialBoard, "Tap to start, then tap to boost your dragon!");
+		Under(gui.m_WizardLabel, gui.m_WizardPanel);
+		Label(gui.m_FinalPanel, "Race more dragons in the full game!");
+		Button(gui.m_CloseButton, "Close");
+		Under(gui.m_CloseButton, gui.m_FinalPanel);
+		foreach (GameObject panel in new GameObject[] { gui.m_TutorialPanel, gui.m_WizardPanel, gui.m_FinalPanel })
+			panel.SetActive(false);
+
+		GameControllerScript game = new GameObject("GameController").AddComponent<GameControllerScript>();
+		game.Opponents = new List<GameObject>();
+		game.FireworksPrefab = Engine.Prefab("Prefabs/Fireworks");
+		game.ShouldAllowBoost = true;
+		game.Opponent1GameStartPosition = new Vector3(0, 150, 0);
+		game.Opponent2GameStartPosition = new Vector3(0, -150, 0);
+		game.Opponent4GameStartPosition = new Vector3(0, 300, 0);
+		Wiring.Fill(game);
+		game.RacePositionManager.AddComponent<RacePositionManager>();
+		At(game.FirstPlace, DragonTrackLength + 400, 0);
+		// The chest grows from nothing on the dark background; the reward shows when it opens.
+		game.TreasureChest.AddComponent<UISprite>().spriteName = "chest_01";
+		game.TreasureChest.transform.localScale = Vector3.zero;
+		game.RewardEffect.AddComponent<UISprite>().spriteName = "coins";
+		game.RewardEffect.SetActive(false);
+		Under(game.TreasureChest, game.BlackBG);
+		Under(game.RewardEffect, game.BlackBG);
+
+		GameObject finish = At(Body(new GameObject("FinishLine"), "FinishLine", 20, 1000), DragonTrackLength, 0);
+		finish.AddComponent<GameFinishLineScript>();
 	}
 
 	#endregion

@@ -255,7 +255,10 @@ namespace UnityEngine
 		public void Play() { m_Playing = clip != null; }
 		public void Stop() { m_Playing = false; }
 		public void Pause() { m_Playing = false; }
-		public void PlayOneShot(AudioClip oneShot) { }
+		public void PlayOneShot(AudioClip oneShot) { lastOneShot = oneShot; }
+
+		// Not Unity's: the last clip played as a one-shot, so a run can tell which sound it made.
+		[NonSerialized] public AudioClip lastOneShot;
 	}
 
 	public class ParticleSystem : Component
