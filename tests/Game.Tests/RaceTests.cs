@@ -82,6 +82,9 @@ public class RaceTests
 		Assert.Equal(3, Util.FilterList(GameManager.Instance.m_LobbyPlayers, p => p.isAIPlayer).Count);
 		Assert.Equal(4, GameManager.Instance.m_InGamePlayers.Count);
 		Assert.Equal("Sam", Player().m_sPlayerName);
+		Assert.Equal(4, GameManager.Instance.m_GameStats.Count);
+		Assert.False(GameManager.Instance.m_GameStats["Sam"].is_ai);
+		Assert.Equal(1, GameManager.Instance.m_GameStats["Sam"].level_number);
 	}
 
 	[Fact]
