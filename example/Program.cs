@@ -95,20 +95,29 @@ public static class Program
 		return float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value) ? value : fallback;
 	}
 
-	// The active object with that path, else the most recently made active object with that name.
+	// The active object with that path, else the most recently made active object with that name; NAME#N
+	// is the Nth of the objects with that name or path, in the order show lists them.
 	public static GameObject Find(string nameOrPath)
 	{
+		int nth = 0, seen = 0;
+		int hash = nameOrPath.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(nameOrPath.Substring(hash + 1), out nth))
+			nameOrPath = nameOrPath.Substring(0, hash);
 		GameObject byName = null;
 		foreach (GameObject go in Engine.SceneObjects())
 		{
 			if (!go.activeInHierarchy)
 				continue;
-			if (Engine.PathOf(go) == nameOrPath)
+			if (nth == 0 && Engine.PathOf(go) == nameOrPath)
 				return go;
-			if (go.name == nameOrPath || Engine.PathOf(go).EndsWith("/" + nameOrPath))
+			if (go.name == nameOrPath || Engine.PathOf(go) == nameOrPath || Engine.PathOf(go).EndsWith("/" + nameOrPath))
+			{
 				byName = go;
+				if (++seen == nth)
+					return go;
+			}
 		}
-		return byName;
+		return nth > 0 ? null : byName;
 	}
 
 	// A touch on the object: mouse down over it with OnPress(true), then mouse up with OnPress(false) and
