@@ -1,6 +1,8 @@
 // Stand-in for the project's in-app billing wrapper (a billing service): nothing is bought. Every
-// purchase answers unpaid; only a test's own call may set another answer.
+// purchase answers unpaid, on the next frame as a store does; only a test's own call may set another
+// answer.
 using System;
+using System.Collections;
 
 public class InAppPurchaseManager
 {
@@ -25,6 +27,12 @@ public class InAppPurchaseManager
 
 	public void PurchaseProduct(string productId, Action<PurchaseStatus> callback)
 	{
+		Coroutiner.StartCoroutine(Answer(productId, callback));
+	}
+
+	IEnumerator Answer(string productId, Action<PurchaseStatus> callback)
+	{
+		yield return null;
 		Util.Log("[Billing] purchase of " + productId + ": " + s_Answer);
 		callback(s_Answer);
 	}
