@@ -23,6 +23,11 @@ public static class Scenes
 		Engine.RegisterScene("MainMenu", MainMenuScene);
 		Engine.RegisterScene("Loading", LoadingScene);
 		Engine.RegisterScene("AdStartScene", AdStartScene);
+		Engine.RegisterPrefab("Prefabs/Store/MyCharacter", MyCharacterPrefab);
+		Engine.RegisterPrefab("Prefabs/Store/InAppItem", InAppItemPrefab);
+		Engine.RegisterScene("StoreFrontScene", StoreFrontScene);
+		Engine.RegisterScene("StoreMyCharactersScene", StoreMyCharactersScene);
+		Engine.RegisterScene("StoreInAppItemsScene", StoreInAppItemsScene);
 	}
 
 	#region Helpers
@@ -393,6 +398,125 @@ public static class Scenes
 		Under(ad.CountDownImageContainer, ad.StartLabelsContainer);
 		Under(ad.CountDownImage, ad.CountDownImageContainer);
 		ad.CountDownImage.spriteName = "three";
+	}
+
+	#endregion
+
+	#region The stores
+
+	// A store screen under the UI root, with its HUD bar.
+	static T StoreScreen<T>(params System.Type[] components) where T : MonoBehaviour
+	{
+		Transform root = UiRoot();
+		Initializer();
+		T store = new GameObject(typeof(T).Name, components).AddComponent<T>();
+		store.transform.parent = root;
+		Set(store, "m_Hud", HudBar(root));
+		return store;
+	}
+
+	static void StoreFrontScene()
+	{
+		StoreFrontScene store = StoreScreen<StoreFrontScene>();
+		Wiring.Fill(store);
+		Button(store.m_CharactersButton, "Characters");
+		Button(store.m_ResourcesButton, "Resources");
+		Button(store.m_BackButton, "Back");
+	}
+
+	// The popup of the stores: OK carries the text (or price) and the currency icon; hidden at start.
+	static void StorePopup(PopUp popup)
+	{
+		popup.m_OkButton.AddComponent<BoxCollider>().size = new Vector3(200, 80, 1);
+		Under(popup.m_ButtonText, popup.m_OkButton);
+		Under(popup.m_ButtonIcon, popup.m_OkButton);
+		Button(popup.m_CancelButton, "Cancel");
+		popup.gameObject.SetActive(false);
+	}
+
+	// A row of the scrolling list: a tap on it reaches the list's handler.
+	static void ListItem(GameObject go)
+	{
+		go.AddComponent<BoxCollider>().size = new Vector3(200, 200, 1);
+		go.AddComponent<JuneDragablePanelContent>().m_bAddUIEventListener = true;
+	}
+
+	// The scrolling list's grid is the scene's grid.
+	static void DragablePanel(JuneDragablePanel panel, UIGrid grid)
+	{
+		panel.m_MainGrid = grid.transform;
+		Under(grid, panel.gameObject);
+	}
+
+	static GameObject MyCharacterPrefab()
+	{
+		StoreUIMyCharacter card = new GameObject("MyCharacter").AddComponent<StoreUIMyCharacter>();
+		Wiring.Fill(card);
+		ListItem(card.gameObject);
+		card.gameObject.AddComponent<CenterOnObject>();
+		Under(card.m_StatusButtonBG, card.m_StatusButton);
+		Under(card.m_StatusLabel, card.m_StatusButton);
+		return card.gameObject;
+	}
+
+	static void StoreMyCharactersScene()
+	{
+		StoreMyCharactersScene store = StoreScreen<StoreMyCharactersScene>();
+		store.m_MyCharacterPrefab = Engine.Prefab("Prefabs/Store/MyCharacter");
+		store.m_CharacterPurchaseSound = Resources.Load<AudioClip>("Sounds/CharacterPurchase");
+		StoreUICharacterDetails details = new GameObject("CharacterDetails").AddComponent<StoreUICharacterDetails>();
+		Under(details, store.gameObject);
+		store.m_CharacterDetails = details;
+		Wiring.FillList(details, "m_CharacterLevels", 6);
+		foreach (UISprite star in details.m_CharacterLevels)
+			star.gameObject.AddComponent<TweenScale>().enabled = false;
+		foreach (string name in new string[] { "Speed", "Power", "Resilience" })
+		{
+			StoreUICharacterAttribute attribute = new GameObject(name).AddComponent<StoreUICharacterAttribute>();
+			Under(attribute, details.gameObject);
+			attribute.m_sAttributeName = name;
+			Wiring.FillList(attribute, "m_ProgressBarList", 5);
+		}
+		Wiring.Fill(store);
+		details.m_Target = store.gameObject;
+		details.m_SelectButton = store.m_SelectButton;
+		Wiring.Fill(details);
+		Under(store.m_SelectButton, details.gameObject);
+		Button(store.m_SelectButton, "Select");
+		Button(details.m_PriceButton, string.Empty);
+		Button(store.m_BackButton, "Back");
+		store.m_BackgroundTexture.AddComponent<UISprite>().spriteName = "store_bg";
+		Under(store.m_ClippedPanel, store.m_MyCharactersSection);
+		Under(store.m_CharactersDragablePanel, store.m_ClippedPanel.gameObject);
+		DragablePanel(store.m_CharactersDragablePanel, store.m_CharactersGrid);
+		store.m_Particles.SetActive(false);
+		StorePopup(store.m_Popup);
+	}
+
+	static GameObject InAppItemPrefab()
+	{
+		StoreUIInAppItemDetails item = new GameObject("InAppItem").AddComponent<StoreUIInAppItemDetails>();
+		Wiring.Fill(item);
+		ListItem(item.gameObject);
+		return item.gameObject;
+	}
+
+	static void StoreInAppItemsScene()
+	{
+		StoreInAppItemsScene store = StoreScreen<StoreInAppItemsScene>(typeof(AudioSource));
+		store.m_InAppItemPrefab = Engine.Prefab("Prefabs/Store/InAppItem");
+		store.m_InAppSound = Resources.Load<AudioClip>("Sounds/InAppPurchase");
+		Wiring.Fill(store);
+		Button(store.m_BackButton, "Back");
+		store.m_BackgroundTexture.AddComponent<UISprite>().spriteName = "store_bg";
+		Under(store.m_ItemsDragablePanel, store.m_ClippedPanel.gameObject);
+		DragablePanel(store.m_ItemsDragablePanel, store.m_ItemsGrid);
+		foreach (Component part in new Component[] { store.m_SuccessMessageLabel, store.m_PurchasedItemIcon })
+			Under(part, store.m_PurchaseSuccessPopup);
+		Under(store.m_SuccessPopupButton, store.m_PurchaseSuccessPopup);
+		Button(store.m_SuccessPopupButton, "OK");
+		store.m_PurchaseSuccessPopup.SetActive(false);
+		StorePopup(store.m_Popup);
 	}
 
 	#endregion
