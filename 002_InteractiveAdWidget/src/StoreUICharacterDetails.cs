@@ -76,6 +76,12 @@ public class StoreUICharacterDetails : MonoBehaviour
 			starCount++;
 		}
 
+		// Each attribute row shows its attribute's rating at the character's level.
+		foreach(StoreUICharacterAttribute attribute in GetComponentsInChildren<StoreUICharacterAttribute>())
+		{
+			attribute.SetProgress((int)typeof(CharacterAttributeSummary).GetField(attribute.m_sAttributeName).GetValue(m_Character.CurrentAttributes.Summary));
+		}
+
 		// The slider maps levels 1 to 6 onto 0 to 1 in steps of 1/5; level 3 gives 0.4.
 		if(m_Character.CurrentLevel == 1)
 		{
@@ -124,6 +130,7 @@ public class StoreUICharacterDetails : MonoBehaviour
 	
 	public void StopStarsAnimation()
 	{
+		CancelInvoke("IncrementStars");
 		foreach(UISprite sprite in m_CharacterLevels)
 		{
 			sprite.GetComponent<TweenScale>().enabled = false;
