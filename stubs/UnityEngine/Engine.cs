@@ -2,7 +2,8 @@
 // The host registers scene builders and prefabs, loads the first scene and calls Frame(); each frame runs
 // Start, FixedUpdate with trigger overlap, Update, Invoke timers, coroutines, LateUpdate, then the pending
 // destroys and level loads, in Unity's order. Exceptions in a script's message are logged and the frame
-// goes on, as in the engine.
+// goes on, as in the engine. In edit mode (EditMode, set by the host) the scene runs as the editor runs
+// it: only [ExecuteInEditMode] scripts get their messages, with no physics, timers or coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -46,6 +47,7 @@ namespace UnityEngine
 		private static AsyncOperation s_PendingOperation;
 
 		public static bool QuitRequested;
+		public static bool EditMode;
 		public static string LoadedLevelName = string.Empty;
 		public static int LoadedLevel = -1;
 
@@ -99,7 +101,7 @@ namespace UnityEngine
 			Time.BeginFrame();
 			RunStarts();
 			s_FixedAccumulator += Time.deltaTime;
-			while (Time.fixedDeltaTime > 0f && s_FixedAccumulator >= Time.fixedDeltaTime)
+			while (!EditMode && Time.fixedDeltaTime > 0f && s_FixedAccumulator >= Time.fixedDeltaTime)
 			{
 				s_FixedAccumulator -= Time.fixedDeltaTime;
 				Time.s_InFixedStep = true;
@@ -108,8 +110,11 @@ namespace UnityEngine
 				RunTriggers();
 			}
 			CallAll("Update");
-			RunInvokes();
-			RunCoroutines();
+			if (!EditMode)
+			{
+				RunInvokes();
+				RunCoroutines();
+			}
 			CallAll("LateUpdate");
 			RunDestroys();
 			if (s_PendingLevel != null)
@@ -191,6 +196,7 @@ namespace UnityEngine
 			s_PendingLevel = null;
 			s_PendingOperation = null;
 			QuitRequested = false;
+			EditMode = false;
 			LoadedLevelName = string.Empty;
 			LoadedLevel = -1;
 			Time.Reset();
@@ -288,9 +294,15 @@ namespace UnityEngine
 			}
 		}
 
+		// In edit mode only the scripts marked [ExecuteInEditMode] run.
+		private static bool Runs(Component c)
+		{
+			return !EditMode || !(c is MonoBehaviour) || c.GetType().IsDefined(typeof(ExecuteInEditMode), true);
+		}
+
 		private static void AwakeAndEnable(Component c)
 		{
-			if (c.m_Destroyed)
+			if (c.m_Destroyed || !Runs(c))
 				return;
 			if (!c.m_Awoken)
 			{
@@ -608,6 +620,8 @@ namespace UnityEngine
 		// Sends a message to every active script in the scene (OnApplicationQuit, OnApplicationPause...).
 		public static void SendToAll(string name, object value, bool hasValue)
 		{
+			if (EditMode)
+				return;
 			foreach (GameObject go in SceneObjects())
 			{
 				if (go.activeInHierarchy)

@@ -137,8 +137,16 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get { return 1280; } }
-		public static int height { get { return 800; } }
+		// A setting: GAME_SCREEN=WIDTHxHEIGHT, by default 1280x800.
+		public static int width { get { return Size(0, 1280); } }
+		public static int height { get { return Size(1, 800); } }
+
+		private static int Size(int part, int fallback)
+		{
+			string[] size = (Environment.GetEnvironmentVariable("GAME_SCREEN") ?? string.Empty).Split('x');
+			int value;
+			return size.Length == 2 && int.TryParse(size[part], out value) ? value : fallback;
+		}
 		public static float dpi { get { return 240f; } }
 	}
 
@@ -146,7 +154,7 @@ namespace UnityEngine
 	{
 		private static LogCallback s_LogCallback;
 
-		public static bool isPlaying { get { return true; } }
+		public static bool isPlaying { get { return !Engine.EditMode; } }
 		// Always false: the editor path would, for one, credit store items without a purchase.
 		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
@@ -283,7 +291,8 @@ namespace UnityEngine
 			if (string.IsNullOrEmpty(path))
 				return null;
 			GameObject prefab = Engine.Prefab(path);
-			if (prefab != null)
+			// A prefab answers for itself and its components; a material or texture of the same path is its own asset.
+			if (prefab != null && (systemTypeInstance.IsInstanceOfType(prefab) || typeof(Component).IsAssignableFrom(systemTypeInstance)))
 				return systemTypeInstance.IsInstanceOfType(prefab) ? prefab : prefab.GetComponent(systemTypeInstance);
 			string key = systemTypeInstance.Name + ":" + path;
 			Object loaded;
