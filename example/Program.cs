@@ -1,12 +1,17 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Reflection;
+using System.Text;
 using UnityEngine;
 
 /// <summary>
 /// The host program: starts a scene as Unity's first loaded scene and reads commands from standard input,
-/// one a line: tap NAME, touch, key NAME, frames N, wait SECONDS, answer BUTTON, show, quit.
-/// End of input quits.
+/// one a line: tap NAME, touch, key NAME, frames N, wait SECONDS, answer BUTTON, show, set NAME FIELD VALUE,
+/// inspect NAME, quit. End of input quits. Started with --edit before the scene's name, it runs the scene as
+/// the editor does, not playing.
 /// </summary>
 public static class Program
 {
@@ -17,7 +22,9 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
-		Start(args.Length > 0 ? args[0] : DefaultScene);
+		int first = args.Length > 0 && args[0] == "--edit" ? 1 : 0;
+		Engine.EditMode = first == 1;
+		Start(args.Length > first ? args[first] : DefaultScene);
 		string line;
 		while (!Engine.QuitRequested && (line = Console.In.ReadLine()) != null)
 			Command(line);
@@ -73,6 +80,12 @@ public static class Program
 				break;
 			case "show":
 				Show(Console.Out);
+				break;
+			case "set":
+				Set(argument);
+				break;
+			case "inspect":
+				Inspect(argument);
 				break;
 			case "quit":
 				Application.Quit();
@@ -173,6 +186,66 @@ public static class Program
 		if (!Etcetera.Answer(button))
 			Console.Out.WriteLine("answer: no alert is waiting for " + button);
 		Engine.Frame();
+	}
+
+	// The inspector's part: sets a field of a script on the object (a number, true or false, or a text), then
+	// runs a frame, as the editor updates the scene after a change.
+	private static void Set(string argument)
+	{
+		string[] parts = argument.Split(new char[] { ' ' }, 3);
+		GameObject go = parts.Length == 3 ? Find(parts[0]) : null;
+		if (go != null)
+		{
+			foreach (Component c in go.GetComponents<Component>())
+			{
+				FieldInfo f = c.GetType().GetField(parts[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (f == null)
+					continue;
+				f.SetValue(c, Convert.ChangeType(parts[2], f.FieldType, CultureInfo.InvariantCulture));
+				Engine.Frame();
+				return;
+			}
+		}
+		Console.Out.WriteLine("set: no such object and field: " + argument);
+	}
+
+	// The inspector's view of the object and everything under it: each one's position, then each component's
+	// fields (values, the names of the objects they point at, the lengths of lists).
+	private static void Inspect(string nameOrPath)
+	{
+		GameObject root = Find(nameOrPath);
+		if (root == null)
+		{
+			Console.Out.WriteLine("inspect: no active object " + nameOrPath);
+			return;
+		}
+		foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+		{
+			Console.Out.WriteLine(Engine.PathOf(t.gameObject) + " at " + t.position);
+			foreach (Component c in t.GetComponents<Component>())
+			{
+				if (c is Transform)
+					continue;
+				StringBuilder line = new StringBuilder("  " + c.GetType().Name + ":");
+				if (c is tk2dBaseSprite)
+					line.Append(" sprite=" + ((tk2dBaseSprite)c).CurrentSprite.name);
+				foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					if (f.IsPublic || f.GetCustomAttributes(typeof(SerializeField), true).Length > 0)
+						line.Append(" " + f.Name + "=" + Value(f.GetValue(c)));
+				}
+				Console.Out.WriteLine(line);
+			}
+		}
+	}
+
+	private static string Value(object value)
+	{
+		if (value is UnityEngine.Object)
+			return (UnityEngine.Object)value == null ? "null" : ((UnityEngine.Object)value).name;
+		if (value is ICollection)
+			return "[" + ((ICollection)value).Count + "]";
+		return value == null ? "null" : Convert.ToString(value, CultureInfo.InvariantCulture);
 	}
 
 	// The loaded scene, then every active label's text and sprite's name, by path.

@@ -23,6 +23,9 @@ public static class Scenes
 		Engine.RegisterScene("MainMenu", MainMenuScene);
 		Engine.RegisterScene("Loading", LoadingScene);
 		Engine.RegisterScene("AdStartScene", AdStartScene);
+		Engine.RegisterPrefab("Platforms/WoodlandTiles", delegate { return new GameObject("WoodlandTiles", typeof(tk2dSpriteCollectionData)); });
+		Engine.RegisterPrefab("Platforms/DowntownTiles", delegate { return new GameObject("DowntownTiles", typeof(tk2dSpriteCollectionData)); });
+		Engine.RegisterScene("LevelSections", LevelSectionsScene);
 	}
 
 	#region Helpers
@@ -365,6 +368,87 @@ public static class Scenes
 		Under(ad.CountDownImageContainer, ad.StartLabelsContainer);
 		Under(ad.CountDownImage, ad.CountDownImageContainer);
 		ad.CountDownImage.spriteName = "three";
+	}
+
+	#endregion
+
+	#region Level sections and their editing tools
+
+	// A tile of a platform: a 128 by 64 mesh showing a sprite of a tk2d collection (an asset, shared by the
+	// tiles using it).
+	static void Tile(Platform platform, string collection, string spriteName, float x, float y, float z)
+	{
+		GameObject tile = new GameObject("Tile" + platform.GetComponentsInChildren<MeshRenderer>().Length, typeof(MeshRenderer));
+		tile.transform.parent = platform.transform;
+		tile.transform.localPosition = new Vector3(x, y, z);
+		tile.transform.localScale = new Vector3(128, 64, 1);
+		tk2dSpriteCollectionData data = Engine.Prefab(collection).GetComponent<tk2dSpriteCollectionData>();
+		tile.AddComponent<tk2dSprite>().SetSprite(data, data.GetSpriteIdByName(spriteName));
+	}
+
+	// A platform gathers its tiles and places its out-of-screen point on its first update.
+	static Platform Platform(LevelSection section, string name, float x, float y)
+	{
+		Platform platform = At(new GameObject(name), x, y).AddComponent<Platform>();
+		platform.transform.parent = section.transform;
+		Wiring.Fill(platform);
+		platform.m_bPopulateChildMeshes = true;
+		platform.m_bCalculateOutOfScreenPoint = true;
+		return platform;
+	}
+
+	static LevelSection Section(string name)
+	{
+		LevelSection section = new GameObject(name).AddComponent<LevelSection>();
+		section.tag = "LevelSection";
+		section.m_EndOfSection = new GameObject("EndOfSection");
+		section.m_CheckPoint = new GameObject("CheckPoint");
+		Under(section.m_EndOfSection, section.gameObject);
+		Under(section.m_CheckPoint, section.gameObject);
+		return section;
+	}
+
+	// Two sections of platforms, the second snapped onto the first one's end, a trigger that resets a platform,
+	// the level designer's tool, and one parallax level of three backgrounds 1280 wide.
+	static void LevelSectionsScene()
+	{
+		Initializer();
+		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
+		LevelSectionEdit tool = new GameObject("LevelSectionEdit").AddComponent<LevelSectionEdit>();
+		tool.m_PlatformList = new Platform[0];
+		tool.m_PlatformSpriteMaterial = "Platforms/WoodlandTiles";
+		LevelSection first = Section("Section0"), second = Section("Section1");
+		first.m_NextSectionGameObject = second.gameObject;
+		Platform a = Platform(first, "Ledge", -500, -200);
+		Tile(a, "Platforms/WoodlandTiles", "JungleStartLarge", 0, 0, 0);
+		Tile(a, "Platforms/DowntownTiles", "UrbanMidLarge", 128, 0, 0);
+		Tile(a, "Platforms/WoodlandTiles", "JungleEndLarge", 256, 0, 0);
+		Tile(a, "Platforms/WoodlandTiles", "JungleGroundTile", 0, -64, 0);
+		Tile(a, "Platforms/WoodlandTiles", "JungleGroundTile", 50, -64, 0);
+		Tile(a, "Platforms/WoodlandTiles", "JungleGroundTile", 150, -64, 0);
+		Platform b = Platform(first, "Step", 300, -100);
+		Tile(b, "Platforms/WoodlandTiles", "JungleStartShort", 0, 0, -0.6f);
+		Tile(b, "Platforms/WoodlandTiles", "JungleEndShort", 128, 0, 0);
+		Platform c = Platform(second, "Bridge", 200, 0);
+		Tile(c, "Platforms/WoodlandTiles", "BluefallStartShort", 0, 0, 0);
+		Tile(c, "Platforms/WoodlandTiles", "BluefallEndShort", 128, 0, 0);
+		At(new GameObject("PlatformAnimationTrigger"), 200, 0).AddComponent<PlatformAnimationTrigger>().m_ListOfPlatform.Add(b.gameObject);
+
+		BackgroundManager backgrounds = new GameObject("Backgrounds").AddComponent<BackgroundManager>();
+		BgStruct level = new BgStruct();
+		level.m_Level = 1;
+		level.m_BgTransformList = new System.Collections.Generic.List<Transform>();
+		for (int i = 0; i < 3; i++)
+		{
+			MovingBackground bg = Wiring.Fill(new GameObject("Background" + i).AddComponent<MovingBackground>());
+			Under(bg, backgrounds.gameObject);
+			bg.m_iParallaXLevel = 1;
+			bg.m_fSpeed = 200;
+			bg.m_EndOfBG.localPosition = new Vector3(1280, 0, 0);
+			level.m_BgTransformList.Add(bg.transform);
+		}
+		At(level.m_BgTransformList[0].gameObject, -640, 0);
+		backgrounds.m_BgLevelsList.Add(level);
 	}
 
 	#endregion

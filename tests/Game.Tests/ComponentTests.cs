@@ -353,6 +353,34 @@ public class ComponentTests
 	}
 
 	[Fact]
+	public void WidgetsAreScaledOnceForTheScreenAgainstTheDeviceBaseSize()
+	{
+		System.Environment.SetEnvironmentVariable("GAME_SCREEN", "1920x1200");
+		try
+		{
+			ResolutionIndependence scaler = Play.Scene<ResolutionIndependence>(r => r.m_PositionWidgetList[0].position = new Vector3(100, 50, 3));
+			Engine.Frames(3);
+			Assert.Equal(new Vector3(1.5f, 1.5f, 1f), scaler.m_ScalableWidgetList[0].localScale);
+			Assert.Equal(new Vector3(150, 75, 3), scaler.m_PositionWidgetList[0].position);
+		}
+		finally
+		{
+			System.Environment.SetEnvironmentVariable("GAME_SCREEN", null);
+		}
+	}
+
+	[Fact]
+	public void QuadMeshRepeatsItsTextureOverItsSize()
+	{
+		SharedTest quad = Play.Scene<SharedTest>(q => { q.gameObject.AddComponent<MeshFilter>(); q.width = 4; });
+		Engine.Frame();
+		Mesh mesh = quad.GetComponent<MeshFilter>().mesh;
+		Assert.Equal(new[] { new Vector3(-4, -1, 0), new Vector3(4, -1, 0), new Vector3(-4, 1, 0), new Vector3(4, 1, 0) }, mesh.vertices);
+		Assert.Equal(new Vector2(4, 1), mesh.uv[3]);
+		Assert.Equal(new[] { 0, 1, 2, 2, 1, 3 }, mesh.triangles);
+	}
+
+	[Fact]
 	public void RotorTurnsAroundItsForwardAxis()
 	{
 		RotateScript rotor = Play.Scene<RotateScript>(r => r.m_fMoveSpeed = 1f);

@@ -1,0 +1,137 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The level designer's tools, run on the example's LevelSections scene as `--edit` runs it (not playing,
+/// each inspector box ticked with the host's set command), the same scene played, and the onboarding pager's
+/// way home.
+/// </summary>
+public class ToolsTests
+{
+	private readonly List<string> m_Log = new List<string>();
+
+	private void Start(bool edit)
+	{
+		Play.Fresh();
+		Engine.EditMode = edit;
+		Program.Start("LevelSections");
+		if (edit)
+			Application.RegisterLogCallback(delegate(string message, string stack, LogType type) { m_Log.Add(message); });
+	}
+
+	private static GameObject Tile(string platform, int index)
+	{
+		return Program.Find(platform + "/Tile" + index);
+	}
+
+	private static float Z(string platform, int index)
+	{
+		return Tile(platform, index).transform.position.z;
+	}
+
+	[Fact]
+	public void PlatformsAreNamedByDistanceGroundTilesStackedAndSectionsChained()
+	{
+		Start(true);
+		LevelSectionEdit tool = Object.FindObjectOfType<LevelSectionEdit>();
+		GameObject[] platforms = { Program.Find("Step"), Program.Find("Ledge"), Program.Find("Bridge") };
+		Program.Command("set LevelSectionEdit m_bPopulateChildMeshesAndPlatformEndpoint true");
+		Assert.False(tool.m_bPopulateChildMeshesAndPlatformEndpoint);
+		Assert.Equal(new[] { "Platform0", "Platform1", "Platform2" }, System.Array.ConvertAll(platforms, delegate(GameObject p) { return p.name; }));
+		Program.Command("set LevelSectionEdit m_bArrangeDepthofTiles true");
+		Assert.Equal(new[] { 1f, 2f, 1f, 0f }, new[] { Z("Platform1", 3), Z("Platform1", 4), Z("Platform1", 5), Z("Platform1", 0) });
+		LevelSection first = Program.Find("Section0").GetComponent<LevelSection>();
+		Assert.Equal(new Vector3(492, 0, 0), first.m_EndOfSection.transform.position);
+		Assert.Equal(new Vector3(246, 0, 0), first.m_CheckPoint.transform.position);
+		Assert.Equal(first.m_EndOfSection.transform.position, Program.Find("Section1").transform.position);
+	}
+
+	[Fact]
+	public void TopTilesTooFarForwardAreReportedThenMovedBack()
+	{
+		Start(true);
+		Program.Command("set LevelSectionEdit m_bCheckZForTopTiles true");
+		Assert.Contains("Platform Step", m_Log);
+		Assert.DoesNotContain("No problem with Top tiles Z-position", m_Log);
+		Program.Command("set LevelSectionEdit m_bFixZForTopTiles true");
+		Assert.Equal(-0.4f, Z("Step", 0));
+		Program.Command("set LevelSectionEdit m_bCheckZForTopTiles true");
+		Assert.Contains("No problem with Top tiles Z-position", m_Log);
+	}
+
+	[Fact]
+	public void TilesTakeTheNearestCollectionThenAnotherTheme()
+	{
+		Start(true);
+		Program.Command("set LevelSectionEdit m_bPrintSpirteCollectionUsed true");
+		Assert.Contains("DowntownTiles", m_Log);
+		Program.Command("set LevelSectionEdit m_bChangeSpriteCollection true");
+		tk2dSprite mid = Tile("Ledge", 1).GetComponent<tk2dSprite>();
+		Assert.Equal("WoodlandTiles", mid.Collection.name);
+		Assert.Equal("UrbanMidLarge", mid.CurrentSprite.name);
+		m_Log.Clear();
+		Program.Command("set LevelSectionEdit m_bPrintSpirteCollectionUsed true");
+		Assert.Equal(10, m_Log.FindAll(delegate(string line) { return line == "WoodlandTiles"; }).Count);
+		Program.Command("set LevelSectionEdit m_bMakeWorldPolaris true");
+		Assert.Equal("BluefallMidLarge", mid.CurrentSprite.name);
+		Assert.Equal("BluefallGroundTile", Tile("Ledge", 3).GetComponent<tk2dSprite>().CurrentSprite.name);
+		Program.Command("set LevelSectionEdit m_bMakeWorldDowntown true");
+		Assert.Equal("UrbanStartShort", Tile("Bridge", 0).GetComponent<tk2dSprite>().CurrentSprite.name);
+	}
+
+	[Fact]
+	public void StrippedTilesKeepTheirSpriteIdAndGetItBack()
+	{
+		Start(true);
+		GameObject tile = Tile("Bridge", 1);
+		int id = tile.GetComponent<tk2dSprite>().spriteId;
+		Program.Command("set LevelSectionEdit m_RemoveMaterials true");
+		Assert.Null(tile.GetComponent<tk2dSprite>());
+		Assert.False(tile.renderer.enabled);
+		Assert.Equal(id, tile.GetComponent<PlatformTile>().m_TileSprite);
+		Program.Command("set LevelSectionEdit m_AddMaterials true");
+		tk2dSprite sprite = tile.GetComponent<tk2dSprite>();
+		Assert.Equal("BluefallEndShort", sprite.CurrentSprite.name);
+		Assert.Equal("WoodlandTiles", sprite.Collection.name);
+		Assert.True(tile.renderer.enabled);
+		Assert.NotNull(tile.renderer.sharedMaterial);
+	}
+
+	[Fact]
+	public void TriggerMakesItsOwnTriggerBoxAndClearsItsListOnce()
+	{
+		Start(true);
+		PlatformAnimationTrigger trigger = Object.FindObjectOfType<PlatformAnimationTrigger>();
+		Assert.True(trigger.GetComponent<BoxCollider>().isTrigger);
+		Assert.Equal(new Vector3(200, 1000, 1000), trigger.GetComponent<BoxCollider>().size);
+		Assert.True(trigger.rigidbody.isKinematic);
+		Assert.False(trigger.rigidbody.useGravity);
+		Program.Command("set PlatformAnimationTrigger m_bClearList true");
+		Assert.Empty(trigger.m_ListOfPlatform);
+		Assert.False(trigger.m_bClearList);
+	}
+
+	[Fact]
+	public void PlayedTheToolIsGoneAndBackgroundsPassingTheScreenGoBehindTheLast()
+	{
+		Start(false);
+		Assert.Null(Object.FindObjectOfType<LevelSectionEdit>());
+		List<Transform> chain = BackgroundManager.instance.m_BgLevelsList[0].m_BgTransformList;
+		Transform first = chain[0], last = chain[2];
+		Assert.Equal(first.GetComponent<MovingBackground>().m_EndOfBG.position.x, chain[1].position.x, 0.1f);
+		Play.Seconds(5f);
+		Assert.Same(first, chain[2]);
+		Assert.Equal(last.GetComponent<MovingBackground>().m_EndOfBG.position.x, first.position.x, 0.1f);
+	}
+
+	[Fact]
+	public void OnboardingHomeLeavesAtOnce()
+	{
+		Play.Fresh();
+		Play.Scene<Tutorial>(t => t.m_AndroidListOfTextures = new List<Material> { new Material(), new Material() });
+		Engine.Frame();
+		Program.Command("tap m_HomeButton");
+		Assert.Equal("PlanetSelect", Application.loadedLevelName);
+	}
+}
