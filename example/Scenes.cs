@@ -26,6 +26,8 @@ public static class Scenes
 		Engine.RegisterPrefab("Platforms/WoodlandTiles", delegate { return new GameObject("WoodlandTiles", typeof(tk2dSpriteCollectionData)); });
 		Engine.RegisterPrefab("Platforms/DowntownTiles", delegate { return new GameObject("DowntownTiles", typeof(tk2dSpriteCollectionData)); });
 		Engine.RegisterScene("LevelSections", LevelSectionsScene);
+		Engine.RegisterScene("MapProgressionScene", MapProgressionScene);
+		Engine.RegisterScene("GameModeScene", GameModeScene);
 	}
 
 	#region Helpers
@@ -477,6 +479,57 @@ public static class Scenes
 		}
 		At(level.m_BgTransformList[0].gameObject, -640, 0);
 		backgrounds.m_BgLevelsList.Add(level);
+	}
+
+	#endregion
+
+	#region Screens no script loads: the level map and the game modes
+
+	// Two level nodes on the map, the current level's marker with its character, the out-of-energy popup
+	// calling back the map.
+	static void MapProgressionScene()
+	{
+		Transform root = UiRoot();
+		Initializer();
+		MapProgressionScript map = new GameObject("MapProgression").AddComponent<MapProgressionScript>();
+		map.transform.parent = root;
+		map.m_Root = root.GetComponent<UIRoot>();
+		Wiring.Fill(map);
+		Button(map.m_BackButton, "Back");
+		Button(map.m_CurrentLevel, "Current level");
+		map.m_CurrentLevel.AddComponent<TweenPosition>().enabled = false;
+		Under(new GameObject("Character", typeof(UISprite)), map.m_CurrentLevel);
+		map.m_ScrollPanel.AddComponent<UIPanel>();
+		map.m_ScrollPanel.AddComponent<UIScrollView>();
+		foreach (GameObject part in new GameObject[] { map.m_MapPart_01, map.m_MapPart_02, map.m_MapPart_03 })
+			part.transform.localScale = new Vector3(1000, 800, 1);
+		for (int level = 1; level <= 2; level++)
+		{
+			GameObject node = At(new GameObject(level.ToString(), typeof(UISprite)), level * 300, 0);
+			Under(node, map.m_MapContainer.gameObject);
+			map.m_ButtonList.Add(node);
+		}
+		PopUp popup = map.m_PopUpWindow;
+		popup.m_ListenerObject = map.gameObject;
+		popup.m_sOkFunctionName = "OnOkClicked";
+		popup.m_sCancelFunctionName = "OnCancelClicked";
+		Button(popup.m_OkButton, "OK");
+		Button(popup.m_CancelButton, "Cancel");
+		popup.gameObject.SetActive(false);
+	}
+
+	static void GameModeScene()
+	{
+		Transform root = UiRoot();
+		Initializer();
+		GameModeSection modes = new GameObject("GameModeSection").AddComponent<GameModeSection>();
+		modes.transform.parent = root;
+		modes.m_Hud = HudBar(root);
+		Wiring.Fill(modes);
+		Button(modes.m_SinglePlayerButton, "Solo");
+		Button(modes.m_MultiPlayerButton, "Online");
+		Button(modes.m_BackButton, "Back");
+		modes.m_PopUpWindow.gameObject.SetActive(false);
 	}
 
 	#endregion

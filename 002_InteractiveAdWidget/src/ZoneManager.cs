@@ -36,6 +36,12 @@ public class ZoneManager
 		get { return Math.Max(1, LocalStorage.Instance.GetInt("current_zone")); }
 	}
 
+	// The level the player has reached (LocalStorage "current_level"), the first one at the start.
+	public static int CurrentLevelNumber
+	{
+		get { return Math.Max(1, LocalStorage.Instance.GetInt("current_level")); }
+	}
+
 	public static int TotalGamesPlayed
 	{
 		get { return LocalStorage.Instance.GetInt("total_races"); }

@@ -4,8 +4,8 @@ using Xunit;
 
 /// <summary>
 /// The level designer's tools, run on the example's LevelSections scene as `--edit` runs it (not playing,
-/// each inspector box ticked with the host's set command), the same scene played, and the onboarding pager's
-/// way home.
+/// each inspector box ticked with the host's set command), the same scene played; the level map and the game
+/// modes screens as the example builds them, pushed as a screen would push them; the onboarding pager's way home.
 /// </summary>
 public class ToolsTests
 {
@@ -133,5 +133,56 @@ public class ToolsTests
 		Engine.Frame();
 		Program.Command("tap m_HomeButton");
 		Assert.Equal("PlanetSelect", Application.loadedLevelName);
+	}
+
+	private static void Push(string scene)
+	{
+		SceneManager.PushScene(scene, true);
+		Play.Seconds(1f);
+	}
+
+	[Fact]
+	public void MapMarkerWithNoEnergyOffersARefillThenOpensTheLobbyAndBackPops()
+	{
+		Play.Game(Run.ReturningPlayer(), "GameModeScene");
+		Push("MapProgressionScene");
+		PlayerProfile.CurrentEnergyPoints = 0;
+		Program.Command("tap m_CurrentLevel");
+		PopUp popup = Object.FindObjectOfType<PopUp>();
+		Assert.Equal("You ran out of energy. Refill to continue.", popup.m_Message.text);
+		Program.Command("tap m_OkButton");
+		Assert.Equal(PlayerProfile.MaxEnergyPoints, PlayerProfile.CurrentEnergyPoints);
+		Assert.Equal(PlayerProfile.MaxEnergyPoints.ToString(), Program.Find("m_CurrentEnergyPoints").GetComponent<UILabel>().text);
+		Assert.False(popup.gameObject.activeSelf);
+		Program.Command("tap m_CurrentLevel");
+		Play.Seconds(1f);
+		Assert.Equal("SingleplayerLobby", Application.loadedLevelName);
+		Assert.Equal(ZoneManager.CurrentLevelNumber, GameManager.Instance.m_CurrentGamePlayLevelNumber);
+		SceneManager.PopScene(true);
+		Play.Seconds(1f);
+		Program.Command("tap MapProgression/m_BackButton");
+		Play.Seconds(1f);
+		Assert.Equal("GameModeScene", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void GameModesOpenTheirScenesBackPopsAndTheHudShowsTheProfile()
+	{
+		Play.Game(Run.ReturningPlayer(), "MapProgressionScene");
+		Push("GameModeScene");
+		Assert.Equal("4321", Program.Find("m_CoinsCount").GetComponent<UILabel>().text);
+		Program.Command("tap GameModeSection/m_BackButton");
+		Play.Seconds(1f);
+		Assert.Equal("MapProgressionScene", Application.loadedLevelName);
+		Push("GameModeScene");
+		Program.Command("tap m_SinglePlayerButton");
+		Play.Seconds(1f);
+		Assert.Equal("ZoneSelectionScene", Application.loadedLevelName);
+		Assert.Equal(GameMode.SinglePlayer, GameManager.Instance.m_GameMode);
+		Push("GameModeScene");
+		Program.Command("tap m_MultiPlayerButton");
+		Play.Seconds(1f);
+		Assert.Equal("MoviePlayerScene", Application.loadedLevelName);
+		Assert.Equal(GameMode.Multiplayer, GameManager.Instance.m_GameMode);
 	}
 }
