@@ -5,7 +5,8 @@ using Xunit;
 /// <summary>
 /// The level designer's tools, run on the example's LevelSections scene as `--edit` runs it (not playing,
 /// each inspector box ticked with the host's set command), the same scene played; the level map and the game
-/// modes screens as the example builds them, pushed as a screen would push them; the onboarding pager's way home.
+/// modes screens as the example builds them, pushed as a screen would push them; the ghost recorder in the first
+/// race; the onboarding pager's way home.
 /// </summary>
 public class ToolsTests
 {
@@ -184,5 +185,24 @@ public class ToolsTests
 		Play.Seconds(1f);
 		Assert.Equal("MoviePlayerScene", Application.loadedLevelName);
 		Assert.Equal(GameMode.Multiplayer, GameManager.Instance.m_GameMode);
+	}
+
+	[Fact]
+	public void GhostRecorderSamplesTheRunningPlayerAndNothingInAGhostReplay()
+	{
+		Play.Game(Play.Fresh(), "MainMenu");
+		Program.Command("tap m_TestRunButton");
+		Assert.True(Play.Until(() => HUDManager.Instance != null && HUDManager.Instance.m_PauseButton.activeSelf, 5));
+		Play.Seconds(1f);
+		List<DataFeed> samples = GhostingInterface.instance.m_DataFeedList;
+		Transform player = GameManager.Instance.m_IngameHumanPlayer.transform;
+		DataFeed last = samples[samples.Count - 1], earlier = samples[samples.Count - 50];
+		Assert.Equal(player.position.x, last.m_PlayerPosition.x, 5f);
+		Assert.True(last.m_PlayerPosition.x > earlier.m_PlayerPosition.x + 100f);
+		Assert.Equal(0.98f, last.m_TimeElapsedAfterSpawn - earlier.m_TimeElapsedAfterSpawn, 0.02f);
+		GameManager.Instance.m_GameState = GameState.GhostPlay;
+		int count = samples.Count;
+		Play.Seconds(0.5f);
+		Assert.Equal(count, samples.Count);
 	}
 }
