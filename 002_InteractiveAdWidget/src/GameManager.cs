@@ -224,6 +224,7 @@ public class GameManager : MonoBehaviour {
 		SocialManager.GetTimeUTC(utc =>
 		{
 			Util.Log("[GameManager] Server UTC - " + utc);
+			Settings.ServerTimestamp = utc;
 		});
 
 		Database.MigrateSchemaToLatest();
@@ -889,6 +890,7 @@ public static void RestoreToFactoryDefaults()
         // get server timestamp 
         SocialManager.GetTimeUTC(ts => {
             Util.Log("Fetched timestamp from server - " + ts);
+            Settings.ServerTimestamp = ts;
         });
 
         LAST_ON_FOCUS_TIMESTAMP = DateTime.Now;

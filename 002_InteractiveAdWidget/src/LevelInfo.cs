@@ -32,6 +32,26 @@ public class LevelInfo
 		get { return Util.FilterList(Challenges, c => c.IsCompleted).Count; }
 	}
 
+	// A level is open from the start unless the data says otherwise; a closed one opens for its gems.
+	public bool IsInitiallyUnlocked = true;
+	public int GemsToUnlock;
+
+	// The level's button on the world map, while the map is shown.
+	[XmlIgnore]
+	public UnityEngine.GameObject CheckpointGameObject;
+
+	[XmlIgnore]
+	public bool IsUnlocked
+	{
+		get { return IsInitiallyUnlocked || LocalStorage.Instance.GetBool(LevelManager.UNLOCKED_LEVEL_KEY + LevelNumber); }
+	}
+
+	[XmlIgnore]
+	public int ChallengesCount
+	{
+		get { return Challenges.Count; }
+	}
+
 	// Races on a level use the power table of its zone.
 	[XmlIgnore]
 	public List<PowerStruct> PowerDistribution

@@ -137,6 +137,11 @@ public class LocalStorage
 		m_Values[key] = value.ToString();
 	}
 
+	public void Increment(string key)
+	{
+		SetInt(key, GetInt(key) + 1);
+	}
+
 	public bool GetBool(string key)
 	{
 		return GetInt(key) == 1;

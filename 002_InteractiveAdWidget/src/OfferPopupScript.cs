@@ -133,7 +133,7 @@ public class OfferPopupScript : MonoBehaviour
         // Hide loader.
         m_Loader.active = false;
 
-        if (status == FacebookAuthStatus.OK)
+        if (status == FacebookAuthStatus.Success)
         {
             // Connected Sucessfully
             m_FacebookLoginButton.gameObject.SetActive(false);

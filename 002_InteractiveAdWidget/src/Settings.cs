@@ -38,6 +38,23 @@ public class Settings
 	public static bool IsAdEnabled = true;
 	public static bool IsShowAd;
 
+	// The game server's clock (a Unix timestamp) as GameManager last fetched it; -1 until then.
+	public static int ServerTimestamp = -1;
+
+	public static System.DateTime ServerDateTime
+	{
+		get { return Util.FromUnixTimestamp(ServerTimestamp); }
+	}
+
+	// The map asks for a rating every RateUsFrequency races until the player has rated the game.
+	public static bool IsRated;
+	public static int RateUsFrequency = 5;
+	public static string AdProvider = "DFP";
+
+	// Seconds left to look for a cross-promoted app after its install button was tapped.
+	public static float fTappedOnInstallButtonTimerOfDVall;
+	public static float fTappedOnInstallButtonTimerOfNJDash;
+
 	// The ad mini game's run: kept for one showing of the ad, not saved.
 	public static bool isHideSkipButtonOnLostAni;
 	public static bool isCharacterChallengeVisible;

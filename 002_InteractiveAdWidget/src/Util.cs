@@ -71,6 +71,11 @@ public class Util
 		get { return (int)(DateTime.UtcNow - UNIX_EPOCH).TotalSeconds; }
 	}
 
+	public static DateTime FromUnixTimestamp(int timestamp)
+	{
+		return UNIX_EPOCH.AddSeconds(timestamp);
+	}
+
 	public static string DeviceId
 	{
 		get { return SystemInfo.deviceUniqueIdentifier; }

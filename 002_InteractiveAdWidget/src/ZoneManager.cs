@@ -36,6 +36,21 @@ public class ZoneManager
 		get { return Math.Max(1, LocalStorage.Instance.GetInt("current_zone")); }
 	}
 
+	// The furthest level the player can race: the last open level of the zones open for play.
+	public static int CurrentLevelNumber
+	{
+		get
+		{
+			int levelNumber = 1;
+			foreach (LevelInfo level in AllLevels)
+			{
+				if (level.IsUnlocked && level.Zone.IsPlayable)
+					levelNumber = level.LevelNumber;
+			}
+			return levelNumber;
+		}
+	}
+
 	public static int TotalGamesPlayed
 	{
 		get { return LocalStorage.Instance.GetInt("total_races"); }

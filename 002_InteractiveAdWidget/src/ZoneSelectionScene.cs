@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using DragonVale;
-using GameEventsX;
 
 public class ZoneSelectionScene : MonoBehaviour
 {
@@ -303,7 +302,7 @@ public class ZoneSelectionScene : MonoBehaviour
             if (GameManager.Instance.IsDragonValeInstalled)
             {
                 Util.Log("[*** NINJUMP CLASSIC ***] IsDragonValeInstalled : TRUE ");
-                GameEvents.LogEvent("DVAppInstalled", new Dictionary<string, string> { { "VIA", (Constants.adType == AdType.HATCH) ? "Hatch" : "Race" } });
+                GameEvents.LogEvent("DVAppInstalled", new Dictionary<string, string> { { "VIA", (Constants.adType == Constants.AdType.HatchAd) ? "Hatch" : "Race" } });
             }
             Settings.IsTappedOnInstallButtonOfDVall = false;
         }
@@ -328,7 +327,7 @@ public class ZoneSelectionScene : MonoBehaviour
             if (GameManager.Instance.IsNinJumpDashInstalled)
             {
                 Util.Log("[*** NINJUMP CLASSIC ***] IsNinJumpDashInstalled : TRUE ");
-                GameEvents.LogEvent("DVAppInstalled", new Dictionary<string, string> { { "VIA", (Constants.adType == AdType.HATCH) ? "Hatch" : "Race" } });
+                GameEvents.LogEvent("DVAppInstalled", new Dictionary<string, string> { { "VIA", (Constants.adType == Constants.AdType.HatchAd) ? "Hatch" : "Race" } });
             }
             Settings.IsTappedOnInstallButtonOfNJDash = false;
 

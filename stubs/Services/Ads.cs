@@ -44,4 +44,11 @@ public class JuneAdColony
 	public void Initialize()
 	{
 	}
+
+	// No video is shown, so none is watched to the end.
+	public void PlayV4VCAd(bool showPrePopup, bool showPostPopup, Action<bool> onFinished)
+	{
+		Util.Log("[Ads] no rewarded video to show");
+		onFinished(false);
+	}
 }

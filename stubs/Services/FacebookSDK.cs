@@ -1,7 +1,7 @@
 // Stand-in for the project's Facebook wrapper (a sign-in service): no Facebook is reached. It starts
 // signed out; Login signs in one local player and answers, on the next frame as a service does, Success,
 // or AlreadyExists with the online profile when the game-server stand-in holds one for that player that
-// this device is not linked to.
+// this device is not linked to. The invite dialog invites every friend the game-server stand-in knows.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -42,6 +42,19 @@ public class FacebookSDK
 		}
 		SocialManager.LinkDevice(LOCAL_PLAYER_ID);
 		callback(FacebookAuthStatus.Success, UserProfile());
+	}
+
+	// The invite dialog: the player invites the friends the game server knows; the answer comes on the
+	// next frame with their ids.
+	public void ShowInviteDialog(Action<List<string>> callback)
+	{
+		Coroutiner.StartCoroutine(AnswerInvite(callback));
+	}
+
+	IEnumerator AnswerInvite(Action<List<string>> callback)
+	{
+		yield return null;
+		SocialManager.GetFriendsPlayingForRequest(friends => callback(friends.ConvertAll(f => f.Id)));
 	}
 
 	public void Logout()

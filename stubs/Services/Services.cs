@@ -1,7 +1,9 @@
 // Stand-ins for the project's small service wrappers: PushNotificationManager (push notifications),
 // AmazonS3 (the stats upload), RateMeManager (the store's rating page), ImageDownloader (a friend's
-// picture: a blank placeholder texture named after its URL, nothing downloaded). Nothing leaves the
-// machine; each says what it would have done.
+// picture: a blank placeholder texture named after its URL, nothing downloaded), LocalNotificationManager
+// (the device's local notifications: printed). Nothing leaves the machine; each says what it would have
+// done.
+using System;
 using System.Collections;
 using UnityEngine;
 
@@ -38,5 +40,23 @@ public class ImageDownloader : MonoBehaviour
 			return;
 		picture.mainTexture = new Texture2D();
 		picture.mainTexture.name = url;
+	}
+}
+
+public class LocalNotificationManager
+{
+	public enum NotificationType
+	{
+		UnlockNotification
+	}
+
+	public static void ScheduleNotification(string message, DateTime fireDate, NotificationType type)
+	{
+		Util.Log("[Notification] " + type + " at " + fireDate.ToString("yyyy-MM-dd HH:mm:ss") + ": " + message);
+	}
+
+	public static void CancelNotification(string name, NotificationType type)
+	{
+		Util.Log("[Notification] " + type + " cancelled");
 	}
 }
