@@ -175,7 +175,7 @@ public static class Program
 		Engine.Frame();
 	}
 
-	// The loaded scene, then every active label's text and sprite's name, by path.
+	// The loaded scene, then every active label's text, sprite's name and slider's value, by path.
 	public static void Show(TextWriter output)
 	{
 		output.WriteLine("scene: " + Application.loadedLevelName);
@@ -194,6 +194,8 @@ public static class Program
 				else if (sprite != null)
 					output.WriteLine("sprite " + Engine.PathOf(go) + ": " + sprite.spriteName);
 			}
+			foreach (UISlider slider in go.GetComponents<UISlider>())
+				output.WriteLine("slider " + Engine.PathOf(go) + ": " + slider.value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 	}
 }

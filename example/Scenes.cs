@@ -25,6 +25,14 @@ public static class Scenes
 		Engine.RegisterScene("MainMenu", MainMenuScene);
 		Engine.RegisterScene("Loading", LoadingScene);
 		Engine.RegisterScene("AdStartScene", AdStartScene);
+		Engine.RegisterPrefab("Prefabs/DailyAwardsPopup", DailyAwardsPopupPrefab);
+		Engine.RegisterPrefab("Prefabs/CoinsRewardPopup", CoinsRewardPopupPrefab);
+		Engine.RegisterPrefab("Prefabs/LowEnergyPopup", LowEnergyPopupPrefab);
+		Engine.RegisterPrefab("Prefabs/CharacterUpgradePopup", CharacterUpgradePopupPrefab);
+		Engine.RegisterPrefab("Prefabs/OfferPopup", OfferPopupPrefab);
+		Engine.RegisterPrefab("Prefabs/RateUsPrefab", RateUsPrefab);
+		Engine.RegisterPrefab("Prefabs/FriendsGiftPopup", FriendsGiftPopupPrefab);
+		Engine.RegisterScene("ZoneSelectionScene", ZoneSelectionScene);
 		foreach (string dragon in new string[] { "Fire", "Copper", "Poison", "Forge", "Ice", "Brass" })
 		{
 			string path = dragon + "SpinePrefab";
@@ -468,6 +476,200 @@ public static class Scenes
 
 		GameObject finish = At(Body(new GameObject("FinishLine"), "FinishLine", 20, 1000), DragonTrackLength, 0);
 		finish.AddComponent<GameFinishLineScript>();
+	}
+
+	#endregion
+
+	#region The world map
+
+	static void ZoneSelectionScene()
+	{
+		Transform root = UiRoot();
+		root.gameObject.AddComponent<AudioSource>();
+		Initializer();
+		ZoneSelectionScene map = new GameObject("ZoneSelectionScene").AddComponent<ZoneSelectionScene>();
+		map.transform.parent = root;
+		map.m_hud = HudBar(map.transform);
+		map.m_hud.m_AddButton.AddComponent<TweenScale>().enabled = false;
+		// The scene's own low-energy popup waits hidden until a replay finds no energy.
+		GameObject lowEnergy = new GameObject("m_LowEnergyPopup");
+		lowEnergy.SetActive(false);
+		lowEnergy.transform.parent = map.transform;
+		map.m_LowEnergyPopup = EnergyPopup(lowEnergy);
+		map.m_LowEnergyPopup.m_Target = map.gameObject;
+		map.m_FriendsGiftPopup = Engine.Prefab("Prefabs/FriendsGiftPopup");
+		map.m_UnlockZoneSound = Resources.Load<AudioClip>("Sounds/UnlockZone");
+		map.m_UnlockWithGemsSound = Resources.Load<AudioClip>("Sounds/UnlockWithGems");
+		int zones = ZoneManager.AllZones.Count;
+		Wiring.FillList(map, "m_ZonesList", zones);
+		Wiring.FillList(map, "m_RadioButtons", zones);
+		Wiring.Fill(map);
+		map.m_BackgroundTexture.transform.localScale = new Vector3(Screen.width, Screen.height, 1);
+		map.m_MainGrid.AddComponent<UIGrid>();
+		map.m_MainGrid.AddComponent<UICenterOnChild>();
+		Under(map.m_MainGrid, map.m_DragablePanel.gameObject);
+		for (int i = 0; i < zones; i++)
+			Zone(map, map.m_ZonesList[i], ZoneManager.AllZones[i]);
+		Button(map.m_BackButton, "Back");
+		Button(map.m_NextButton, "Next");
+		Button(map.m_PrevButton, "Prev");
+		Button(map.m_EnergyButton, "Energy");
+		Button(map.m_OfferButton, "Offer");
+		Button(map.m_LeaderboardButton, "1");
+		Label(map.m_ChangeCharacterMessage, "Try a stronger character!");
+		map.m_ChangeCharacterMessage.SetActive(false);
+		Button(map.m_RaceLockPopupCloseButton, "Close");
+		Button(map.m_UnlockRaceButton, "Unlock");
+		foreach (Component part in new Component[] { map.m_RaceLockPopupCloseButton.transform, map.m_UnlockRaceButton.transform, map.m_UnlockRaceGemsCount, map.m_UnlockRaceGemsText })
+			Under(part, map.m_RaceLockedPopup);
+		map.m_RaceLockedPopup.SetActive(false);
+		Button(map.m_Popup.m_OkButton, "OK");
+		Button(map.m_Popup.m_CancelButton, "Cancel");
+		map.m_Popup.gameObject.SetActive(false);
+	}
+
+	// A zone page: its island, a button for each of its levels (named after the level) and its lock popup.
+	static void Zone(ZoneSelectionScene map, GameObject page, ZoneInfo zone)
+	{
+		Under(page, map.m_MainGrid);
+		page.AddComponent<BoxCollider>();
+		Under(new GameObject("Island", typeof(UITexture)), page);
+		foreach (LevelInfo level in zone.Levels)
+		{
+			LevelCheckPoint checkpoint = new GameObject("Level" + level.LevelNumber).AddComponent<LevelCheckPoint>();
+			Under(checkpoint, page);
+			checkpoint.m_Target = map.gameObject;
+			Wiring.Fill(checkpoint);
+			checkpoint.gameObject.AddComponent<BoxCollider>();
+			checkpoint.m_LockIcon.AddComponent<UISprite>().spriteName = "lock";
+		}
+		WorldLockPopupScript popup = new GameObject("LockPopup").AddComponent<WorldLockPopupScript>();
+		Under(popup, page);
+		popup.m_Target = map.gameObject;
+		popup.m_ZoneGameObject = page;
+		Wiring.FillList(popup, "m_FriendsList", 3);
+		Wiring.Fill(popup);
+		Button(popup.m_FinishButton, "0");
+		popup.m_FinishButton.AddComponent<UISprite>().spriteName = "button_gems";
+		popup.m_TrophyIcon.AddComponent<UISprite>().spriteName = "popup_trophy";
+		popup.m_FacebookLoginButton.gameObject.AddComponent<BoxCollider>();
+		foreach (GameObject friend in popup.m_FriendsList)
+		{
+			friend.AddComponent<UITexture>();
+			friend.AddComponent<ImageDownloader>();
+			Under(friend, popup.m_FriendsGrid);
+		}
+		popup.m_UnlockNow.gameObject.SetActive(false);
+	}
+
+	// The low-energy popup's parts, on the scene's popup and on the prefab.
+	static EnergyPopupScript EnergyPopup(GameObject go)
+	{
+		EnergyPopupScript popup = Wiring.Fill(go.AddComponent<EnergyPopupScript>());
+		Button(popup.m_AskFriendButton, "Ask friends");
+		Button(popup.m_RefillButton, "Refill");
+		popup.m_RefillButton.AddComponent<UISprite>().spriteName = "button_gems";
+		Under(popup.m_GemsCount, popup.m_RefillButton);
+		Under(popup.m_RefillNow, popup.m_RefillButton);
+		Button(popup.m_CloseButton, "Close");
+		popup.m_ProgressBar.AddComponent<UISlider>();
+		popup.m_PopupShadow.SetActive(false);
+		return popup;
+	}
+
+	static GameObject LowEnergyPopupPrefab()
+	{
+		GameObject go = new GameObject("LowEnergyPopup", typeof(UIPanel));
+		EnergyPopup(go);
+		return go;
+	}
+
+	// The popup's own slots: a slot for each of the first five days, with its reward; then the box.
+	static GameObject DailyAwardsPopupPrefab()
+	{
+		DailyRewardsPopupScript popup = new GameObject("DailyAwardsPopup").AddComponent<DailyRewardsPopupScript>();
+		Wiring.FillList(popup, "m_RewardsList", 5);
+		Wiring.Fill(popup);
+		for (int i = 0; i < 5; i++)
+		{
+			DailyRewardItem slot = popup.m_RewardsList[i];
+			slot.m_RewardId = i + 1;
+			slot.gameObject.AddComponent<UIPanel>();
+			slot.m_Day.text = "Day " + (i + 1);
+			DailyReward reward = DailyRewardManager.GetDailyRewardForDay(i + 1);
+			slot.m_RewardAmount.text = reward.AwardValue + " " + reward.AwardType;
+			slot.m_Collect.text = "Collect";
+			slot.m_Collect.gameObject.SetActive(false);
+			slot.m_RewardButton.AddComponent<UIImageButton>();
+			Button(slot.m_RewardButton, "Day " + (i + 1));
+			slot.m_RewardButton.GetComponent<BoxCollider>().enabled = false;
+			slot.m_RewardButton.AddComponent<TweenScale>().enabled = false;
+		}
+		popup.m_MysteryBox.AddComponent<BoxCollider>();
+		popup.m_MysteryBox.AddComponent<TweenScale>().enabled = false;
+		popup.m_MysteryBox.AddComponent<TweenAlpha>().enabled = false;
+		popup.m_MysteryRewardSection.SetActive(false);
+		popup.m_RewardParticle.gameObject.AddComponent<MeshRenderer>();
+		popup.m_RewardParticle.gameObject.SetActive(false);
+		return popup.gameObject;
+	}
+
+	static GameObject CoinsRewardPopupPrefab()
+	{
+		CoinsAwardPopup popup = new GameObject("CoinsRewardPopup", typeof(UIPanel)).AddComponent<CoinsAwardPopup>();
+		Wiring.Fill(popup);
+		Button(popup.m_AwardButton, "Collect");
+		popup.m_RewardParticle.gameObject.SetActive(false);
+		return popup.gameObject;
+	}
+
+	static GameObject CharacterUpgradePopupPrefab()
+	{
+		CharacterUpgradePopupScript popup = Wiring.Fill(new GameObject("CharacterUpgradePopup").AddComponent<CharacterUpgradePopupScript>());
+		Button(popup.m_CloseButton, "Close");
+		Button(popup.m_ChangeAvatar, "Change Avatar");
+		Button(popup.m_Continue, "Continue");
+		popup.m_MessageHeader.text = "Upgrade your character!";
+		popup.m_MessageDetails.text = "Your character is below the level this zone expects";
+		return popup.gameObject;
+	}
+
+	static GameObject OfferPopupPrefab()
+	{
+		OfferPopupScript popup = Wiring.Fill(new GameObject("OfferPopup", typeof(UIPanel)).AddComponent<OfferPopupScript>());
+		Unwire(popup, "m_Target");
+		Button(popup.m_CloseButton, "Close");
+		Button(popup.m_InviteFriendsButton, "Invite friends");
+		Button(popup.m_FacebookLoginButton, "Login with Facebook");
+		popup.m_CharacterStatus.text = "Free";
+		popup.m_Loader.SetActive(false);
+		return popup.gameObject;
+	}
+
+	static GameObject RateUsPrefab()
+	{
+		GameObject go = new GameObject("RateUsPrefab");
+		Label(go, "Enjoying the game? Rate us!");
+		return go;
+	}
+
+	// The friends gift popup's script with its parts, as the map opens it.
+	static GameObject FriendsGiftPopupPrefab()
+	{
+		FriendsGiftPopupScript popup = Wiring.Fill(new GameObject("FriendsGiftPopup", typeof(AudioSource)).AddComponent<FriendsGiftPopupScript>());
+		Unwire(popup, "m_Target");
+		Button(popup.m_HelpButton, "Help");
+		Button(popup.m_CloseButton, "Close");
+		popup.m_FacebookLoginButton.gameObject.AddComponent<BoxCollider>();
+		return popup.gameObject;
+	}
+
+	// A prefab's reference to the scene script that shows it is set when it is shown: the object made for it
+	// leaves the prefab.
+	static void Unwire(Component prefabScript, string field)
+	{
+		((Component)prefabScript.GetType().GetField(field).GetValue(prefabScript)).transform.parent = null;
+		Set(prefabScript, field, null);
 	}
 
 	#endregion
