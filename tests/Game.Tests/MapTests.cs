@@ -43,10 +43,12 @@ public class MapTests
 	[Fact]
 	public void MapShowsLevelsLocksAndZonesAndRemembersTheZone()
 	{
-		string data = Player();
+		string data = Player("Zone1_1_Win", 1);
 		string output = Map(data, "show;tap m_NextButton;show");
 		Assert.Contains("Zone1/Level1/m_LevelNumber: 1", output);
-		Assert.Contains("Zone1/Level1/m_ProgressBar: 1", output);
+		Assert.Contains("Zone1/Level1/m_ProgressBar: 0.33333334", output);
+		Assert.Contains("Zone1/Level2/m_ProgressBar: 0", output);
+		Assert.Contains("Zone1/Level3/m_ProgressBar: 1", output);
 		Assert.Contains("Zone1/Level8/m_LockIcon: lock", output);
 		Assert.DoesNotContain("Level1/m_LockIcon", output);
 		Assert.Contains("Zone2/LockPopup/m_DescriptionLabel: 20 more trophies to unlock", output);
