@@ -36,10 +36,19 @@ public class ZoneManager
 		get { return Math.Max(1, LocalStorage.Instance.GetInt("current_zone")); }
 	}
 
-	// The level the player has reached (LocalStorage "current_level"), the first one at the start.
+	// The furthest level the player can race: the last open level of the zones open for play.
 	public static int CurrentLevelNumber
 	{
-		get { return Math.Max(1, LocalStorage.Instance.GetInt("current_level")); }
+		get
+		{
+			int levelNumber = 1;
+			foreach (LevelInfo level in AllLevels)
+			{
+				if (level.IsUnlocked && level.Zone.IsPlayable)
+					levelNumber = level.LevelNumber;
+			}
+			return levelNumber;
+		}
 	}
 
 	public static int TotalGamesPlayed
