@@ -28,6 +28,19 @@ public static class Scenes
 		Engine.RegisterScene("AdStartScene", AdStartScene);
 		Engine.RegisterPrefab("Prefabs/FriendsCornerScoreItem", FriendScorePrefab);
 		Engine.RegisterScene("FriendsCornerScene", FriendsCornerScene);
+		Engine.RegisterPrefab("Platforms/WoodlandTiles", delegate { return new GameObject("WoodlandTiles", typeof(tk2dSpriteCollectionData)); });
+		Engine.RegisterPrefab("Platforms/DowntownTiles", delegate { return new GameObject("DowntownTiles", typeof(tk2dSpriteCollectionData)); });
+		Engine.RegisterScene("LevelSections", LevelSectionsScene);
+		Engine.RegisterScene("MapProgressionScene", MapProgressionScene);
+		Engine.RegisterScene("GameModeScene", GameModeScene);
+		Engine.RegisterPrefab("Prefabs/DailyAwardsPopup", DailyAwardsPopupPrefab);
+		Engine.RegisterPrefab("Prefabs/CoinsRewardPopup", CoinsRewardPopupPrefab);
+		Engine.RegisterPrefab("Prefabs/LowEnergyPopup", LowEnergyPopupPrefab);
+		Engine.RegisterPrefab("Prefabs/CharacterUpgradePopup", CharacterUpgradePopupPrefab);
+		Engine.RegisterPrefab("Prefabs/OfferPopup", OfferPopupPrefab);
+		Engine.RegisterPrefab("Prefabs/RateUsPrefab", RateUsPrefab);
+		Engine.RegisterPrefab("Prefabs/FriendsGiftPopup", FriendsGiftPopupPrefab);
+		Engine.RegisterScene("ZoneSelectionScene", ZoneSelectionScene);
 		RegisterRace();
 		foreach (string dragon in new string[] { "Fire", "Copper", "Poison", "Forge", "Ice", "Brass" })
 		{
@@ -36,6 +49,11 @@ public static class Scenes
 		}
 		Engine.RegisterPrefab("Prefabs/Fireworks", delegate { return Sprite("Fireworks", "fireworks"); });
 		Engine.RegisterScene("MainScene", MainScene);
+		Engine.RegisterPrefab("Prefabs/Store/MyCharacter", MyCharacterPrefab);
+		Engine.RegisterPrefab("Prefabs/Store/InAppItem", InAppItemPrefab);
+		Engine.RegisterScene("StoreFrontScene", StoreFrontScene);
+		Engine.RegisterScene("StoreMyCharactersScene", StoreMyCharactersScene);
+		Engine.RegisterScene("StoreInAppItemsScene", StoreInAppItemsScene);
 	}
 
 	#region Helpers
@@ -464,6 +482,138 @@ public static class Scenes
 
 	#endregion
 
+	#region Level sections and their editing tools
+
+	// A tile of a platform: a 128 by 64 mesh showing a sprite of a tk2d collection (an asset, shared by the
+	// tiles using it).
+	static void Tile(Platform platform, string collection, string spriteName, float x, float y, float z)
+	{
+		GameObject tile = new GameObject("Tile" + platform.GetComponentsInChildren<MeshRenderer>().Length, typeof(MeshRenderer));
+		tile.transform.parent = platform.transform;
+		tile.transform.localPosition = new Vector3(x, y, z);
+		tile.transform.localScale = new Vector3(128, 64, 1);
+		tk2dSpriteCollectionData data = Engine.Prefab(collection).GetComponent<tk2dSpriteCollectionData>();
+		tile.AddComponent<tk2dSprite>().SetSprite(data, data.GetSpriteIdByName(spriteName));
+	}
+
+	// A platform gathers its tiles and places its out-of-screen point on its first update.
+	static Platform Platform(LevelSection section, string name, float x, float y)
+	{
+		Platform platform = At(new GameObject(name), x, y).AddComponent<Platform>();
+		platform.transform.parent = section.transform;
+		Wiring.Fill(platform);
+		platform.m_bPopulateChildMeshes = true;
+		platform.m_bCalculateOutOfScreenPoint = true;
+		return platform;
+	}
+
+	static LevelSection Section(string name)
+	{
+		LevelSection section = new GameObject(name).AddComponent<LevelSection>();
+		section.tag = "LevelSection";
+		section.m_EndOfSection = new GameObject("EndOfSection");
+		section.m_CheckPoint = new GameObject("CheckPoint");
+		Under(section.m_EndOfSection, section.gameObject);
+		Under(section.m_CheckPoint, section.gameObject);
+		return section;
+	}
+
+	// Two sections of platforms, the second snapped onto the first one's end, a trigger that resets a platform,
+	// the level designer's tool, and one parallax level of three backgrounds 1280 wide.
+	static void LevelSectionsScene()
+	{
+		Initializer();
+		new GameObject("Camera", typeof(Camera)).tag = "MainCamera";
+		LevelSectionEdit tool = new GameObject("LevelSectionEdit").AddComponent<LevelSectionEdit>();
+		tool.m_PlatformList = new Platform[0];
+		tool.m_PlatformSpriteMaterial = "Platforms/WoodlandTiles";
+		LevelSection first = Section("Section0"), second = Section("Section1");
+		first.m_NextSectionGameObject = second.gameObject;
+		Platform a = Platform(first, "Ledge", -500, -200);
+		Tile(a, "Platforms/WoodlandTiles", "JungleStartLarge", 0, 0, 0);
+		Tile(a, "Platforms/DowntownTiles", "UrbanMidLarge", 128, 0, 0);
+		Tile(a, "Platforms/WoodlandTiles", "JungleEndLarge", 256, 0, 0);
+		Tile(a, "Platforms/WoodlandTiles", "JungleGroundTile", 0, -64, 0);
+		Tile(a, "Platforms/WoodlandTiles", "JungleGroundTile", 50, -64, 0);
+		Tile(a, "Platforms/WoodlandTiles", "JungleGroundTile", 150, -64, 0);
+		Platform b = Platform(first, "Step", 300, -100);
+		Tile(b, "Platforms/WoodlandTiles", "JungleStartShort", 0, 0, -0.6f);
+		Tile(b, "Platforms/WoodlandTiles", "JungleEndShort", 128, 0, 0);
+		Platform c = Platform(second, "Bridge", 200, 0);
+		Tile(c, "Platforms/WoodlandTiles", "BluefallStartShort", 0, 0, 0);
+		Tile(c, "Platforms/WoodlandTiles", "BluefallEndShort", 128, 0, 0);
+		At(new GameObject("PlatformAnimationTrigger"), 200, 0).AddComponent<PlatformAnimationTrigger>().m_ListOfPlatform.Add(b.gameObject);
+
+		BackgroundManager backgrounds = new GameObject("Backgrounds").AddComponent<BackgroundManager>();
+		BgStruct level = new BgStruct();
+		level.m_Level = 1;
+		level.m_BgTransformList = new System.Collections.Generic.List<Transform>();
+		for (int i = 0; i < 3; i++)
+		{
+			MovingBackground bg = Wiring.Fill(new GameObject("Background" + i).AddComponent<MovingBackground>());
+			Under(bg, backgrounds.gameObject);
+			bg.m_iParallaXLevel = 1;
+			bg.m_fSpeed = 200;
+			bg.m_EndOfBG.localPosition = new Vector3(1280, 0, 0);
+			level.m_BgTransformList.Add(bg.transform);
+		}
+		At(level.m_BgTransformList[0].gameObject, -640, 0);
+		backgrounds.m_BgLevelsList.Add(level);
+	}
+
+	#endregion
+
+	#region Screens no script loads: the level map and the game modes
+
+	// Two level nodes on the map, the current level's marker with its character, the out-of-energy popup
+	// calling back the map.
+	static void MapProgressionScene()
+	{
+		Transform root = UiRoot();
+		Initializer();
+		MapProgressionScript map = new GameObject("MapProgression").AddComponent<MapProgressionScript>();
+		map.transform.parent = root;
+		map.m_Root = root.GetComponent<UIRoot>();
+		Wiring.Fill(map);
+		Button(map.m_BackButton, "Back");
+		Button(map.m_CurrentLevel, "Current level");
+		map.m_CurrentLevel.AddComponent<TweenPosition>().enabled = false;
+		Under(new GameObject("Character", typeof(UISprite)), map.m_CurrentLevel);
+		map.m_ScrollPanel.AddComponent<UIPanel>();
+		map.m_ScrollPanel.AddComponent<UIScrollView>();
+		foreach (GameObject part in new GameObject[] { map.m_MapPart_01, map.m_MapPart_02, map.m_MapPart_03 })
+			part.transform.localScale = new Vector3(1000, 800, 1);
+		for (int level = 1; level <= 2; level++)
+		{
+			GameObject node = At(new GameObject(level.ToString(), typeof(UISprite)), level * 300, 0);
+			Under(node, map.m_MapContainer.gameObject);
+			map.m_ButtonList.Add(node);
+		}
+		PopUp popup = map.m_PopUpWindow;
+		popup.m_ListenerObject = map.gameObject;
+		popup.m_sOkFunctionName = "OnOkClicked";
+		popup.m_sCancelFunctionName = "OnCancelClicked";
+		Button(popup.m_OkButton, "OK");
+		Button(popup.m_CancelButton, "Cancel");
+		popup.gameObject.SetActive(false);
+	}
+
+	static void GameModeScene()
+	{
+		Transform root = UiRoot();
+		Initializer();
+		GameModeSection modes = new GameObject("GameModeSection").AddComponent<GameModeSection>();
+		modes.transform.parent = root;
+		modes.m_Hud = HudBar(root);
+		Wiring.Fill(modes);
+		Button(modes.m_SinglePlayerButton, "Solo");
+		Button(modes.m_MultiPlayerButton, "Online");
+		Button(modes.m_BackButton, "Back");
+		modes.m_PopUpWindow.gameObject.SetActive(false);
+	}
+
+	#endregion
+
 	#region The race
 
 	// Every zone level's race map, the racers and their characters' art, and the race's prefabs.
@@ -778,6 +928,319 @@ public static class Scenes
 
 		GameObject finish = At(Body(new GameObject("FinishLine"), "FinishLine", 20, 1000), DragonTrackLength, 0);
 		finish.AddComponent<GameFinishLineScript>();
+	}
+
+	#endregion
+
+	#region The stores
+
+	// A store screen under the UI root, with its HUD bar.
+	static T StoreScreen<T>(params System.Type[] components) where T : MonoBehaviour
+	{
+		Transform root = UiRoot();
+		Initializer();
+		T store = new GameObject(typeof(T).Name, components).AddComponent<T>();
+		store.transform.parent = root;
+		Set(store, "m_Hud", HudBar(root));
+		return store;
+	}
+
+	static void StoreFrontScene()
+	{
+		StoreFrontScene store = StoreScreen<StoreFrontScene>();
+		Wiring.Fill(store);
+		Button(store.m_CharactersButton, "Characters");
+		Button(store.m_ResourcesButton, "Resources");
+		Button(store.m_BackButton, "Back");
+	}
+
+	// The popup of the stores: OK carries the text (or price) and the currency icon; hidden at start.
+	static void StorePopup(PopUp popup)
+	{
+		popup.m_OkButton.AddComponent<BoxCollider>().size = new Vector3(200, 80, 1);
+		Under(popup.m_ButtonText, popup.m_OkButton);
+		Under(popup.m_ButtonIcon, popup.m_OkButton);
+		Button(popup.m_CancelButton, "Cancel");
+		popup.gameObject.SetActive(false);
+	}
+
+	// A row of the scrolling list: a tap on it reaches the list's handler.
+	static void ListItem(GameObject go)
+	{
+		go.AddComponent<BoxCollider>().size = new Vector3(200, 200, 1);
+		go.AddComponent<JuneDragablePanelContent>().m_bAddUIEventListener = true;
+	}
+
+	// The scrolling list's grid is the scene's grid.
+	static void DragablePanel(JuneDragablePanel panel, UIGrid grid)
+	{
+		panel.m_MainGrid = grid.transform;
+		Under(grid, panel.gameObject);
+	}
+
+	static GameObject MyCharacterPrefab()
+	{
+		StoreUIMyCharacter card = new GameObject("MyCharacter").AddComponent<StoreUIMyCharacter>();
+		Wiring.Fill(card);
+		ListItem(card.gameObject);
+		card.gameObject.AddComponent<CenterOnObject>();
+		Under(card.m_StatusButtonBG, card.m_StatusButton);
+		Under(card.m_StatusLabel, card.m_StatusButton);
+		return card.gameObject;
+	}
+
+	static void StoreMyCharactersScene()
+	{
+		StoreMyCharactersScene store = StoreScreen<StoreMyCharactersScene>();
+		store.m_MyCharacterPrefab = Engine.Prefab("Prefabs/Store/MyCharacter");
+		store.m_CharacterPurchaseSound = Resources.Load<AudioClip>("Sounds/CharacterPurchase");
+		StoreUICharacterDetails details = new GameObject("CharacterDetails").AddComponent<StoreUICharacterDetails>();
+		Under(details, store.gameObject);
+		store.m_CharacterDetails = details;
+		Wiring.FillList(details, "m_CharacterLevels", 6);
+		foreach (UISprite star in details.m_CharacterLevels)
+			star.gameObject.AddComponent<TweenScale>().enabled = false;
+		foreach (string name in new string[] { "Speed", "Power", "Resilience" })
+		{
+			StoreUICharacterAttribute attribute = new GameObject(name).AddComponent<StoreUICharacterAttribute>();
+			Under(attribute, details.gameObject);
+			attribute.m_sAttributeName = name;
+			Wiring.FillList(attribute, "m_ProgressBarList", 5);
+		}
+		Wiring.Fill(store);
+		details.m_Target = store.gameObject;
+		details.m_SelectButton = store.m_SelectButton;
+		Wiring.Fill(details);
+		Under(store.m_SelectButton, details.gameObject);
+		Button(store.m_SelectButton, "Select");
+		Button(details.m_PriceButton, string.Empty);
+		Button(store.m_BackButton, "Back");
+		store.m_BackgroundTexture.AddComponent<UISprite>().spriteName = "store_bg";
+		Under(store.m_ClippedPanel, store.m_MyCharactersSection);
+		Under(store.m_CharactersDragablePanel, store.m_ClippedPanel.gameObject);
+		DragablePanel(store.m_CharactersDragablePanel, store.m_CharactersGrid);
+		store.m_Particles.SetActive(false);
+		StorePopup(store.m_Popup);
+	}
+
+	static GameObject InAppItemPrefab()
+	{
+		StoreUIInAppItemDetails item = new GameObject("InAppItem").AddComponent<StoreUIInAppItemDetails>();
+		Wiring.Fill(item);
+		ListItem(item.gameObject);
+		return item.gameObject;
+	}
+
+	static void StoreInAppItemsScene()
+	{
+		StoreInAppItemsScene store = StoreScreen<StoreInAppItemsScene>(typeof(AudioSource));
+		store.m_InAppItemPrefab = Engine.Prefab("Prefabs/Store/InAppItem");
+		store.m_InAppSound = Resources.Load<AudioClip>("Sounds/InAppPurchase");
+		Wiring.Fill(store);
+		Button(store.m_BackButton, "Back");
+		store.m_BackgroundTexture.AddComponent<UISprite>().spriteName = "store_bg";
+		Under(store.m_ItemsDragablePanel, store.m_ClippedPanel.gameObject);
+		DragablePanel(store.m_ItemsDragablePanel, store.m_ItemsGrid);
+		foreach (Component part in new Component[] { store.m_SuccessMessageLabel, store.m_PurchasedItemIcon })
+			Under(part, store.m_PurchaseSuccessPopup);
+		Under(store.m_SuccessPopupButton, store.m_PurchaseSuccessPopup);
+		Button(store.m_SuccessPopupButton, "OK");
+		store.m_PurchaseSuccessPopup.SetActive(false);
+		StorePopup(store.m_Popup);
+	}
+
+	#endregion
+
+	#region The world map
+
+	static void ZoneSelectionScene()
+	{
+		Transform root = UiRoot();
+		root.gameObject.AddComponent<AudioSource>();
+		Initializer();
+		ZoneSelectionScene map = new GameObject("ZoneSelectionScene").AddComponent<ZoneSelectionScene>();
+		map.transform.parent = root;
+		map.m_hud = HudBar(map.transform);
+		map.m_hud.m_AddButton.AddComponent<TweenScale>().enabled = false;
+		// The scene's own low-energy popup waits hidden until a replay finds no energy.
+		GameObject lowEnergy = new GameObject("m_LowEnergyPopup");
+		lowEnergy.SetActive(false);
+		lowEnergy.transform.parent = map.transform;
+		map.m_LowEnergyPopup = EnergyPopup(lowEnergy);
+		map.m_LowEnergyPopup.m_Target = map.gameObject;
+		map.m_FriendsGiftPopup = Engine.Prefab("Prefabs/FriendsGiftPopup");
+		map.m_UnlockZoneSound = Resources.Load<AudioClip>("Sounds/UnlockZone");
+		map.m_UnlockWithGemsSound = Resources.Load<AudioClip>("Sounds/UnlockWithGems");
+		int zones = ZoneManager.AllZones.Count;
+		Wiring.FillList(map, "m_ZonesList", zones);
+		Wiring.FillList(map, "m_RadioButtons", zones);
+		Wiring.Fill(map);
+		map.m_BackgroundTexture.transform.localScale = new Vector3(Screen.width, Screen.height, 1);
+		map.m_MainGrid.AddComponent<UIGrid>();
+		map.m_MainGrid.AddComponent<UICenterOnChild>();
+		Under(map.m_MainGrid, map.m_DragablePanel.gameObject);
+		for (int i = 0; i < zones; i++)
+			Zone(map, map.m_ZonesList[i], ZoneManager.AllZones[i]);
+		Button(map.m_BackButton, "Back");
+		Button(map.m_NextButton, "Next");
+		Button(map.m_PrevButton, "Prev");
+		Button(map.m_EnergyButton, "Energy");
+		Button(map.m_OfferButton, "Offer");
+		Button(map.m_LeaderboardButton, "1");
+		Label(map.m_ChangeCharacterMessage, "Try a stronger character!");
+		map.m_ChangeCharacterMessage.SetActive(false);
+		Button(map.m_RaceLockPopupCloseButton, "Close");
+		Button(map.m_UnlockRaceButton, "Unlock");
+		foreach (Component part in new Component[] { map.m_RaceLockPopupCloseButton.transform, map.m_UnlockRaceButton.transform, map.m_UnlockRaceGemsCount, map.m_UnlockRaceGemsText })
+			Under(part, map.m_RaceLockedPopup);
+		map.m_RaceLockedPopup.SetActive(false);
+		Button(map.m_Popup.m_OkButton, "OK");
+		Button(map.m_Popup.m_CancelButton, "Cancel");
+		map.m_Popup.gameObject.SetActive(false);
+	}
+
+	// A zone page: its island, a button for each of its levels (named after the level) and its lock popup.
+	static void Zone(ZoneSelectionScene map, GameObject page, ZoneInfo zone)
+	{
+		Under(page, map.m_MainGrid);
+		page.AddComponent<BoxCollider>();
+		Under(new GameObject("Island", typeof(UITexture)), page);
+		foreach (LevelInfo level in zone.Levels)
+		{
+			LevelCheckPoint checkpoint = new GameObject("Level" + level.LevelNumber).AddComponent<LevelCheckPoint>();
+			Under(checkpoint, page);
+			checkpoint.m_Target = map.gameObject;
+			Wiring.Fill(checkpoint);
+			checkpoint.gameObject.AddComponent<BoxCollider>();
+			checkpoint.m_LockIcon.AddComponent<UISprite>().spriteName = "lock";
+		}
+		WorldLockPopupScript popup = new GameObject("LockPopup").AddComponent<WorldLockPopupScript>();
+		Under(popup, page);
+		popup.m_Target = map.gameObject;
+		popup.m_ZoneGameObject = page;
+		Wiring.FillList(popup, "m_FriendsList", 3);
+		Wiring.Fill(popup);
+		Button(popup.m_FinishButton, "0");
+		popup.m_FinishButton.AddComponent<UISprite>().spriteName = "button_gems";
+		popup.m_TrophyIcon.AddComponent<UISprite>().spriteName = "popup_trophy";
+		popup.m_FacebookLoginButton.gameObject.AddComponent<BoxCollider>();
+		foreach (GameObject friend in popup.m_FriendsList)
+		{
+			friend.AddComponent<UITexture>();
+			friend.AddComponent<ImageDownloader>();
+			Under(friend, popup.m_FriendsGrid);
+		}
+		popup.m_UnlockNow.gameObject.SetActive(false);
+	}
+
+	// The low-energy popup's parts, on the scene's popup and on the prefab.
+	static EnergyPopupScript EnergyPopup(GameObject go)
+	{
+		EnergyPopupScript popup = Wiring.Fill(go.AddComponent<EnergyPopupScript>());
+		Button(popup.m_AskFriendButton, "Ask friends");
+		Button(popup.m_RefillButton, "Refill");
+		popup.m_RefillButton.AddComponent<UISprite>().spriteName = "button_gems";
+		Under(popup.m_GemsCount, popup.m_RefillButton);
+		Under(popup.m_RefillNow, popup.m_RefillButton);
+		Button(popup.m_CloseButton, "Close");
+		popup.m_ProgressBar.AddComponent<UISlider>();
+		popup.m_PopupShadow.SetActive(false);
+		return popup;
+	}
+
+	static GameObject LowEnergyPopupPrefab()
+	{
+		GameObject go = new GameObject("LowEnergyPopup", typeof(UIPanel));
+		EnergyPopup(go);
+		return go;
+	}
+
+	// The popup's own slots: a slot for each of the first five days, with its reward; then the box.
+	static GameObject DailyAwardsPopupPrefab()
+	{
+		DailyRewardsPopupScript popup = new GameObject("DailyAwardsPopup").AddComponent<DailyRewardsPopupScript>();
+		Wiring.FillList(popup, "m_RewardsList", 5);
+		Wiring.Fill(popup);
+		for (int i = 0; i < 5; i++)
+		{
+			DailyRewardItem slot = popup.m_RewardsList[i];
+			slot.m_RewardId = i + 1;
+			slot.gameObject.AddComponent<UIPanel>();
+			slot.m_Day.text = "Day " + (i + 1);
+			DailyReward reward = DailyRewardManager.GetDailyRewardForDay(i + 1);
+			slot.m_RewardAmount.text = reward.AwardValue + " " + reward.AwardType;
+			slot.m_Collect.text = "Collect";
+			slot.m_Collect.gameObject.SetActive(false);
+			slot.m_RewardButton.AddComponent<UIImageButton>();
+			Button(slot.m_RewardButton, "Day " + (i + 1));
+			slot.m_RewardButton.GetComponent<BoxCollider>().enabled = false;
+			slot.m_RewardButton.AddComponent<TweenScale>().enabled = false;
+		}
+		popup.m_MysteryBox.AddComponent<BoxCollider>();
+		popup.m_MysteryBox.AddComponent<TweenScale>().enabled = false;
+		popup.m_MysteryBox.AddComponent<TweenAlpha>().enabled = false;
+		popup.m_MysteryRewardSection.SetActive(false);
+		popup.m_RewardParticle.gameObject.AddComponent<MeshRenderer>();
+		popup.m_RewardParticle.gameObject.SetActive(false);
+		return popup.gameObject;
+	}
+
+	static GameObject CoinsRewardPopupPrefab()
+	{
+		CoinsAwardPopup popup = new GameObject("CoinsRewardPopup", typeof(UIPanel)).AddComponent<CoinsAwardPopup>();
+		Wiring.Fill(popup);
+		Button(popup.m_AwardButton, "Collect");
+		popup.m_RewardParticle.gameObject.SetActive(false);
+		return popup.gameObject;
+	}
+
+	static GameObject CharacterUpgradePopupPrefab()
+	{
+		CharacterUpgradePopupScript popup = Wiring.Fill(new GameObject("CharacterUpgradePopup").AddComponent<CharacterUpgradePopupScript>());
+		Button(popup.m_CloseButton, "Close");
+		Button(popup.m_ChangeAvatar, "Change Avatar");
+		Button(popup.m_Continue, "Continue");
+		popup.m_MessageHeader.text = "Upgrade your character!";
+		popup.m_MessageDetails.text = "Your character is below the level this zone expects";
+		return popup.gameObject;
+	}
+
+	static GameObject OfferPopupPrefab()
+	{
+		OfferPopupScript popup = Wiring.Fill(new GameObject("OfferPopup", typeof(UIPanel)).AddComponent<OfferPopupScript>());
+		Unwire(popup, "m_Target");
+		Button(popup.m_CloseButton, "Close");
+		Button(popup.m_InviteFriendsButton, "Invite friends");
+		Button(popup.m_FacebookLoginButton, "Login with Facebook");
+		popup.m_CharacterStatus.text = "Free";
+		popup.m_Loader.SetActive(false);
+		return popup.gameObject;
+	}
+
+	static GameObject RateUsPrefab()
+	{
+		GameObject go = new GameObject("RateUsPrefab");
+		Label(go, "Enjoying the game? Rate us!");
+		return go;
+	}
+
+	// The friends gift popup's script with its parts, as the map opens it.
+	static GameObject FriendsGiftPopupPrefab()
+	{
+		FriendsGiftPopupScript popup = Wiring.Fill(new GameObject("FriendsGiftPopup", typeof(AudioSource)).AddComponent<FriendsGiftPopupScript>());
+		Unwire(popup, "m_Target");
+		Button(popup.m_HelpButton, "Help");
+		Button(popup.m_CloseButton, "Close");
+		popup.m_FacebookLoginButton.gameObject.AddComponent<BoxCollider>();
+		return popup.gameObject;
+	}
+
+	// A prefab's reference to the scene script that shows it is set when it is shown: the object made for it
+	// leaves the prefab.
+	static void Unwire(Component prefabScript, string field)
+	{
+		((Component)prefabScript.GetType().GetField(field).GetValue(prefabScript)).transform.parent = null;
+		Set(prefabScript, field, null);
 	}
 
 	#endregion
