@@ -27,6 +27,7 @@ public static class Scenes
 		Engine.RegisterScene("Loading", LoadingScene);
 		Engine.RegisterScene("AdStartScene", AdStartScene);
 		Engine.RegisterPrefab("Prefabs/FriendsCornerScoreItem", FriendScorePrefab);
+		Engine.RegisterPrefab("Prefabs/GiftItem", GiftItemPrefab);
 		Engine.RegisterScene("FriendsCornerScene", FriendsCornerScene);
 		Engine.RegisterPrefab("Platforms/WoodlandTiles", delegate { return new GameObject("WoodlandTiles", typeof(tk2dSpriteCollectionData)); });
 		Engine.RegisterPrefab("Platforms/DowntownTiles", delegate { return new GameObject("DowntownTiles", typeof(tk2dSpriteCollectionData)); });
@@ -1227,12 +1228,29 @@ public static class Scenes
 	// The friends gift popup's script with its parts, as the map opens it.
 	static GameObject FriendsGiftPopupPrefab()
 	{
-		FriendsGiftPopupScript popup = Wiring.Fill(new GameObject("FriendsGiftPopup", typeof(AudioSource)).AddComponent<FriendsGiftPopupScript>());
+		FriendsGiftPopupScript popup = new GameObject("FriendsGiftPopup", typeof(AudioSource)).AddComponent<FriendsGiftPopupScript>();
+		popup.m_GiftItemPrefab = Engine.Prefab("Prefabs/GiftItem");
+		Wiring.Fill(popup);
 		Unwire(popup, "m_Target");
-		Button(popup.m_HelpButton, "Help");
+		popup.m_Header.text = "Ask your friends for energy";
+		DragablePanel(popup.m_ItemsDragablePanel, popup.m_ItemsGrid);
+		popup.m_HelpButton.AddComponent<BoxCollider>();
+		Under(popup.m_HelpButtonText, popup.m_HelpButton);
+		popup.m_HelpButtonText.text = "Ask";
 		Button(popup.m_CloseButton, "Close");
 		popup.m_FacebookLoginButton.gameObject.AddComponent<BoxCollider>();
 		return popup.gameObject;
+	}
+
+	// A friend's row in the gift popup, checked at first.
+	static GameObject GiftItemPrefab()
+	{
+		GiftItem row = new GameObject("GiftItem").AddComponent<GiftItem>();
+		row.gameObject.AddComponent<JuneDragablePanelContent>();
+		Wiring.Fill(row);
+		Picture(row.m_ProfilePic);
+		Set(row.m_CheckBox, "m_Value", true);
+		return row.gameObject;
 	}
 
 	// A prefab's reference to the scene script that shows it is set when it is shown: the object made for it

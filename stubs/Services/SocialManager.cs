@@ -5,10 +5,12 @@
 // [{"id": "1001", "name": "Ann Lee", "first_name": "Ann", "trophies": 40, "zone": 2, "races": 12,
 // "wins": 5, "hits": 30, "deaths": 4, "levels": {"1": {"bt": 41.5, "cc": [1, 0, 1]}}}]}, a stat left
 // out reads "NA") and the gifts waiting for the player ({"gifts": [{"from": "1001", "name": "Ann",
-// "type": "energy"}, {"from": "1002", "type": "request"}]}); its clock is the machine's. A device is
+// "type": "energy"}, {"from": "1002", "type": "request"}]}); its clock is the machine's. The friend and
+// gift calls answer on the next frame, as a server does. A device is
 // linked to a player's online profile once it syncs to it or restores from it (kept in LocalStorage
 // "facebook_user_id").
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 
@@ -154,14 +156,25 @@ public class SocialManager
 		SyncProfile(callback);
 	}
 
+	static void Answer(Action answer)
+	{
+		Coroutiner.StartCoroutine(AnswerLater(answer));
+	}
+
+	static IEnumerator AnswerLater(Action answer)
+	{
+		yield return null;
+		answer();
+	}
+
 	public static void GetFriendsCorner(Action<List<FacebookFriend>> callback)
 	{
-		callback(Friends);
+		Answer(delegate { callback(Friends); });
 	}
 
 	public static void GetFriendsPlayingForRequest(Action<List<FacebookFriend>> callback)
 	{
-		callback(Friends);
+		Answer(delegate { callback(Friends); });
 	}
 
 	// Each zone gets the friends who are in it now.
@@ -170,7 +183,7 @@ public class SocialManager
 		List<FacebookFriend> friends = Friends;
 		foreach (ZoneInfo zone in ZoneManager.AllZones)
 			zone.Friends = Util.FilterList(friends, f => f.ZoneNumber == zone.Number);
-		callback(friends);
+		Answer(delegate { callback(friends); });
 	}
 
 	// The friends who have raced the level, fastest first, with their best time and challenges there.
@@ -191,7 +204,7 @@ public class SocialManager
 			friends.Add(new FacebookFriend(row));
 		}
 		friends.Sort((a, b) => a.BestTime.CompareTo(b.BestTime));
-		callback(friends);
+		Answer(delegate { callback(friends); });
 	}
 
 	// The energy friends sent comes first; else their requests for energy.
@@ -200,10 +213,14 @@ public class SocialManager
 		if (_Profiles == null)
 			Load();
 		List<Gift> received = Util.FilterList(_Gifts, g => !g.IsRequest);
-		if (received.Count > 0)
-			callback(GiftPopupType.AcceptGift, received);
-		else
-			callback(GiftPopupType.SendGift, Util.FilterList(_Gifts, g => g.IsRequest));
+		List<Gift> requests = Util.FilterList(_Gifts, g => g.IsRequest);
+		Answer(delegate
+		{
+			if (received.Count > 0)
+				callback(GiftPopupType.AcceptGift, received);
+			else
+				callback(GiftPopupType.SendGift, requests);
+		});
 	}
 
 	// Each accepted gift is one energy point, up to the maximum.
@@ -213,7 +230,7 @@ public class SocialManager
 			_Gifts.Remove(gift);
 		PlayerProfile.CurrentEnergyPoints = Math.Min(PlayerProfile.MaxEnergyPoints, PlayerProfile.CurrentEnergyPoints + gifts.Count);
 		Util.Log("[Server] " + gifts.Count + " gifts accepted");
-		callback(true);
+		Answer(delegate { callback(true); });
 	}
 
 	// The checked requests are answered with energy; the others are passed over. Both leave the server.
@@ -229,7 +246,7 @@ public class SocialManager
 			foreach (Gift gift in unselected)
 				_Gifts.Remove(gift);
 		}
-		callback(true);
+		Answer(delegate { callback(true); });
 	}
 
 	public static void GiftRequest(List<FacebookFriend> friends)

@@ -33,4 +33,48 @@ public class FriendsTests
 		Assert.DoesNotContain("No friends found", output);
 		Assert.Contains("m_NoFriendsFoundMessage: No friends found", Run.Example(Run.ReturningPlayer(), "tap m_FriendsButton;wait 1;show"));
 	}
+
+	// A returning player with two energy points who has had today's daily reward.
+	static string TiredPlayer()
+	{
+		return MapTests.Player("current_energy", 2, "daily_reward_last", Util.CurrentUTCTimestamp);
+	}
+
+	const string SignIn = "tap m_SettingsButton;tap m_FacebookButton;frames 2;tap m_DoneButton;";
+
+	[Fact]
+	public void AskingFriendsForEnergySignsInFirstThenAsksTheCheckedOnes()
+	{
+		string output = Run.Example(TiredPlayer(), "tap m_EnergyButton;frames 2;tap m_AskFriendButton;frames 2;show;tap m_FacebookLoginButton;frames 3;show;"
+			+ "tap m_CheckBox#2;tap m_HelpButton;frames 2", SampleServer, "ZoneSelectionScene");
+		Assert.Contains("m_FacebookLoginButton/m_Message: Login to get free lives from your friends", output);
+		Assert.Matches("(?s)GiftItem\\(Clone\\)/m_FriendsName: Ann Lee.*GiftItem\\(Clone\\)/m_FriendsName: Bo Chen.*GiftItem\\(Clone\\)/m_FriendsName: Cy Diaz", output);
+		Assert.Contains("[Server] energy asked of Ann Lee", output);
+		Assert.Contains("[Server] energy asked of Cy Diaz", output);
+		Assert.DoesNotContain("energy asked of Bo Chen", output);
+	}
+
+	[Fact]
+	public void GiftsWaitingOnTheMapAreAcceptedThenFriendsRequestsAnswered()
+	{
+		string data = TiredPlayer();
+		string output = Run.Example(data, SignIn + "tap m_PlayButton;wait 1;show;tap m_HelpButton;frames 2;show;"
+			+ "tap ZoneSelectionScene/m_BackButton;wait 1;tap m_PlayButton;wait 1;show;tap m_HelpButton;frames 2", SampleServer);
+		Assert.Matches("(?s)m_Header: You have gifts.*m_FriendsName: Ann Lee\n[^\n]*m_Details: sent you energy", output);
+		Assert.Contains("[Server] 1 gifts accepted", output);
+		Assert.Contains("EnergyBar/m_EnergyPointsList2: energy", output);
+		Assert.Matches("(?s)m_Header: Help your friends.*m_FriendsName: Bo Chen\n[^\n]*m_Details: asks you for energy", output);
+		Assert.Contains("[Server] energy sent to Bo Chen", output);
+		Assert.Equal(3, Run.Saved(data).GetInt("current_energy"));
+	}
+
+	[Fact]
+	public void FriendsBestTimesAndStarsShowOnTheLevelsChallengeScreen()
+	{
+		string output = Run.Example(TiredPlayer(), SignIn + "tap m_PlayButton;wait 1;tap FriendsGiftPopup(Clone)/m_CloseButton;tap Level1;wait 1;show", SampleServer);
+		Assert.Contains("scene: ChallengeScene", output);
+		// Fastest first, each with the challenges they completed there.
+		Assert.Matches("Friend0/m_StarsList0: Star\n[^\n]*Friend0/m_StarsList1: Star\n[^\n]*Friend0/m_StarsList2: Star\n[^\n]*Friend0/m_Time: 38.75", output);
+		Assert.Matches("Friend1/m_StarsList1: Star\n[^\n]*Friend1/m_StarsList2: star_grey\n[^\n]*Friend1/m_Time: 41.5", output);
+	}
 }

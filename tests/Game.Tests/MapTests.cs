@@ -10,7 +10,7 @@ using Xunit;
 public class MapTests
 {
 	// A returning player racing as Santa (level 1), with the given saved values: key, value, ...
-	static string Player(params object[] saved)
+	internal static string Player(params object[] saved)
 	{
 		string data = Run.ReturningPlayer();
 		PlayerProfile.CurrentCharacterName = "Santa";
