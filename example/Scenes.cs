@@ -27,6 +27,7 @@ public static class Scenes
 		Engine.RegisterScene("Loading", LoadingScene);
 		Engine.RegisterScene("AdStartScene", AdStartScene);
 		RegisterRace();
+		Engine.RegisterScene("WinningScreen", WinningScreen);
 		foreach (string dragon in new string[] { "Fire", "Copper", "Poison", "Forge", "Ice", "Brass" })
 		{
 			string path = dragon + "SpinePrefab";
@@ -147,6 +148,22 @@ public static class Scenes
 		hud.m_PlayerName.AddComponent<UILabel>();
 		hud.m_BackButton.AddComponent<UISprite>();
 		return hud;
+	}
+
+	// Three rows of a friend's best time on a level: the picture, the time and the stars.
+	static List<FriendListItem> FriendRows()
+	{
+		List<FriendListItem> rows = new List<FriendListItem>();
+		for (int i = 0; i < 3; i++)
+		{
+			FriendListItem friend = new GameObject("Friend" + i).AddComponent<FriendListItem>();
+			Wiring.FillList(friend, "m_StarsList", 3);
+			Wiring.Fill(friend).m_Time.AddComponent<UILabel>();
+			friend.m_ProfilePic.AddComponent<UITexture>();
+			friend.m_ProfilePic.AddComponent<ImageDownloader>();
+			rows.Add(friend);
+		}
+		return rows;
 	}
 
 	#endregion
@@ -440,7 +457,7 @@ public static class Scenes
 		{
 			string atlas = character.CharacterAtlas, name = character.Name;
 			Engine.RegisterPrefab(string.Format("CharacterAtlases/{0}/{0}", atlas), delegate { return new GameObject(atlas, typeof(tk2dSpriteCollectionData)); });
-			Engine.RegisterPrefab("CharacterAnimations/" + name + "SpriteAnimation", delegate { return Animations(name + "SpriteAnimation", name + "Run").gameObject; });
+			Engine.RegisterPrefab("CharacterAnimations/" + name + "SpriteAnimation", delegate { return Animations(name + "SpriteAnimation", name + "Run", name + "Win", name + "Lose").gameObject; });
 		}
 		foreach (LevelInfo level in ZoneManager.AllLevels)
 			Engine.RegisterScene(level.MapName, RaceMap);
@@ -455,16 +472,7 @@ public static class Scenes
 		ChallengePopupScript screen = new GameObject("ChallengeScene").AddComponent<ChallengePopupScript>();
 		screen.transform.parent = root;
 		screen.m_AccoutMigrationPopupPrefab = Engine.Prefab("Prefabs/AccountMigrationPopup");
-		screen.m_FriendsList = new List<FriendListItem>();
-		for (int i = 0; i < 3; i++)
-		{
-			FriendListItem friend = new GameObject("Friend" + i).AddComponent<FriendListItem>();
-			Wiring.FillList(friend, "m_StarsList", 3);
-			Wiring.Fill(friend).m_Time.AddComponent<UILabel>();
-			friend.m_ProfilePic.AddComponent<UITexture>();
-			friend.m_ProfilePic.AddComponent<ImageDownloader>();
-			screen.m_FriendsList.Add(friend);
-		}
+		screen.m_FriendsList = FriendRows();
 		Wiring.FillList(screen, "m_ChallengesList", 3);
 		Wiring.Fill(screen);
 		foreach (FriendListItem friend in screen.m_FriendsList)
@@ -673,6 +681,82 @@ public static class Scenes
 		StarAnimation fly = star.gameObject.AddComponent<StarAnimation>();
 		fly.m_fEffectSpeed = 5f;
 		fly.m_vTargetScreenPosition = new Vector3(100, Screen.height - 50, 0);
+	}
+
+	#endregion
+
+	#region The results
+
+	// A label whose text pops: its scale tween waits to be played.
+	static TweenScale Pop(Component label)
+	{
+		TweenScale tween = label.gameObject.AddComponent<TweenScale>();
+		tween.to = new Vector3(1.5f, 1.5f, 1);
+		tween.duration = 0.5f;
+		tween.enabled = false;
+		return tween;
+	}
+
+	// The podium's four places with the racers' names, the trophies per place, the race's challenges,
+	// coins, trophies and time, the friends' times, the buttons (those of the bottom bar hide with it), the
+	// coins' details and low-energy popups, the tips, and the rewards popup over the screen.
+	static void WinningScreen()
+	{
+		Transform root = UiRoot();
+		Initializer();
+		MenuScript menu = new GameObject("WinningScreen", typeof(AudioSource)).AddComponent<MenuScript>();
+		menu.transform.parent = root;
+		menu.m_WinSound = Resources.Load<AudioClip>("Sounds/Win");
+		menu.m_RunnerUp = Resources.Load<AudioClip>("Sounds/RunnerUp");
+		menu.m_LoseSound = Resources.Load<AudioClip>("Sounds/Lose");
+		menu.m_CoinCounting = Resources.Load<AudioClip>("Sounds/CoinCounting");
+		Wiring.FillList(menu, "m_PlayersAnimatedSprite", 4);
+		Wiring.FillList(menu, "m_PlayerNames", 4);
+		Wiring.FillList(menu, "m_ChallengesList", 3);
+		menu.m_FriendsList = FriendRows();
+		Wiring.Fill(menu);
+		for (int i = 0; i < 4; i++)
+			Under(menu.m_PlayerNames[i], menu.m_PlayersAnimatedSprite[i].gameObject);
+		foreach (FriendListItem friend in menu.m_FriendsList)
+			Under(friend, menu.m_FriendsGrid);
+		Button(menu.m_PlayAgainButton, "Play again");
+		Button(menu.m_PlayNextButton, "Next");
+		Button(menu.m_MultiplayerReplayButton, "Replay");
+		Button(menu.m_CoinsDetailsButton, "Coins");
+		foreach (GameObject button in new GameObject[] { menu.m_PlayAgainButton, menu.m_PlayNextButton, menu.m_MultiplayerReplayButton, menu.m_CoinsDetailsButton })
+			Under(button, menu.m_BottomCenter);
+		Button(menu.m_RateUsButton, "Rate us");
+		Button(menu.m_EveryplaysButton, "Share video");
+		Button(menu.m_EmailShareButton, "Email");
+		Button(menu.m_FacebookShareButton, "Facebook");
+		foreach (Component message in new Component[] { menu.m_Message1, menu.m_Message2, menu.m_Message3, menu.m_WinLose, menu.m_Score })
+			Under(message, menu.m_MultiplayerResults);
+		Pop(menu.m_TotalTrophiesLabel);
+		Pop(menu.m_TotalCoinsLabel).eventReceiver = menu.gameObject;
+		Pop(menu.m_TimeTaken);
+		foreach (Component detail in new Component[] { menu.m_CoinsPowerCollected, menu.m_CoinsEarlyCompletion, menu.m_CoinsOpponentHit, menu.m_CoinsHitsByOpponent, menu.m_CoinsDeaths })
+			Under(detail, menu.m_CoinsPopup);
+		Button(menu.m_CoinsPopupOkButton, "OK");
+		Under(menu.m_CoinsPopupOkButton, menu.m_CoinsPopup);
+		menu.m_CoinsPopup.SetActive(false);
+		Label(menu.m_LowEnergyPopup, "You are out of energy");
+		Button(menu.m_LowEnergyOkButton, "OK");
+		Under(menu.m_LowEnergyOkButton, menu.m_LowEnergyPopup);
+		menu.m_LowEnergyPopup.SetActive(false);
+		menu.m_PopUpWindow.gameObject.SetActive(false);
+
+		MessageDisplay tips = new GameObject("MessageDisplay").AddComponent<MessageDisplay>();
+		tips.transform.parent = root;
+		tips.m_MessageChangeInterval = 5f;
+		tips.m_sMesseges = new string[] { "Finish in the top three to win trophies", "Complete challenges to earn coins, gems and trophies" };
+		Wiring.Fill(tips);
+
+		GameOverRewardsPopup rewards = new GameObject("GameOverRewardsPopup").AddComponent<GameOverRewardsPopup>();
+		Under(rewards, menu.gameObject);
+		// The challenges are listed behind it: a challenge's message and its fresh completion read only once.
+		rewards.m_ChallengesList = new List<UIChallengeItem>();
+		Wiring.Fill(rewards);
+		Button(rewards.m_BackButton, "Back");
 	}
 
 	#endregion

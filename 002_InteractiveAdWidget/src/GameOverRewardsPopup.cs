@@ -24,6 +24,12 @@ public class GameOverRewardsPopup : MonoBehaviour
 
     private float _NumbersAnimationTime = 1.5f;
 
+	// Filled as the screen wakes, while the race's stats are still there.
+	void Awake()
+	{
+		PopulateRewards();
+	}
+
 	void Start ()
 	{
 		UIEventListener.Get(m_BackButton).onClick += OnBackSelect;

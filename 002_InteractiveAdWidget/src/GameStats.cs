@@ -27,11 +27,22 @@ public class GameStats
 		public const string gems_earned = "gems_earned";
 		public const string trophies_earned_in_challenges = "trophies_earned_in_challenges";
 		public const string challenges_completed = "challenges_completed";
+		public const string egg_hit = "egg_hit";
+		public const string portal_hit = "portal_hit";
+		public const string punchbox_hits = "punchbox_hits";
+		public const string num_of_deaths = "num_of_deaths";
+		public const string coins_earned_powers_collected = "coins_earned_powers_collected";
+		public const string coins_earned_early_completion = "coins_earned_early_completion";
+		public const string coins_earned_opponents_hit = "coins_earned_opponents_hit";
+		public const string coins_earned_hit_by_opponents = "coins_earned_hit_by_opponents";
+		public const string coins_earned_deaths = "coins_earned_deaths";
 
 		public static readonly string[] All = {
 			session_id, level_number, is_ai, is_multiplayer, player_name, ending_pos, player_time,
 			time_p1, time_p2, time_p3, time_p4, opponent_positions, hit_by_timefreeze,
-			coins_earned_in_race, gems_earned, trophies_earned_in_challenges, challenges_completed
+			coins_earned_in_race, gems_earned, trophies_earned_in_challenges, challenges_completed,
+			egg_hit, portal_hit, punchbox_hits, num_of_deaths, coins_earned_powers_collected, coins_earned_early_completion,
+			coins_earned_opponents_hit, coins_earned_hit_by_opponents, coins_earned_deaths
 		};
 	}
 
@@ -52,6 +63,32 @@ public class GameStats
 	public int gems_earned;
 	public int trophies_earned_in_challenges;
 	public string challenges_completed = string.Empty;
+	public int egg_hit;
+	public int portal_hit;
+	public int punchbox_hits;
+	public int num_of_deaths;
+	// Where the race's coins came from; what was lost is negative.
+	public int coins_earned_powers_collected;
+	public int coins_earned_early_completion;
+	public int coins_earned_opponents_hit;
+	public int coins_earned_hit_by_opponents;
+	public int coins_earned_deaths;
+
+	// The challenges of the row's level.
+	public List<ChallengeInfo> Challenges
+	{
+		get { return ZoneManager.GetLevelInfoByLevelNumber(level_number).Challenges; }
+	}
+
+	// The level's trophies for a place from 1 to 3, and the challenges' trophies.
+	public int TotalTrophiesEarned
+	{
+		get
+		{
+			List<int> awarded = ZoneManager.GetLevelInfoByLevelNumber(level_number).TrophiesAwarded;
+			return trophies_earned_in_challenges + (ending_pos >= 1 && ending_pos <= awarded.Count ? awarded[ending_pos - 1] : 0);
+		}
+	}
 
 	static bool IsColumn(string column)
 	{
@@ -81,8 +118,9 @@ public class GameStats
 		return Convert.ToSingle(sum);
 	}
 
-	// Stores every racer's row; the player's single-player race also counts toward the races played
-	// and won.
+	// Stores every racer's row. The player's single-player race first completes the level's open challenges
+	// that it meets (each one is announced), then pays the race's coins, gems and trophies and counts toward
+	// the races played and won.
 	public static void HandleGameOver(List<GameStats> stats)
 	{
 		string[] names = new string[COLUMNS.All.Length];
@@ -91,12 +129,24 @@ public class GameStats
 		string insert = "INSERT INTO stats (" + string.Join(",", COLUMNS.All) + ") VALUES (" + string.Join(",", names) + ")";
 		foreach (GameStats row in stats)
 		{
+			bool playersRace = !row.is_ai && !row.is_multiplayer;
+			if (playersRace)
+			{
+				foreach (ChallengeInfo challenge in row.Challenges)
+				{
+					if (!challenge.IsCompleted && challenge.UpdateStatus(row))
+						Messenger.Broadcast<ChallengeInfo>("ChallengeCompleted", challenge);
+				}
+			}
 			Dictionary<string, object> values = new Dictionary<string, object>();
 			foreach (string column in COLUMNS.All)
 				values.Add("@" + column, typeof(GameStats).GetField(column).GetValue(row));
 			Database.ExecuteNonQuery(insert, values);
-			if (row.is_ai || row.is_multiplayer)
+			if (!playersRace)
 				continue;
+			PlayerProfile.Coins += row.coins_earned_in_race;
+			PlayerProfile.CurrentGems += row.gems_earned;
+			PlayerProfile.CurrentTrophies += row.TotalTrophiesEarned;
 			LocalStorage.Instance.SetInt("total_races", LocalStorage.Instance.GetInt("total_races") + 1);
 			if (row.ending_pos == 1)
 				LocalStorage.Instance.SetInt("total_races_won", LocalStorage.Instance.GetInt("total_races_won") + 1);

@@ -3,11 +3,8 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using Misavik.Network;
 using System.Runtime.Serialization.Json;
 
-using com.ootii.Messages;
-using com.everyplay;
 
 public class MenuScript : MonoBehaviour {
 	

@@ -48,6 +48,18 @@ public class PlayerController : MonoBehaviour
 		}
 	}
 
+	// The player boarding the ship at the level's end has finished: the racers' places go to the podium (the
+	// game's stats, announcing the challenges completed), then the race's timer stops.
+	void OnTriggerEnter(Collider other)
+	{
+		if (tag == "Player" && other.GetComponent<SpaceShip>() != null)
+		{
+			FinishedRace = true;
+			Messenger.Broadcast("UpdatePlayerStats", PodiumData.FinishingOrder(other.transform.position.x));
+			HUDManager.Instance.StopGameTimer();
+		}
+	}
+
 	// The player's HUD shows the power it now holds.
 	public void AssignNewPower(Power power)
 	{

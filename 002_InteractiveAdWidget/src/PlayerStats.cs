@@ -4,4 +4,5 @@
 public class PlayerStats
 {
 	public int m_iTotalCoins;
+	public int m_iTotalPointsScored;
 }

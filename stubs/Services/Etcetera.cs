@@ -1,6 +1,7 @@
 // Stand-in for the project's wrapper of the native dialogs plugin (a device feature): an alert is
-// printed with its buttons and waits; the host's "answer BUTTON" command answers it. The support mail is
-// printed instead of opening the mail app. No progress dialog is ever shown, so hiding it does nothing.
+// printed with its buttons and waits; the host's "answer BUTTON" command answers it. The support mail and
+// the share mail are printed instead of opening the mail app. No progress dialog is ever shown, so hiding
+// it does nothing.
 using System;
 
 public class Etcetera
@@ -46,6 +47,11 @@ public class Etcetera
 	public static void SendSupportRequest(string version, string userId)
 	{
 		Util.Log(string.Format("[Mail] support request: version {0}, user {1}", version, userId));
+	}
+
+	public static void SendShareRequest(bool option)
+	{
+		Util.Log("[Mail] share request");
 	}
 
 	public static void HideProgressDialog()

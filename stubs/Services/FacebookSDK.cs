@@ -1,7 +1,7 @@
 // Stand-in for the project's Facebook wrapper (a sign-in service): no Facebook is reached. It starts
 // signed out; Login signs in one local player and answers, on the next frame as a service does, Success,
 // or AlreadyExists with the online profile when the game-server stand-in holds one for that player that
-// this device is not linked to.
+// this device is not linked to. The share dialog is printed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -47,6 +47,12 @@ public class FacebookSDK
 	public void Logout()
 	{
 		m_LoggedIn = false;
+	}
+
+	// The share dialog is printed instead of opening.
+	public void ShowShareDialog()
+	{
+		Util.Log("[Facebook] share dialog for " + FirstName);
 	}
 
 	public void LoadUserProfile(Action<IDictionary<string, object>> callback)

@@ -1,10 +1,14 @@
 // Stand-in for the Unity engine's Android bridge (AndroidJavaClass/AndroidJavaObject): a device on which
-// no other app is installed, so a package lookup finds nothing and the calls around it get plain objects.
+// no other app is installed, unless a test installs one, so a package lookup finds nothing and the calls
+// around it get plain objects.
 namespace UnityEngine
 {
 	public class AndroidJavaObject
 	{
 		private readonly string m_ClassName;
+
+		// Not Unity's: the packages installed on the device; a test installs them, and a reset removes them.
+		public static readonly System.Collections.Generic.List<string> installedPackages = new System.Collections.Generic.List<string>();
 
 		public AndroidJavaObject(string className, params object[] args)
 		{
@@ -13,6 +17,8 @@ namespace UnityEngine
 
 		public T Call<T>(string methodName, params object[] args)
 		{
+			if (methodName == "getLaunchIntentForPackage" && installedPackages.Contains((string)args[0]))
+				return (T)(object)new AndroidJavaObject("android.content.Intent");
 			if (methodName == "getLaunchIntentForPackage" || typeof(T) != typeof(AndroidJavaObject))
 				return default(T);
 			return (T)(object)new AndroidJavaObject(m_ClassName + "." + methodName);

@@ -199,6 +199,7 @@ namespace UnityEngine
 			PlayerPrefs.Reset();
 			Messenger.Reset();
 			Application.RegisterLogCallback(null);
+			AndroidJavaObject.installedPackages.Clear();
 		}
 
 		#endregion

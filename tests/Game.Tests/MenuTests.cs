@@ -137,6 +137,7 @@ public class MenuTests
 		row.is_ai = ai;
 		row.is_multiplayer = multiplayer;
 		row.ending_pos = place;
+		row.level_number = 1;
 		return row;
 	}
 
