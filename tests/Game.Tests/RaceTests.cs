@@ -22,7 +22,7 @@ public class RaceTests
 	}
 
 	// A returning player with a character, on the map.
-	static void ReturningRacer()
+	internal static void ReturningRacer()
 	{
 		string data = Run.ReturningPlayer();
 		PlayerProfile.CurrentCharacterName = "Santa";
@@ -34,7 +34,7 @@ public class RaceTests
 	}
 
 	// The level's challenge screen, opened as the map opens it.
-	static void ChallengeScreen(int levelNumber)
+	internal static void ChallengeScreen(int levelNumber)
 	{
 		GameManager.Instance.m_CurrentGamePlayLevelNumber = levelNumber;
 		GameManager.Instance.m_CurrentLevel = ZoneManager.GetLevelInfoByLevelNumber(levelNumber);
