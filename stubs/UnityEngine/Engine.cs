@@ -205,6 +205,7 @@ namespace UnityEngine
 			PlayerPrefs.Reset();
 			Messenger.Reset();
 			Application.RegisterLogCallback(null);
+			AndroidJavaObject.installedPackages.Clear();
 		}
 
 		#endregion
