@@ -180,8 +180,7 @@ public static class Scenes
 			FriendListItem friend = new GameObject("Friend" + i).AddComponent<FriendListItem>();
 			Wiring.FillList(friend, "m_StarsList", 3);
 			Wiring.Fill(friend).m_Time.AddComponent<UILabel>();
-			friend.m_ProfilePic.AddComponent<UITexture>();
-			friend.m_ProfilePic.AddComponent<ImageDownloader>();
+			Picture(friend.m_ProfilePic);
 			rows.Add(friend);
 		}
 		return rows;

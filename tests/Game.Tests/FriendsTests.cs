@@ -69,12 +69,19 @@ public class FriendsTests
 	}
 
 	[Fact]
-	public void FriendsBestTimesAndStarsShowOnTheLevelsChallengeScreen()
+	public void FriendsBestTimesAndStarsShowOnTheLevelsChallengeAndResultsScreens()
 	{
-		string output = Run.Example(TiredPlayer(), SignIn + "tap m_PlayButton;wait 1;tap FriendsGiftPopup(Clone)/m_CloseButton;tap Level1;wait 1;show", SampleServer);
-		Assert.Contains("scene: ChallengeScene", output);
-		// Fastest first, each with the challenges they completed there.
-		Assert.Matches("Friend0/m_StarsList0: Star\n[^\n]*Friend0/m_StarsList1: Star\n[^\n]*Friend0/m_StarsList2: Star\n[^\n]*Friend0/m_Time: 38.75", output);
-		Assert.Matches("Friend1/m_StarsList1: Star\n[^\n]*Friend1/m_StarsList2: star_grey\n[^\n]*Friend1/m_Time: 41.5", output);
+		string output = Run.Example(TiredPlayer(), SignIn + "tap m_PlayButton;wait 1;tap FriendsGiftPopup(Clone)/m_CloseButton;tap Level1;wait 4;show;"
+			+ "tap m_PlayButton;wait 6;touch;wait 14;show", SampleServer);
+		string[] screens = output.Split(new string[] { "scene: " }, System.StringSplitOptions.None);
+		Assert.Equal(3, screens.Length);
+		foreach (string screen in new string[] { screens[1], screens[2] })
+		{
+			// Fastest first, each with the challenges they completed there.
+			Assert.Matches("Friend0/m_StarsList0: Star\n[^\n]*Friend0/m_StarsList1: Star\n[^\n]*Friend0/m_StarsList2: Star\n[^\n]*Friend0/m_Time: 38.75", screen);
+			Assert.Matches("Friend1/m_StarsList1: Star\n[^\n]*Friend1/m_StarsList2: star_grey\n[^\n]*Friend1/m_Time: 41.5", screen);
+		}
+		Assert.StartsWith("ChallengeScene", screens[1]);
+		Assert.StartsWith("WinningScreen", screens[2]);
 	}
 }
