@@ -6,9 +6,8 @@
 // "wins": 5, "hits": 30, "deaths": 4, "levels": {"1": {"bt": 41.5, "cc": [1, 0, 1]}}}]}, a stat left
 // out reads "NA") and the gifts waiting for the player ({"gifts": [{"from": "1001", "name": "Ann",
 // "type": "energy"}, {"from": "1002", "type": "request"}]}); its clock is the machine's. The friend and
-// gift calls answer on the next frame, as a server does. A device is
-// linked to a player's online profile once it syncs to it or restores from it (kept in LocalStorage
-// "facebook_user_id").
+// gift calls answer on the next frame, as a server does. A device is linked to a player's online profile
+// once it syncs to it or restores from it (kept in LocalStorage "facebook_user_id").
 using System;
 using System.Collections;
 using System.Collections.Generic;
