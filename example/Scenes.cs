@@ -1210,8 +1210,7 @@ public static class Scenes
 		popup.m_FacebookLoginButton.gameObject.AddComponent<BoxCollider>();
 		foreach (GameObject friend in popup.m_FriendsList)
 		{
-			friend.AddComponent<UITexture>();
-			friend.AddComponent<ImageDownloader>();
+			Picture(friend);
 			Under(friend, popup.m_FriendsGrid);
 		}
 		popup.m_UnlockNow.gameObject.SetActive(false);

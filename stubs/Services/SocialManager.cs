@@ -61,13 +61,29 @@ public class SocialManager
 		}
 	}
 
-	static List<FacebookFriend> Friends
+	// The friends as the server file gives them.
+	static List<IDictionary<string, object>> FriendRows
 	{
 		get
 		{
 			if (_Profiles == null)
 				Load();
-			return _Friends.ConvertAll(f => new FacebookFriend(f));
+			return _Friends;
+		}
+	}
+
+	static List<FacebookFriend> Friends
+	{
+		get { return FriendRows.ConvertAll(f => new FacebookFriend(f)); }
+	}
+
+	static List<Gift> Gifts
+	{
+		get
+		{
+			if (_Profiles == null)
+				Load();
+			return _Gifts;
 		}
 	}
 
@@ -188,11 +204,9 @@ public class SocialManager
 	// The friends who have raced the level, fastest first, with their best time and challenges there.
 	public static void GetFriendsInLevel(LevelInfo level, Action<List<FacebookFriend>> callback)
 	{
-		if (_Profiles == null)
-			Load();
 		List<FacebookFriend> friends = new List<FacebookFriend>();
 		string levelKey = level.LevelNumber.ToString();
-		foreach (IDictionary<string, object> friend in _Friends)
+		foreach (IDictionary<string, object> friend in FriendRows)
 		{
 			IDictionary<string, object> levels = friend.ContainsKey("levels") ? (IDictionary<string, object>)friend["levels"] : null;
 			if (levels == null || !levels.ContainsKey(levelKey))
@@ -209,10 +223,8 @@ public class SocialManager
 	// The energy friends sent comes first; else their requests for energy.
 	public static void GetGiftsToShow(Action<GiftPopupType, List<Gift>> callback)
 	{
-		if (_Profiles == null)
-			Load();
-		List<Gift> received = Util.FilterList(_Gifts, g => !g.IsRequest);
-		List<Gift> requests = Util.FilterList(_Gifts, g => g.IsRequest);
+		List<Gift> received = Util.FilterList(Gifts, g => !g.IsRequest);
+		List<Gift> requests = Util.FilterList(Gifts, g => g.IsRequest);
 		Answer(delegate
 		{
 			if (received.Count > 0)
@@ -226,7 +238,7 @@ public class SocialManager
 	public static void GiftAccept(List<Gift> gifts, Action<bool> callback)
 	{
 		foreach (Gift gift in gifts)
-			_Gifts.Remove(gift);
+			Gifts.Remove(gift);
 		PlayerProfile.CurrentEnergyPoints = Math.Min(PlayerProfile.MaxEnergyPoints, PlayerProfile.CurrentEnergyPoints + gifts.Count);
 		Util.Log("[Server] " + gifts.Count + " gifts accepted");
 		Answer(delegate { callback(true); });
@@ -237,13 +249,13 @@ public class SocialManager
 	{
 		foreach (Gift gift in selected)
 		{
-			_Gifts.Remove(gift);
+			Gifts.Remove(gift);
 			Util.Log("[Server] energy sent to " + gift.Name);
 		}
 		if (unselected != null)
 		{
 			foreach (Gift gift in unselected)
-				_Gifts.Remove(gift);
+				Gifts.Remove(gift);
 		}
 		Answer(delegate { callback(true); });
 	}
