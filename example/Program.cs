@@ -159,6 +159,7 @@ public static class Program
 			go.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
 		}
 		Engine.PressMouse(screen);
+		UICamera.hoveredObject = reached ? go : null;
 		if (reached)
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		Engine.Frame();
@@ -170,6 +171,7 @@ public static class Program
 				go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		}
 		Engine.Frame();
+		UICamera.hoveredObject = null;
 	}
 
 	private static bool InputOff()

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Picks the AI racers of a lobby: a character the map's zone allows that no one in the lobby has yet
-/// (any character once all are taken), raced under its own name.
+/// (any such character once the zone's are taken), raced under its own name, which no one in the lobby
+/// has either.
 /// </summary>
 public class AILevelManager
 {
@@ -11,9 +12,9 @@ public class AILevelManager
 	{
 		LevelInfo level = Util.FirstOrDefault(ZoneManager.AllLevels, l => l.MapName == mapName);
 		int zone = level != null ? level.Zone.Number : 1;
-		List<Character> all = CharacterManager.AllCharacters;
-		List<Character> free = Util.FilterList(all, c => c.DefaultLevel <= zone && Util.FirstOrDefault(lobbyPlayers, p => p.m_sCharacterName == c.Name) == null);
-		Character character = free.Count > 0 ? free[Random.Range(0, free.Count)] : all[Random.Range(0, all.Count)];
+		List<Character> untaken = Util.FilterList(CharacterManager.AllCharacters, c => Util.FirstOrDefault(lobbyPlayers, p => p.m_sCharacterName == c.Name || p.m_sPlayerName == c.Name) == null);
+		List<Character> free = Util.FilterList(untaken, c => c.DefaultLevel <= zone);
+		Character character = free.Count > 0 ? free[Random.Range(0, free.Count)] : untaken[Random.Range(0, untaken.Count)];
 		PlayerInfo ai = new PlayerInfo();
 		ai.m_sCharacterName = character.Name;
 		ai.m_sPlayerName = character.Name;

@@ -55,7 +55,7 @@ public class PlayerController : MonoBehaviour
 		if (tag == "Player" && other.GetComponent<SpaceShip>() != null)
 		{
 			FinishedRace = true;
-			Messenger.Broadcast("UpdatePlayerStats", PodiumData.FinishingOrder(other.transform.position.x));
+			Messenger.Broadcast("UpdatePlayerStats", PodiumData.FinishingOrder(this));
 			HUDManager.Instance.StopGameTimer();
 		}
 	}

@@ -136,9 +136,11 @@ public class UIRoot : MonoBehaviour
 	public int manualHeight = Screen.height;
 }
 
-// Input switches: with useMouse and useTouch both off, the host's taps reach no widget.
+// Input switches: with useMouse and useTouch both off, the host's taps reach no widget. hoveredObject is the
+// widget the touch is on, set by the host while it sends that widget the touch (null for a touch on no widget).
 public class UICamera : MonoBehaviour
 {
+	public static GameObject hoveredObject;
 	public bool useMouse = true;
 	public bool useTouch = true;
 	public bool allowMultiTouch = true;

@@ -21,14 +21,20 @@ public class RaceTests
 		return GameManager.Instance.m_IngameHumanPlayer;
 	}
 
-	// A returning player with a character, on the map.
-	internal static void ReturningRacer()
+	// The save of a returning player with a character.
+	static string RacerData()
 	{
 		string data = Run.ReturningPlayer();
 		PlayerProfile.CurrentCharacterName = "Santa";
 		LocalStorage.Instance.SetBool("is_tutorial_race_played", true);
 		PlayerProfile.Save();
-		Play.Game(data, "MainMenu");
+		return data;
+	}
+
+	// A returning player with a character, on the map.
+	internal static void ReturningRacer()
+	{
+		Play.Game(RacerData(), "MainMenu");
 		Program.Command("tap m_PlayButton");
 		Play.Seconds(1f);
 	}
@@ -62,9 +68,9 @@ public class RaceTests
 		Assert.Matches("m_FirstPlaceTrophy: 5\n.*m_SecondPlaceTrophy: 3\n.*m_ThirdPlaceTrophy: 1\n", screen);
 		Assert.Contains("m_ChallengesList0/m_TickMark: popup_quest", screen);
 		Assert.Contains("m_ChallengesList1/m_TickMark: popup_correct", screen);
-		Assert.Contains("m_ChallengesList2/m_ChallengeText: Earn 300 coins on this level", screen);
+		Assert.Contains("m_ChallengesList2/m_ChallengeText: Earn 100 coins on this level", screen);
 		Assert.Contains("m_ChallengesList2/m_AwardIcon: diamond", screen);
-		Assert.Contains("m_ChallengesList2/m_ChallengeResponse: You have earned 0 of 300 coins", screen);
+		Assert.Contains("m_ChallengesList2/m_ChallengeResponse: You have earned 0 of 100 coins", screen);
 		Assert.DoesNotContain("m_UpgradeCharacterButton", screen);
 		Program.Command("tap m_BackButton");
 		Play.Seconds(1f);
@@ -109,11 +115,22 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void PauseStopsTheRaceAndShowsTheChallengesResumeGoesOnReplaySpendsEnergyAndHomeLeaves()
+	public void AZoneOneRaceIsSavedAndPaidWithTheSeedWhoseLobbyOnceHadTwoRacersOfOneName()
+	{
+		string data = RacerData();
+		Run.Example(data, "tap m_PlayButton;wait 1;tap Level1;wait 4;tap m_PlayButton;wait 4;tap m_BreatButton;wait 6;touch;wait 20", null, null, 1);
+		Assert.Equal(4421, Run.Saved(data).GetInt("coins"));
+		List<Dictionary<string, object>> rows = Database.Query("SELECT DISTINCT player_name FROM stats");
+		Assert.Equal(4, rows.Count);
+	}
+
+	[Fact]
+	public void PauseStopsTheRaceWithoutAJumpAndShowsTheChallengesResumeGoesOnReplaySpendsEnergyAndHomeLeaves()
 	{
 		FirstRace();
 		HUDManager hud = HUDManager.Instance;
 		Program.Command("tap m_PauseButton");
+		Assert.True(Player().GetComponent<PlatformControllerBase>().IsGrounded);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal(GameState.Pause, GameManager.Instance.m_GameState);
 		Assert.Contains("m_PauseMenu/m_ChallengesList0/m_ChallengeText: Finish first", Screen());
@@ -126,6 +143,8 @@ public class RaceTests
 		Play.Seconds(0.5f);
 		Assert.False(hud.m_PauseMenu.activeSelf);
 		Assert.InRange(Player().transform.position.x - x, 140f, 160f);
+		Program.Command("tap m_JumpButton");
+		Assert.False(Player().GetComponent<PlatformControllerBase>().IsGrounded);
 		Program.Command("tap m_PauseButton");
 		Program.Command("tap m_ReplayButton");
 		Assert.True(hud.m_energyBar.m_EnergyPointsList[4].GetComponent<TweenPosition>().enabled);

@@ -58,7 +58,7 @@ public class ResultsTests
 			}
 		});
 		MenuScript results = Results();
-		List<Dictionary<string, object>> rows = Database.Query("SELECT player_name, ending_pos, coins_earned_in_race, trophies_earned_in_challenges, challenges_completed FROM stats ORDER BY ending_pos");
+		List<Dictionary<string, object>> rows = Database.Query("SELECT player_name, ending_pos, coins_earned_in_race, gems_earned, challenges_completed FROM stats ORDER BY ending_pos");
 		Assert.Equal(4, rows.Count);
 		for (int i = 0; i < 4; i++)
 		{
@@ -67,10 +67,11 @@ public class ResultsTests
 		}
 		Assert.Equal("Sam", rows[0]["player_name"]);
 		Assert.Equal(100L, rows[0]["coins_earned_in_race"]);
-		Assert.Equal("Win,Fast", rows[0]["challenges_completed"]);
+		Assert.Equal("Win,Fast,Collector", rows[0]["challenges_completed"]);
+		Assert.Equal(2L, rows[0]["gems_earned"]);
 		Assert.Equal("SantaWin", results.m_PlayersAnimatedSprite[0].CurrentClip.name);
 		Assert.EndsWith("Lose", results.m_PlayersAnimatedSprite[3].CurrentClip.name);
-		Assert.Equal("Finish in under 20 seconds", notice);
+		Assert.Equal("Earn 100 coins on this level", notice);
 		Assert.Equal(finishTime, results.m_TimeTaken.text);
 
 		Assert.Equal("5", results.m_FirstPlaceTrophy.text);
@@ -88,9 +89,30 @@ public class ResultsTests
 		Assert.Equal("popup_correct", challenges[0].m_TickMark.spriteName);
 		Assert.Equal(1f, challenges[0].m_TickMark.color.a);
 		Assert.Equal("popup_correct", challenges[1].m_TickMark.spriteName);
-		Assert.Equal("popup_quest", challenges[2].m_TickMark.spriteName);
-		Assert.Equal("You have earned 100 of 300 coins", challenges[2].m_ChallengeResponse.text);
-		Assert.Equal(0.5f, challenges[2].m_TickMark.color.a);
+		Assert.Equal("popup_correct", challenges[2].m_TickMark.spriteName);
+	}
+
+	[Fact]
+	public void TheOthersSavedTimesAreTheRacesTimePlusHowFarBehindThePlayerTheyAreAsItBoardsTheShip()
+	{
+		// The racers' distances behind the player, as they are on the frame before it boards.
+		Dictionary<string, float> behind = new Dictionary<string, float>();
+		Race(true, delegate
+		{
+			PlayerController player = GameManager.Instance.m_IngameHumanPlayer;
+			if (player == null)
+				return;
+			foreach (PlayerController racer in GameManager.Instance.m_InGamePlayers)
+				behind[racer.m_sPlayerName] = (player.transform.position.x - racer.transform.position.x) / GameManager.Instance.m_fGameMoveSpeed;
+		});
+		List<Dictionary<string, object>> rows = Database.Query("SELECT player_name, player_time FROM stats ORDER BY ending_pos");
+		float time = System.Convert.ToSingle(rows[0]["player_time"]);
+		for (int i = 1; i < rows.Count; i++)
+		{
+			float racerTime = System.Convert.ToSingle(rows[i]["player_time"]);
+			Assert.True(racerTime >= System.Convert.ToSingle(rows[i - 1]["player_time"]));
+			Assert.InRange(racerTime - time - behind[(string)rows[i]["player_name"]], -0.05f, 0.05f);
+		}
 	}
 
 	[Fact]
