@@ -600,9 +600,9 @@ public static class Scenes
 		map.m_ScrollPanel.AddComponent<UIScrollView>();
 		foreach (GameObject part in new GameObject[] { map.m_MapPart_01, map.m_MapPart_02, map.m_MapPart_03 })
 			part.transform.localScale = new Vector3(1000, 800, 1);
-		for (int level = 1; level <= 2; level++)
+		foreach (LevelInfo level in ZoneManager.AllLevels)
 		{
-			GameObject node = At(new GameObject(level.ToString(), typeof(UISprite)), level * 300, 0);
+			GameObject node = At(new GameObject(level.LevelNumberStr, typeof(UISprite)), level.LevelNumber * 300, 0);
 			Under(node, map.m_MapContainer.gameObject);
 			map.m_ButtonList.Add(node);
 		}

@@ -48,6 +48,8 @@ public class MapProgressionScript : MonoBehaviour {
         {
             UISprite sprite = go.GetComponent<UISprite>();
             int levelNumber = Convert.ToInt32(go.name);
+            if (levelNumber == ZoneManager.CurrentLevelNumber)
+                m_NewUnlockedLevel = go;
 
             sprite.MakePixelPerfect();
         }
@@ -148,8 +150,7 @@ public class MapProgressionScript : MonoBehaviour {
     /// <summary>
     /// One step of the marker's walk. It moves to the next waypoint named
     /// "&lt;level&gt;_waypoint_&lt;n&gt;" if one exists, otherwise to the level node itself, which
-    /// resets the waypoint counter. m_NewUnlockedLevel is never assigned in this class, so its name
-    /// is read from whatever was set elsewhere.
+    /// resets the waypoint counter. m_NewUnlockedLevel is the current level's node, set in Start.
     /// </summary>
     void MoveCurrentLevel()
     {

@@ -41,11 +41,17 @@ public class ZoneInfo
 		get { return Number <= ZoneManager.CurrentZoneNumber || LocalStorage.Instance.HasKey(Key("unlock_start")); }
 	}
 
-	// An unlocked zone is playable once its timer has run out.
+	// Zones up to the player's current zone are playable, but one whose timer has run out only once its
+	// award is paid: until then the map shows its lock popup, whose poll opens it with the award.
 	[XmlIgnore]
 	public bool IsPlayable
 	{
-		get { return Number <= ZoneManager.CurrentZoneNumber || (IsUnlocked && TimeRemainingToPlay <= 0); }
+		get
+		{
+			if (LocalStorage.Instance.HasKey(Key("unlock_start")) && TimeRemainingToPlay <= 0)
+				return IsUnlockAwardRedeemed;
+			return Number <= ZoneManager.CurrentZoneNumber;
+		}
 	}
 
 	// The player has the trophies for a zone that is not unlocked yet.

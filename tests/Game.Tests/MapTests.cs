@@ -145,6 +145,19 @@ public class MapTests
 	}
 
 	[Fact]
+	public void AZoneWhoseTimerRanOutAwayFromTheMapOpensWithItsAwardOnTheNextVisitPaidOnce()
+	{
+		string data = Player("current_trophies", 25, "is_firsttime_world_unlock_done", 1, "zone_2_unlock_start", MinutesAgo(4000 / 60.0));
+		string output = Map(data, "wait 1;show;tap m_AwardButton;wait 2");
+		Assert.Contains("CoinsRewardPopup(Clone)/m_AwardCount: 500", output);
+		Assert.Equal(4821, Run.Saved(data).GetInt("coins"));
+		output = Map(data, "wait 1;show");
+		Assert.Contains("Zone2/Level9/m_LevelNumber: 9", output);
+		Assert.DoesNotContain("CoinsRewardPopup", output);
+		Assert.Equal(4821, Run.Saved(data).GetInt("coins"));
+	}
+
+	[Fact]
 	public void DailyRewardShowsTodaysSlotOfTheStreakAndPaysIt()
 	{
 		int yesterday = Util.CurrentUTCTimestamp - 86400;
@@ -232,14 +245,16 @@ public class MapTests
 		Assert.InRange(zone2.TimeRemainingToPlay, 899, 900);
 		Assert.Equal(1, ZoneManager.CurrentZoneNumber);
 		zone2.StartUnlocking(DateTime.Now.AddHours(-2));
-		Assert.True(zone2.IsPlayable);
+		Assert.False(zone2.IsPlayable);
 		Assert.Equal(2, ZoneManager.CurrentZoneNumber);
+		zone2.RedeemUnlockAward();
+		Assert.True(zone2.IsPlayable);
 		zone3.UnlockImmediately();
 		Assert.Equal(3, ZoneManager.CurrentZoneNumber);
 		Assert.Equal(20 - 50, PlayerProfile.CurrentGems);
 		zone3.RedeemUnlockAward();
 		zone3.RedeemUnlockAward();
-		Assert.Equal(4321 + 1000, PlayerProfile.Coins);
+		Assert.Equal(4321 + 500 + 1000, PlayerProfile.Coins);
 		Assert.Equal(24, ZoneManager.CurrentLevelNumber);
 	}
 

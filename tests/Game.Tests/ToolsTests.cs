@@ -143,6 +143,14 @@ public class ToolsTests
 	}
 
 	[Fact]
+	public void TheLevelMapLoadsAndItsMarkerWalksNoFurtherThanTheCurrentLevel()
+	{
+		string output = Run.Example(Run.ReturningPlayer(), "wait 3;inspect m_CurrentLevel", null, "MapProgressionScene");
+		Assert.DoesNotContain("[Exception]", output);
+		Assert.Contains("MapProgression/m_CurrentLevel at (0.0, 0.0, 0.0)", output);
+	}
+
+	[Fact]
 	public void MapMarkerWithNoEnergyOffersARefillThenOpensTheLobbyAndBackPops()
 	{
 		Play.Game(Run.ReturningPlayer(), "GameModeScene");
