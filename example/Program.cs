@@ -212,7 +212,19 @@ public static class Program
 				FieldInfo f = c.GetType().GetField(parts[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 				if (f == null)
 					continue;
-				f.SetValue(c, Convert.ChangeType(parts[2], f.FieldType, CultureInfo.InvariantCulture));
+				object value;
+				try
+				{
+					value = Convert.ChangeType(parts[2], f.FieldType, CultureInfo.InvariantCulture);
+				}
+				catch (Exception e)
+				{
+					if (!(e is FormatException || e is InvalidCastException || e is OverflowException))
+						throw;
+					Console.Out.WriteLine("set: " + parts[2] + " is no " + f.FieldType.Name + " for " + parts[1]);
+					return;
+				}
+				f.SetValue(c, value);
 				Engine.Frame();
 				return;
 			}

@@ -34,6 +34,7 @@ public static class Scenes
 		Engine.RegisterScene("LevelSections", LevelSectionsScene);
 		Engine.RegisterScene("MapProgressionScene", MapProgressionScene);
 		Engine.RegisterScene("GameModeScene", GameModeScene);
+		Engine.RegisterScene("Tutorial", TutorialScene);
 		Engine.RegisterPrefab("Prefabs/DailyAwardsPopup", DailyAwardsPopupPrefab);
 		Engine.RegisterPrefab("Prefabs/CoinsRewardPopup", CoinsRewardPopupPrefab);
 		Engine.RegisterPrefab("Prefabs/LowEnergyPopup", LowEnergyPopupPrefab);
@@ -495,6 +496,7 @@ public static class Scenes
 		corner.m_ScoresDragablePanel.m_MainGrid = corner.m_ScoresGrid.transform;
 		corner.m_ScoresGrid.gameObject.SetActive(false);
 		corner.m_NoFriendsFoundMessage.text = "No friends found";
+		corner.m_NoFriendsFoundMessage.gameObject.SetActive(false);
 	}
 
 	#endregion
@@ -629,6 +631,21 @@ public static class Scenes
 		modes.m_PopUpWindow.gameObject.SetActive(false);
 	}
 
+	// The onboarding pager, which no script loads: Next pages through its pictures, then goes on.
+	static void TutorialScene()
+	{
+		Transform root = UiRoot();
+		Initializer();
+		Tutorial pager = new GameObject("Tutorial").AddComponent<Tutorial>();
+		pager.transform.parent = root;
+		pager.m_AndroidListOfTextures = new List<Material>();
+		for (int page = 1; page <= 3; page++)
+			pager.m_AndroidListOfTextures.Add(Resources.Load<Material>("Onboarding/Page" + page));
+		Wiring.Fill(pager);
+		Button(pager.m_NextButton, "Next");
+		Button(pager.m_HomeButton, "Home");
+	}
+
 	#endregion
 
 	#region The race
@@ -654,6 +671,8 @@ public static class Scenes
 	}
 
 	// The level's challenges and trophies, the friends' best times on it, Play, Back and the upgrade button.
+	const string NoFriendsOnLevel = "None of your friends has raced this level yet";
+
 	static void ChallengeScene()
 	{
 		Transform root = UiRoot();
@@ -673,6 +692,7 @@ public static class Scenes
 		screen.m_UpgradeCharacterButton.AddComponent<TweenPosition>().enabled = false;
 		screen.m_UpgradeCharacterButton.SetActive(false);
 		screen.m_FacebookLoginButton.gameObject.AddComponent<BoxCollider>();
+		screen.m_NoFriendsLabel.text = NoFriendsOnLevel;
 		Button(screen.m_Popup.m_OkButton, "OK");
 		Button(screen.m_Popup.m_CancelButton, "Cancel");
 		screen.m_Popup.gameObject.SetActive(false);
@@ -904,6 +924,7 @@ public static class Scenes
 		Wiring.FillList(menu, "m_ChallengesList", 3);
 		menu.m_FriendsList = FriendRows();
 		Wiring.Fill(menu);
+		menu.m_NoFriendsLabel.text = NoFriendsOnLevel;
 		for (int i = 0; i < 4; i++)
 			Under(menu.m_PlayerNames[i], menu.m_PlayersAnimatedSprite[i].gameObject);
 		foreach (FriendListItem friend in menu.m_FriendsList)
@@ -999,6 +1020,11 @@ public static class Scenes
 		game.Opponent1GameStartPosition = new Vector3(0, 150, 0);
 		game.Opponent2GameStartPosition = new Vector3(0, -150, 0);
 		game.Opponent4GameStartPosition = new Vector3(0, 300, 0);
+		game.CountDownThree = Resources.Load<AudioClip>("Sounds/CountDownThree");
+		game.CountDownTwo = Resources.Load<AudioClip>("Sounds/CountDownTwo");
+		game.CountDownOne = Resources.Load<AudioClip>("Sounds/CountDownOne");
+		game.CountDownGo = Resources.Load<AudioClip>("Sounds/CountDownGo");
+		game.BoostEffectClip = Resources.Load<AudioClip>("Sounds/BoostEffect");
 		Wiring.Fill(game);
 		game.RacePositionManager.AddComponent<RacePositionManager>();
 		At(game.FirstPlace, DragonTrackLength + 400, 0);

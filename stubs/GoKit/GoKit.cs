@@ -85,7 +85,7 @@ public class GoTween : AbstractGoTween
 		float t = m_Duration > 0f ? Mathf.Clamp01(m_Elapsed / m_Duration) : 1f;
 		if (m_Config.m_HasScale)
 			m_Target.localScale = Vector3.Lerp(m_StartScale, m_Config.m_Scale, t);
-		if (m_Config.m_HasShake && m_Frame++ % m_Config.m_FrameMod == 0)
+		if (m_Config.m_HasShake && (m_Frame++ % m_Config.m_FrameMod == 0 || t >= 1f))
 		{
 			Vector3 a = m_Config.m_ShakeAmount * (1f - t);
 			Vector3 offset = new Vector3(UnityEngine.Random.Range(-a.x, a.x), UnityEngine.Random.Range(-a.y, a.y), UnityEngine.Random.Range(-a.z, a.z));
