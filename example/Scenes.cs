@@ -670,9 +670,10 @@ public static class Scenes
 		Engine.RegisterScene("ChallengeScene", ChallengeScene);
 	}
 
-	// The level's challenges and trophies, the friends' best times on it, Play, Back and the upgrade button.
+	// What the challenge and results screens show signed in when no friend has raced their level.
 	const string NoFriendsOnLevel = "None of your friends has raced this level yet";
 
+	// The level's challenges and trophies, the friends' best times on it, Play, Back and the upgrade button.
 	static void ChallengeScene()
 	{
 		Transform root = UiRoot();

@@ -44,11 +44,12 @@ public class MapProgressionScript : MonoBehaviour {
 
         // levelNumber is parsed from the button name. Convert.ToInt32 throws if a button name is
         // not numeric.
+        int currentLevel = ZoneManager.CurrentLevelNumber;
         foreach (GameObject go in m_ButtonList)
         {
             UISprite sprite = go.GetComponent<UISprite>();
             int levelNumber = Convert.ToInt32(go.name);
-            if (levelNumber == ZoneManager.CurrentLevelNumber)
+            if (levelNumber == currentLevel)
                 m_NewUnlockedLevel = go;
 
             sprite.MakePixelPerfect();
