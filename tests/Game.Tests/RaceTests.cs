@@ -24,11 +24,7 @@ public class RaceTests
 	// The save of a returning player with a character.
 	static string RacerData()
 	{
-		string data = Run.ReturningPlayer();
-		PlayerProfile.CurrentCharacterName = "Santa";
-		LocalStorage.Instance.SetBool("is_tutorial_race_played", true);
-		PlayerProfile.Save();
-		return data;
+		return MapTests.Player("is_tutorial_race_played", 1);
 	}
 
 	// A returning player with a character, on the map.
