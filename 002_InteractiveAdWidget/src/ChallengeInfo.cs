@@ -85,11 +85,11 @@ public class ChallengeInfo
 	/// <returns>True if the challenge has been completed.</returns>
 	public bool UpdateStatus(GameStats stats) 
 	{
-		// A null stats reaching a true result would fail at the award step, so only the multi-race
-		// message path should pass null.
+		// The multi-race message path passes null stats: a true result there saves the completion
+		// with no race row to pay the award into.
 		bool result = CheckStatus(stats, out _Message);
 
-		if (result)
+		if (result && null != stats)
 		{
 			switch(AwardType.ToUpper())
 			{
@@ -104,13 +104,15 @@ public class ChallengeInfo
 					break;
 			}
 
-			// Substring check, so a name contained in an existing entry is also treated as
-			// present.
-			if (!stats.challenges_completed.Contains(Name)) // no duplicates
+			// Whole names are compared, so a name contained in an existing entry is still added.
+			if (!("," + stats.challenges_completed + ",").Contains("," + Name + ",")) // no duplicates
 			{
 				stats.challenges_completed +=  (string.IsNullOrEmpty(stats.challenges_completed) ? string.Empty : ",") + Name;
 			}
+		}
 
+		if (result)
+		{
 			SetChallengeStatus(true);
 		}
 

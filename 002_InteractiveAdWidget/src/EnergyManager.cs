@@ -23,9 +23,12 @@ public class EnergyManager : MonoBehaviour {
             {
                 // Overdue time adds one point plus one per full refill period elapsed, e.g. refill
                 // 10 min and 25 min overdue gives 3.
-                PlayerProfile.CurrentEnergyPoints += (int)Math.Abs(_Remaining.TotalMinutes / PlayerProfile.TimeToRefill) + 1;
-                // Below max, LastPlayedTime is not moved here, so this branch may add again on
-                // following frames.
+                int energyStep = (int)Math.Abs(_Remaining.TotalMinutes / PlayerProfile.TimeToRefill) + 1;
+                PlayerProfile.CurrentEnergyPoints += energyStep;
+                // The last play time moves on by the whole periods counted, so partly elapsed time
+                // counts toward the next point.
+                PlayerProfile.LastPlayedTime = PlayerProfile.LastPlayedTime.AddMinutes(energyStep * PlayerProfile.TimeToRefill);
+                m_CurrentEnergyPoints.text = PlayerProfile.CurrentEnergyPoints.ToString();
                 if (PlayerProfile.CurrentEnergyPoints >= PlayerProfile.MaxEnergyPoints)
                 {
                     PlayerProfile.CurrentEnergyPoints = PlayerProfile.MaxEnergyPoints;

@@ -57,14 +57,14 @@ public class LevelSectionEdit : MonoBehaviour
             {
                 // Clear Sortedlist;
                 m_SortedList.Clear();
-                // The sorted list is keyed by distance from this object, so two platforms at
-                // exactly the same distance make Add throw and stop that action.
+                // The sorted list is keyed by distance from this object; of two platforms at
+                // exactly the same distance, the later one takes the key.
                 m_SortedList = new SortedList<float, Transform>();
 
                 for(int iIndex = 0; iIndex < m_PlatformList.Length; iIndex++)
                 {
                     float fDistance = Vector3.Distance(transform.position, m_PlatformList[iIndex].transform.position);
-                    m_SortedList.Add(fDistance, m_PlatformList[iIndex].transform);
+                    m_SortedList[fDistance] = m_PlatformList[iIndex].transform;
 
                     // Asks every platform to rebuild its child meshes and out-of-screen point on
                     // its own next update.
@@ -91,7 +91,7 @@ public class LevelSectionEdit : MonoBehaviour
                 for (int iIndex = 0; iIndex < m_PlatformList.Length; iIndex++)
                 {
                     float fDistance = Vector3.Distance(transform.position, m_PlatformList[iIndex].transform.position);
-                    m_SortedList.Add(fDistance, m_PlatformList[iIndex].transform);
+                    m_SortedList[fDistance] = m_PlatformList[iIndex].transform;
 
                     m_PlatformList[iIndex].m_bPopulateChildMeshes = true;
                     m_PlatformList[iIndex].m_bCalculateOutOfScreenPoint = true;
@@ -152,7 +152,7 @@ public class LevelSectionEdit : MonoBehaviour
                 for(int iIndex = 0; iIndex < m_PlatformList.Length; iIndex++)
                 {
                     float fDistance = Vector3.Distance(transform.position, m_PlatformList[iIndex].transform.position);
-                    m_SortedList.Add(fDistance, m_PlatformList[iIndex].transform);
+                    m_SortedList[fDistance] = m_PlatformList[iIndex].transform;
 
                     m_PlatformList[iIndex].m_bPopulateChildMeshes = true;
                     m_PlatformList[iIndex].m_bCalculateOutOfScreenPoint = true;
@@ -215,7 +215,7 @@ public class LevelSectionEdit : MonoBehaviour
                 for (int iIndex = 0; iIndex < m_PlatformList.Length; iIndex++)
                 {
                     float fDistance = Vector3.Distance(transform.position, m_PlatformList[iIndex].transform.position);
-                    m_SortedList.Add(fDistance, m_PlatformList[iIndex].transform);
+                    m_SortedList[fDistance] = m_PlatformList[iIndex].transform;
 
                     m_PlatformList[iIndex].m_bPopulateChildMeshes = true;
                     m_PlatformList[iIndex].m_bCalculateOutOfScreenPoint = true;
@@ -267,7 +267,7 @@ public class LevelSectionEdit : MonoBehaviour
                 for (int iIndex = 0; iIndex < m_PlatformList.Length; iIndex++)
                 {
                     float fDistance = Vector3.Distance(transform.position, m_PlatformList[iIndex].transform.position);
-                    m_SortedList.Add(fDistance, m_PlatformList[iIndex].transform);
+                    m_SortedList[fDistance] = m_PlatformList[iIndex].transform;
 
                     m_PlatformList[iIndex].m_bPopulateChildMeshes = true;
                     m_PlatformList[iIndex].m_bCalculateOutOfScreenPoint = true;
@@ -336,7 +336,7 @@ public class LevelSectionEdit : MonoBehaviour
                 for (int iIndex = 0; iIndex < m_PlatformList.Length; iIndex++)
                 {
                     float fDistance = Vector3.Distance(transform.position, m_PlatformList[iIndex].transform.position);
-                    m_SortedList.Add(fDistance, m_PlatformList[iIndex].transform);
+                    m_SortedList[fDistance] = m_PlatformList[iIndex].transform;
 
                     m_PlatformList[iIndex].m_bPopulateChildMeshes = true;
                     m_PlatformList[iIndex].m_bCalculateOutOfScreenPoint = true;
@@ -395,7 +395,7 @@ public class LevelSectionEdit : MonoBehaviour
                 for (int iIndex = 0; iIndex < m_PlatformList.Length; iIndex++)
                 {
                     float fDistance = Vector3.Distance(transform.position, m_PlatformList[iIndex].transform.position);
-                    m_SortedList.Add(fDistance, m_PlatformList[iIndex].transform);
+                    m_SortedList[fDistance] = m_PlatformList[iIndex].transform;
 
                     m_PlatformList[iIndex].m_bPopulateChildMeshes = true;
                     m_PlatformList[iIndex].m_bCalculateOutOfScreenPoint = true;
@@ -446,7 +446,7 @@ public class LevelSectionEdit : MonoBehaviour
                 for (int iIndex = 0; iIndex < m_PlatformList.Length; iIndex++)
                 {
                     float fDistance = Vector3.Distance(transform.position, m_PlatformList[iIndex].transform.position);
-                    m_SortedList.Add(fDistance, m_PlatformList[iIndex].transform);
+                    m_SortedList[fDistance] = m_PlatformList[iIndex].transform;
 
                     m_PlatformList[iIndex].m_bPopulateChildMeshes = true;
                     m_PlatformList[iIndex].m_bCalculateOutOfScreenPoint = true;
@@ -494,7 +494,7 @@ public class LevelSectionEdit : MonoBehaviour
                 for (int iIndex = 0; iIndex < m_PlatformList.Length; iIndex++)
                 {
                     float fDistance = Vector3.Distance(transform.position, m_PlatformList[iIndex].transform.position);
-                    m_SortedList.Add(fDistance, m_PlatformList[iIndex].transform);
+                    m_SortedList[fDistance] = m_PlatformList[iIndex].transform;
 
                     m_PlatformList[iIndex].m_bPopulateChildMeshes = true;
                     m_PlatformList[iIndex].m_bCalculateOutOfScreenPoint = true;
@@ -559,9 +559,9 @@ public class LevelSectionEdit : MonoBehaviour
 
     private void PopulatePlatformsList()
     {
-        // Caches the first find; platforms added or deleted later are not picked up until the
-        // array is emptied.
-        if (m_PlatformList.Length > 0)
+        // Caches the first find until a platform in it is deleted; platforms added later are not
+        // picked up until then or until the array is emptied.
+        if (m_PlatformList.Length > 0 && m_PlatformList.All(platform => platform != null))
         {
             return;
         }
@@ -593,6 +593,9 @@ public class LevelSectionEdit : MonoBehaviour
 
             for (int j = 0; j < platform.m_BlockList.Count; j++)
             {
+                if (platform.m_BlockList[j] == null)
+                    continue;
+
                 MeshRenderer render = platform.m_BlockList[j].GetComponent<MeshRenderer>();
                 render.castShadows = false;
                 render.receiveShadows = false;
@@ -636,6 +639,9 @@ public class LevelSectionEdit : MonoBehaviour
 
             for (int j = 0; j < platform.m_BlockList.Count; j++)
             {
+                if (platform.m_BlockList[j] == null)
+                    continue;
+
                 MeshRenderer render = platform.m_BlockList[j].GetComponent<MeshRenderer>();
                 render.sharedMaterial = sharedMaterial;
                 render.enabled = true;
@@ -703,11 +709,15 @@ public class LevelSectionEdit : MonoBehaviour
                 Vector3 centerofSectionPos = m_LevelSectionsInTheSceneList[iLevelSectionIndex].transform.position;
                 Vector3 rightOfPlatformPos = tempArray[iPlatformsIndex].m_OutOfScreenCheckObject.transform.position;
 
-                // Keys are distances from the section centre to each platform's right edge point.
-                // Equal distances make Add throw, and a section with no platforms fails below.
-                sortedList.Add(Vector3.Distance(centerofSectionPos, rightOfPlatformPos), tempArray[iPlatformsIndex].gameObject);
+                // Keys are distances from the section centre to each platform's right edge point;
+                // platforms at an equal distance share one key.
+                sortedList[Vector3.Distance(centerofSectionPos, rightOfPlatformPos)] = tempArray[iPlatformsIndex].gameObject;
 
             }
+
+            // A section with no platforms yet has no right point to place its checkpoint by.
+            if (sortedList.Count == 0)
+                continue;
 
             // The last entry has the largest key, so it is the platform whose right point lies
             // farthest from the section centre.

@@ -342,6 +342,8 @@ public class MainMenu : MonoBehaviour
     /// </summary>
     private void FacebookOnLogin(FacebookAuthStatus status, IDictionary<string, object> profile)
     {
+        bool viaFriends = m_FacebookLoginLoader.activeInHierarchy;
+        m_FacebookLoginLoader.SetActive(false);
         m_Loader.gameObject.SetActive(false);
         m_Camera.useMouse = true;
         m_Camera.useTouch = true;
@@ -352,9 +354,8 @@ public class MainMenu : MonoBehaviour
             m_FacebookButton.IsEnabled = true;
             m_FacebookButton.IsLoggedIn = true;
             m_FacebookButton.ShowMessage(string.Empty);
-            // m_FacebookLoginLoader is never turned off in this class, so after one Friends login
-            // every later success also opens Friends Corner.
-            if (m_FacebookLoginLoader.activeInHierarchy)
+            // The Friends tap's loader, turned off above, tells its login from a Settings one.
+            if (viaFriends)
             {
                 GameEvents.LogEvent("FBLogin-Connect", new Dictionary<string, string> { { "VIA", "FriendsCornerButton" } });
                 SceneManager.PushScene("FriendsCornerScene", false);
@@ -374,7 +375,7 @@ public class MainMenu : MonoBehaviour
         {
             m_FacebookButton.IsEnabled = true;
             m_FacebookButton.ShowMessage("Failed to login! Try again");
-            GameEvents.LogEvent("FBLogin-Cancel", new Dictionary<string, string> { { "VIA", "Settings" } });
+            GameEvents.LogEvent("FBLogin-Cancel", new Dictionary<string, string> { { "VIA", viaFriends ? "FriendsCornerButton" : "Settings" } });
         }
     }
 

@@ -44,7 +44,8 @@ public class Minimap : MonoBehaviour {
 	/// </summary>
 	private List<Tuple<float, PlayerController>> m_OriginalPlayerList = new List<Tuple<float, PlayerController>>();
 	/// <summary>
-	/// Starting distances, index-parallel with m_PlayersList, filled once by GetOriginalDistances.
+	/// Starting distances, index-parallel with m_PlayersList, filled by GetOriginalDistances and then by
+	/// each racer registering later.
 	/// </summary>
 	private List<float> m_OriginalDistances = new List<float>();
 	private List<Tuple<float, PlayerController>> m_PlayerPositions = new List<Tuple<float, PlayerController>>();
@@ -207,6 +208,9 @@ public class Minimap : MonoBehaviour {
 		m_PlayersList.Add(pController);
 		// float.MaxValue is a placeholder until the first Update writes the real distance.
 		m_OriginalPlayerList.Add(new Tuple<float, PlayerController>(float.MaxValue, pController));
+		// Once the starting distances are taken, a racer joining later takes its own from here.
+		if (m_bFirstUpdate)
+			m_OriginalDistances.Add(m_WinningPoint.position.x - pController.transform.position.x);
 	}
 
 	void RegisterGhost(GameObject ghost)
@@ -215,6 +219,8 @@ public class Minimap : MonoBehaviour {
 
 		m_PlayersList.Add(anotherPlayer);
 		m_OriginalPlayerList.Add(new Tuple<float, PlayerController>(float.MaxValue, anotherPlayer));
+		if (m_bFirstUpdate)
+			m_OriginalDistances.Add(m_WinningPoint.position.x - anotherPlayer.transform.position.x);
 	}
 
 	public void UnregisterPLayer(string playerName)
@@ -228,7 +234,10 @@ public class Minimap : MonoBehaviour {
 				{
 					// Only the first matching entry is removed, because of the break below.
 					m_PlayersList.RemoveAt(i);
-					m_OriginalDistances.RemoveAt(i);
+					m_OriginalPlayerList.RemoveAt(i);
+					// The starting distances exist only once the population delay is over.
+					if (i < m_OriginalDistances.Count)
+						m_OriginalDistances.RemoveAt(i);
 
 					int count = 0;
 					foreach (KeyValuePair<System.Guid, Transform> item in m_ThumbsList)

@@ -160,6 +160,32 @@ public class RaceTests
 		Assert.Empty(GameManager.Instance.m_LobbyPlayers);
 	}
 
+	// The racers the minimap ranks are placed in the order of how far each has come.
+	static void AssertRankedByDistance(List<PlayerController> racers)
+	{
+		racers.Sort((a, b) => b.transform.position.x.CompareTo(a.transform.position.x));
+		for (int i = 0; i < racers.Count; i++)
+			Assert.Equal(i + 1, racers[i].m_iPlayerCurrentRank);
+	}
+
+	[Fact]
+	public void TheMinimapRanksTheRacersLeftAfterOneLeavesAndOneJoiningLate()
+	{
+		FirstRace();
+		Assert.True(Play.Until(() => Minimap.instance.m_bFirstUpdate, 3));
+		List<PlayerController> racers = new List<PlayerController>(GameManager.Instance.m_InGamePlayers);
+		Minimap.instance.UnregisterPLayer(racers[1].m_sPlayerName);
+		racers.RemoveAt(1);
+		Engine.Frame();
+		AssertRankedByDistance(racers);
+		PlayerController late = Play.Object("Late", new Vector3(racers[0].transform.position.x + 500, 0, 0)).AddComponent<PlayerController>();
+		late.m_sPlayerName = "Late";
+		racers.Add(late);
+		Engine.Frame();
+		Engine.Frame();
+		AssertRankedByDistance(racers);
+	}
+
 	[Fact]
 	public void LevelObjectsReactToTheRacersOnTheWayToTheShip()
 	{
@@ -290,6 +316,11 @@ public class RaceTests
 		Assert.True(challenge.IsCompleted);
 		Assert.True(challenge.IsRecentlyCompleted);
 		Assert.False(challenge.IsRecentlyCompleted);
+		ChallengeInfo met = Challenge("MultiRace", "coins_earned_in_race", "gte", 200f);
+		met.Name = "Total";
+		met.Description = "Earn 200 coins";
+		Assert.Equal("Earn 200 coins", met.Message);
+		Assert.True(met.IsCompleted);
 	}
 
 	[Fact]

@@ -49,6 +49,20 @@ public class ToolsTests
 	}
 
 	[Fact]
+	public void ANewSectionWithNoPlatformsYetLeavesTheOthersFollowingTheirPlatforms()
+	{
+		Start(true);
+		GameObject empty = new GameObject("Section2", typeof(LevelSection));
+		empty.tag = "LevelSection";
+		Object.FindObjectOfType<LevelSectionEdit>().m_LevelSectionsInTheSceneList.Insert(0, empty);
+		Transform end = Program.Find("Section1").GetComponent<LevelSection>().m_EndOfSection.transform;
+		float x = end.position.x;
+		Program.Find("Bridge").transform.position += new Vector3(100, 0, 0);
+		Engine.Frame();
+		Assert.Equal(x + 100, end.position.x, 1f);
+	}
+
+	[Fact]
 	public void TopTilesTooFarForwardAreReportedThenMovedBack()
 	{
 		Start(true);
@@ -87,6 +101,7 @@ public class ToolsTests
 		Start(true);
 		GameObject tile = Tile("Bridge", 1);
 		int id = tile.GetComponent<tk2dSprite>().spriteId;
+		Program.Find("Bridge").GetComponent<Platform>().m_BlockList.Insert(0, null);
 		Program.Command("set LevelSectionEdit m_RemoveMaterials true");
 		Assert.Null(tile.GetComponent<tk2dSprite>());
 		Assert.False(tile.renderer.enabled);
@@ -172,6 +187,15 @@ public class ToolsTests
 		Program.Command("tap MapProgression/m_BackButton");
 		Play.Seconds(1f);
 		Assert.Equal("GameModeScene", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TheLevelMapsEnergyGainsAPointPerRefillPeriodSinceTheLastRace()
+	{
+		Play.Game(MapTests.Player("current_energy", 1, "last_played_time", System.DateTime.Now.AddMinutes(-25).Ticks), "MapProgressionScene");
+		Play.Seconds(1f);
+		Assert.Equal(3, PlayerProfile.CurrentEnergyPoints);
+		Assert.Equal("3", Program.Find("m_CurrentEnergyPoints").GetComponent<UILabel>().text);
 	}
 
 	[Fact]
