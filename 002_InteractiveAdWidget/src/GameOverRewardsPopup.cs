@@ -103,11 +103,13 @@ public class GameOverRewardsPopup : MonoBehaviour
 
 		int i = 0;
 		// Clears and hides every slot first so slots left over from a previous race with more
-		// challenges do not stay visible.
+		// challenges, a response or a faded look do not stay.
 		foreach (UIChallengeItem item in m_ChallengesList)
 		{
 			item.m_ChallengeText.text = string.Empty;
 			item.m_AwardCount.text = string.Empty;
+			item.m_ChallengeResponse.gameObject.SetActive(false);
+			item.m_TickMark.alpha = item.m_ChallengeText.alpha = item.m_ChallengeResponse.alpha = item.m_AwardCount.alpha = item.m_AwardIcon.alpha = 1f;
 			item.gameObject.active = false;
 		}
 
@@ -137,7 +139,7 @@ public class GameOverRewardsPopup : MonoBehaviour
 				{
 					item.m_TickMark.color = new Color(item.m_TickMark.color.r, item.m_TickMark.color.g, item.m_TickMark.color.b, 0.5f);
 					item.m_ChallengeText.color = new Color(item.m_ChallengeText.color.r, item.m_ChallengeText.color.g, item.m_ChallengeText.color.b, 0.5f);
-					item.m_ChallengeResponse.color = new Color(item.m_ChallengeText.color.r, item.m_ChallengeText.color.g, item.m_ChallengeText.color.b, 0.5f);
+					item.m_ChallengeResponse.color = new Color(item.m_ChallengeResponse.color.r, item.m_ChallengeResponse.color.g, item.m_ChallengeResponse.color.b, 0.5f);
 					item.m_AwardCount.color = new Color(item.m_AwardCount.color.r, item.m_AwardCount.color.g, item.m_AwardCount.color.b, 0.5f);
 					item.m_AwardIcon.color = new Color(item.m_AwardIcon.color.r, item.m_AwardIcon.color.g, item.m_AwardIcon.color.b, 0.5f);
 				}

@@ -28,9 +28,13 @@ public class GhostingInterface : MonoBehaviour
 		//singleton 
 		if ( instance == null ) 
 		{
-			// Later instances stay alive because of DontDestroyOnLoad, but they are never assigned
-			// here.
 			instance = this; 
+		}
+		else
+		{
+			// A later instance, e.g. one in a loaded scene, gives way to the first.
+			Destroy(gameObject);
+			return;
 		}
 		
 		//add listeners
@@ -42,9 +46,8 @@ public class GhostingInterface : MonoBehaviour
 	{
 		if(m_Player != null && GameManager.Instance.m_GameState != GameState.GhostPlay)
 		{
-			// This stores the absolute Time.frameCount, while FixedUpdate stores frames relative
-			// to m_StartFrameCount.
-			DataFeed dataFeed = new DataFeed (Time.frameCount , PlayerStates.Run , m_Player.transform.position , Time.time - m_StartTime);
+			// Frames are counted from m_StartFrameCount, as FixedUpdate counts them.
+			DataFeed dataFeed = new DataFeed (Time.frameCount - m_StartFrameCount , PlayerStates.Run , m_Player.transform.position , Time.time - m_StartTime);
 			m_DataFeedList.Add( dataFeed );
 		}
 	}
@@ -55,10 +58,12 @@ public class GhostingInterface : MonoBehaviour
 		if(m_Player != null)
 		{
 			// Recording in FixedUpdate starts only once the spawned object has a
-			// PlatformerController.
+			// PlatformerController, and each spawn starts a new recording.
 			m_OnFixedUpdate = true;
+			m_Done = false;
+			m_DataFeedList.Clear();
 		}
-		if(GameManager.Instance.m_GameState == GameState.GhostPlay)
+		if(m_Player != null && GameManager.Instance.m_GameState == GameState.GhostPlay)
 		m_Player.enabled = true;
 	}
 
@@ -67,7 +72,7 @@ public class GhostingInterface : MonoBehaviour
 		if(m_OnFixedUpdate)
 		{
 			// The start time and start frame are taken on the first fixed step after spawn, so
-			// that sample is frame 0 with 0 elapsed. m_Done is never cleared here.
+			// that sample is frame 0 with 0 elapsed. m_Done is cleared by the next spawn.
 			if(!m_Done)
 			{
 				m_StartTime = Time.time;

@@ -13,8 +13,12 @@ public class PlayerInfoWidget : MonoBehaviour
 	    // values.
 	    if (GameObject.Find("GameManager") != null)
 	    {
-	        m_PlayerName.text = PlayerProfile.PlayerName;
-	        m_PlayerCharacter.spriteName = PlayerProfile.CurrentCharacterName;
+	        // Values given to SetPlayerWidgetInfo are kept in place of the profile's.
+	        if (!m_bInfoSet)
+	        {
+	            m_PlayerName.text = PlayerProfile.PlayerName;
+	            m_PlayerCharacter.spriteName = PlayerProfile.CurrentCharacterName;
+	        }
 
 	        // Calculate size of the widget.
             var widgetExtents = NGUIMath.CalculateRelativeWidgetBounds(transform);
@@ -54,10 +58,13 @@ public class PlayerInfoWidget : MonoBehaviour
         }
 
 	    // Start is called again so the layout is recomputed for the new text and sprite.
+	    m_bInfoSet = true;
 	    Start();
 	}
 
     public UILabel m_PlayerName;
     public UISprite m_PlayerCharacter;
     public UISprite m_NetworkBg;
+
+    private bool m_bInfoSet;
 }

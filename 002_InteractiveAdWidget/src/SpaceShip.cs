@@ -32,11 +32,12 @@ public class SpaceShip : MonoBehaviour
 
                
                 // Rises 300 units per second for m_TakeOffTime seconds after m_fSavedTime, then
-                // broadcasts every frame while take-off mode stays set.
+                // leaves take-off mode and broadcasts once.
                 if (Time.time - m_fSavedTime < m_TakeOffTime)
                     transform.Translate(Vector3.up * 300f * Time.deltaTime);
                 else
                 {
+                    m_bTakeOffMode = false;
                     Messenger.Broadcast("LevelComplete", this.gameObject);
                 }
             

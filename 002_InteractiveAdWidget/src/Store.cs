@@ -87,12 +87,21 @@ public class Store
 				PlayerProfile.Coins -= character.Coins;
 			}
 
-			// The spend event below is saved only when AddCharacterToInventory reports success.
+			// The spend event below is saved only when AddCharacterToInventory reports success;
+			// otherwise (the character is already owned) the price is given back.
 			purchaseSuccess = PlayerProfile.AddCharacterToInventory(character);
 			if (purchaseSuccess)
 			{
 				AppEvent.SaveEvent(purchaseUsingGems ? "Gems" : "Coin", purchaseAmount, "Character", 0, Util.CurrentUTCTimestamp,
 					string.Format("{0}:{1}", character.Name, character.CurrentLevel));
+			}
+			else if (purchaseUsingGems)
+			{
+				PlayerProfile.CurrentGems += purchaseAmount;
+			}
+			else
+			{
+				PlayerProfile.Coins += purchaseAmount;
 			}
 		}
 

@@ -486,6 +486,9 @@ public class ComponentTests
 		Assert.Equal("Sam", badge.m_PlayerName.text);
 		Assert.Equal("Santa", badge.m_PlayerCharacter.spriteName);
 		Assert.True(badge.m_NetworkBg.transform.localScale.x > 40f);
+		badge.SetPlayerWidgetInfo("Kim", string.Empty);
+		Assert.Equal("Kim", badge.m_PlayerName.text);
+		Assert.Equal("Santa", badge.m_PlayerCharacter.spriteName);
 	}
 
 	private class CloseProbe : MonoBehaviour

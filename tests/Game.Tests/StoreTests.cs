@@ -171,7 +171,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void PurchasesShortOfMoneyLeaveTheBalanceAndAPaidOneSavesItsEvent()
+	public void PurchasesShortOfMoneyOrOfAnOwnedCharacterLeaveTheBalanceAndAPaidOneSavesItsEvent()
 	{
 		Player(2, 499, 20, "Pirate|1");
 		Database.MigrateSchemaToLatest();
@@ -188,5 +188,8 @@ public class StoreTests
 		Assert.True(Store.UpgradeCharacter(pirate));
 		Assert.Equal(100, PlayerProfile.Coins);
 		Assert.Equal("Coin:1500:Character:0:Pirate:2", Database.ExecuteScalar("SELECT event_data FROM events WHERE event_type = 'AppEvent'"));
+		PlayerProfile.Coins = 5000;
+		Assert.False(Store.Purchase(pirate));
+		Assert.Equal(5000, PlayerProfile.Coins);
 	}
 }

@@ -220,7 +220,7 @@ public class ToolsTests
 	}
 
 	[Fact]
-	public void GhostRecorderSamplesTheRunningPlayerAndNothingInAGhostReplay()
+	public void GhostRecorderSamplesTheRunningPlayerAnewEachRaceAndNothingInAGhostReplay()
 	{
 		Play.Game(Play.Fresh(), "MainMenu");
 		Program.Command("tap m_TestRunButton");
@@ -232,6 +232,11 @@ public class ToolsTests
 		Assert.Equal(player.position.x, last.m_PlayerPosition.x, 5f);
 		Assert.True(last.m_PlayerPosition.x > earlier.m_PlayerPosition.x + 100f);
 		Assert.Equal(0.98f, last.m_TimeElapsedAfterSpawn - earlier.m_TimeElapsedAfterSpawn, 0.02f);
+		Program.Command("tap m_PauseButton");
+		Program.Command("tap m_ReplayButton");
+		Play.Seconds(2f);
+		Assert.InRange(samples[samples.Count - 1].m_TimeElapsedAfterSpawn, 0f, 2f);
+		Assert.InRange(samples.Count, 1, 120);
 		GameManager.Instance.m_GameState = GameState.GhostPlay;
 		int count = samples.Count;
 		Play.Seconds(0.5f);
