@@ -151,6 +151,7 @@ public class CameraControl : MonoBehaviour
 			else
 			{
 				_ZoomStatus = _ZoomType.None;
+				CancelInvoke("Zoom");
 			}
 		}
 		else if (_ZoomStatus == _ZoomType.ZoomIn)
@@ -173,8 +174,7 @@ public class CameraControl : MonoBehaviour
 			else
 			{
 				_ZoomStatus = _ZoomType.None;
-				// The repeating call is cancelled only at the end of a zoom-in; the zoom-out
-				// branch keeps it running idle.
+				// The repeating call is cancelled at the end of a zoom, in or out.
 				CancelInvoke("Zoom");
 				tk2dCamera.Instance.enabled = false;
 			}

@@ -169,7 +169,7 @@ public class ChallengePopupScript : MonoBehaviour
             // If filling the list fails, Play is still enabled so the player is not stuck on this
             // screen.
             EnablePlayButton();
-            Util.Log(e.Data);
+            Util.Log(e);
         }
 
         if ( GameManager.Instance.Facebook.IsLoggedIn )

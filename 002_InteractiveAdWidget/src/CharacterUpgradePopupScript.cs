@@ -67,6 +67,7 @@ public class CharacterUpgradePopupScript : MonoBehaviour
         else
         {
             m_NewCharacter_01.gameObject.SetActive( false );
+            m_NewCharacter_02.gameObject.SetActive( false );
         }
 
 

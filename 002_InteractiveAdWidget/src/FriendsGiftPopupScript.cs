@@ -221,6 +221,10 @@ public class FriendsGiftPopupScript : MonoBehaviour
 	/// </summary>
 	void FacebookFriendFetched(List<FacebookFriend> friends)
 	{
+		// The popup may have been closed while the query ran.
+		if (this == null)
+			return;
+
 		if (friends != null && friends.Count > 0)
 		{
 			m_FriendsList = new List<GameObject>();

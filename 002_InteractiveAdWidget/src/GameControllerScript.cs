@@ -355,7 +355,7 @@ public class GameControllerScript : MonoBehaviour
                 GUIManager.instance.UpdateGameLabel("READY!");
                 GameManager.Instance.PlaySoundEffect(instance.CountDownTwo);
             }
-            else if (countDownTime <= 1)
+            else if (countDownTime == 1)
             {
                 GUIManager.instance.UpdateGameLabel("SET!");
                 GameManager.Instance.PlaySoundEffect(instance.CountDownOne);

@@ -36,10 +36,10 @@ public class GameFinishLineScript : MonoBehaviour {
             Script.reachedFinishLine = true;
             other.gameObject.SetActive(false);
         }
-        else
+        else if (other.gameObject.GetComponent<PlayerScript>().PlayerPosition == 0)
         {
-            // A racer hit without a parent is not disabled, so re-entering the trigger counts it
-            // again.
+            // A racer hit without a parent is not disabled; the place it has taken keeps a
+            // re-entry from counting it again.
             PlayerScript Script = other.gameObject.GetComponent<PlayerScript>();
             GameControllerScript.instance.IncrementPlayersAtFinish(other.tag);
             Script.PlayerPosition = GameControllerScript.instance.PositionTaken;

@@ -937,7 +937,7 @@ public static void RestoreToFactoryDefaults()
 				GameEvents.LogEvent("NJDashInstalled");
 				Settings.IsTappedOnInstallButtonOfNJDash = false;
 			} 
-			if(IsNinJumpDashInstalled)
+			if(Settings.IsTappedOnInstallButtonOfNJDash && IsNinJumpDashInstalled)
 			{
 				Util.Log("[*** NINJUMP CLASSIC ***] IsNinJumpDashInstalled : TRUE "); 
 				GameEvents.LogEvent("NJDashInstalled");

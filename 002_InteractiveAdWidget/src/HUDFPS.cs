@@ -23,8 +23,8 @@ public class HUDFPS : MonoBehaviour
 	void  Update ()
 	{
 		timeleft -= Time.deltaTime;
-		// Adds this frame's rate scaled by timeScale, so with the game paused the counter reads 0.
-		accum += Time.timeScale/Time.deltaTime;
+		// Adds this frame's rate scaled by timeScale; a paused frame, with no time passing, adds 0.
+		accum += Time.deltaTime > 0f ? Time.timeScale/Time.deltaTime : 0f;
 		++frames;
 		
 		// Interval ended - update GUI text and start new interval

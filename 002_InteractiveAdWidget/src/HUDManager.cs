@@ -426,7 +426,7 @@ public class HUDManager : MonoBehaviour
 
            // The event reads challenges 0 to 2, so the count check keeps the indexing in range.
            // Pos is "0" when there is no in-game human player.
-           if (level.Challenges != null && level.Challenges.Count > 3)
+           if (level.Challenges != null && level.Challenges.Count >= 3)
            {
                string eventAction = "Race-Pause-Home-Tap";
                Dictionary<string, string> eventValue = new Dictionary<string, string>();
@@ -629,7 +629,7 @@ public class HUDManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Plays the jump button tween, then plays it again after 0.2 seconds.
+    /// Plays the jump button tween, then plays it back after 0.2 seconds.
     /// </summary>
     public void JumpButtonClicked()
     {
@@ -639,7 +639,7 @@ public class HUDManager : MonoBehaviour
 
     void JumpButtonReverse()
     {
-        m_JumpButton.Play(true);
+        m_JumpButton.Play(false);
     }
 
     void DestroyTapToStart(GameObject go)

@@ -48,7 +48,7 @@ public class NetManager : MonoBehaviour {
 		playerInfo.m_sPlayerName = playerName;
 		GameObject AIPlayerObject = GameManager.Instance.GetPlayerPrefab(playerInfo , GameMode.Multiplayer, true );
 		PlayerController pController =  AIPlayerObject.GetComponent<PlayerController>();
-		pController.m_sPlayerName = characterName;
+		pController.m_sPlayerName = playerName;
 		return AIPlayerObject;
 	}
 	

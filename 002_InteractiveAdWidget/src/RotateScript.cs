@@ -15,8 +15,7 @@ public class RotateScript : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-        // Uses the fixed timestep rather than the frame time, so the speed per second changes with
-        // the frame rate.
-        transform.RotateAroundLocal(Vector3.forward, m_fMoveSpeed * Time.fixedDeltaTime);
+        // Scaled by the frame time, so the speed per second holds at any frame rate.
+        transform.RotateAroundLocal(Vector3.forward, m_fMoveSpeed * Time.deltaTime);
 	}
 }

@@ -591,6 +591,7 @@ public class StoreMyCharactersScene : MonoBehaviour
 		// The first purchase shows the tutorial instead of the go-race popup.
 		if(isFirstCharacterPurchase)
 		{
+			isFirstCharacterPurchase = false;
 			ShowFirstCharacterPurchaseTutorial();
 		}
 		else if (SceneManager.SceneAttributes.ContainsKey("viaScene") && (string)SceneManager.SceneAttributes["viaScene"] == "CharUpgrade")
@@ -611,12 +612,13 @@ public class StoreMyCharactersScene : MonoBehaviour
 	}
 		
 	/// <summary>
-	/// Purchase runs before OnPopupCancel, which still counts a cancel because the
-	/// character-purchase flag is set.
+	/// Purchase runs before OnPopupCancel, which closes the popup; the purchase is confirmed, so no
+	/// cancel is counted.
 	/// </summary>
 	void OnCharacterPurchaseUsingGemsConfirm()
 	{
 		PurchaseCharacter();
+		m_Popup.m_IsCharacterPurchase = false;
 		OnPopupCancel();
 	}
 	
@@ -630,6 +632,7 @@ public class StoreMyCharactersScene : MonoBehaviour
 	/// </summary>
 	void OnCoinsPurchaseConfirm()
 	{
+		m_Popup.m_IsCharacterPurchase = false;
 		OnPopupCancel();
 		StoreUIMyCharacter smc = m_SelectedCharacterObj.GetComponent<StoreUIMyCharacter>();
 		int offerredCoins = 0;

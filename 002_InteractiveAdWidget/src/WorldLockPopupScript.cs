@@ -59,9 +59,8 @@ public class WorldLockPopupScript : MonoBehaviour
 				if (progressValue > 1) progressValue = 1;
                 m_ProgressBar.sliderValue = progressValue;
                 TimeSpan t = TimeSpan.FromSeconds(m_ZoneInfo.TimeRemainingToPlay);
-                // Only the Hours field is printed, so a countdown of a day or more wraps; 90000
-                // seconds shows 01h:00m:00s.
-                string answer = string.Format("{0:D2}h:{1:D2}m:{2:D2}s", t.Hours, t.Minutes, t.Seconds);
+                // Whole hours are printed, days included; 90000 seconds shows 25h:00m:00s.
+                string answer = string.Format("{0:D2}h:{1:D2}m:{2:D2}s", (int)t.TotalHours, t.Minutes, t.Seconds);
                 m_TrophiesCount.text = answer;
                 m_FinishButton.GetComponentInChildren<UILabel>().text = m_ZoneInfo.GemsRequiredToUnlock.ToString();
             }

@@ -466,6 +466,8 @@ public class ZoneSelectionScene : MonoBehaviour
 
         if (PlayerProfile.CurrentGems < m_SelectedLevel.m_LevelInfo.GemsToUnlock)
         {
+            // The gems are short for this race, not for a zone.
+            m_SelectedUnLockZonePopup = null;
             m_Popup.m_sOkFunctionName = "OnGemsPurchaseConfirm";
             m_Popup.Show(string.Format("Out of gems.\n\nYou need to purchase {0} more gems.", m_SelectedLevel.m_LevelInfo.GemsToUnlock - PlayerProfile.CurrentGems), PopUpType.StandardPopup, "Get Gems");
             GameEvents.LogEvent("Store-InsufficientGems-Tap", new Dictionary<string, string> { { "VIA", SceneManager.SceneAttributes["viaScene"].ToString() }, { "ET", "Gems" }, { "EN", (m_SelectedLevel.m_LevelInfo.GemsToUnlock - PlayerProfile.CurrentGems).ToString() } });
@@ -955,9 +957,9 @@ public class ZoneSelectionScene : MonoBehaviour
         SceneManager.PushScene("StoreInAppItemsScene",true);
         OnPopupCancel();
         // The zone is read from the last stored unlock popup, which only the zone unlock paths
-        // set.
-        WorldLockPopupScript popup = m_SelectedUnLockZonePopup.GetComponent<WorldLockPopupScript>();
-        GameEvents.LogEvent("Store-InsufficientGems-Buy", new Dictionary<string, string> { { "VIA", SceneManager.SceneAttributes["viaScene"].ToString() }, { "ET", "Gems" }, { "EN", popup.m_ZoneInfo.GemsRequiredToUnlock.ToString() } });
+        // set; the locked race path clears it and its level is read instead.
+        int gemsRequired = m_SelectedUnLockZonePopup != null ? m_SelectedUnLockZonePopup.GetComponent<WorldLockPopupScript>().m_ZoneInfo.GemsRequiredToUnlock : m_SelectedLevel.m_LevelInfo.GemsToUnlock;
+        GameEvents.LogEvent("Store-InsufficientGems-Buy", new Dictionary<string, string> { { "VIA", SceneManager.SceneAttributes["viaScene"].ToString() }, { "ET", "Gems" }, { "EN", gemsRequired.ToString() } });
     }
 
     void OnZoneUnlockConfirmation()

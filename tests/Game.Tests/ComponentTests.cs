@@ -380,11 +380,11 @@ public class ComponentTests
 	}
 
 	[Fact]
-	public void RotorTurnsAroundItsForwardAxis()
+	public void RotorTurnsAroundItsForwardAxisAtItsSpeedPerSecond()
 	{
 		RotateScript rotor = Play.Scene<RotateScript>(r => r.m_fMoveSpeed = 1f);
 		Engine.Frames(60);
-		Assert.InRange(rotor.transform.eulerAngles.z, 68f, 69.5f);
+		Assert.InRange(rotor.transform.eulerAngles.z, 57f, 57.6f);
 	}
 
 	[Fact]
