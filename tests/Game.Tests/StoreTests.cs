@@ -171,7 +171,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void PurchasesShortOfMoneyOrOfAnOwnedCharacterLeaveTheBalanceAndAPaidOneSavesItsEvent()
+	public void PurchasesShortOfMoneyLeaveTheBalanceAndAPaidOneSavesItsEvent()
 	{
 		Player(2, 499, 20, "Pirate|1");
 		Database.MigrateSchemaToLatest();
