@@ -210,7 +210,7 @@ public class Minimap : MonoBehaviour {
 		m_OriginalPlayerList.Add(new Tuple<float, PlayerController>(float.MaxValue, pController));
 		// Once the starting distances are taken, a racer joining later takes its own from here.
 		if (m_bFirstUpdate)
-			m_OriginalDistances.Add(m_WinningPoint.position.x - pController.transform.position.x);
+			GetOriginalDistances();
 	}
 
 	void RegisterGhost(GameObject ghost)
@@ -220,7 +220,7 @@ public class Minimap : MonoBehaviour {
 		m_PlayersList.Add(anotherPlayer);
 		m_OriginalPlayerList.Add(new Tuple<float, PlayerController>(float.MaxValue, anotherPlayer));
 		if (m_bFirstUpdate)
-			m_OriginalDistances.Add(m_WinningPoint.position.x - anotherPlayer.transform.position.x);
+			GetOriginalDistances();
 	}
 
 	public void UnregisterPLayer(string playerName)
@@ -276,9 +276,10 @@ public class Minimap : MonoBehaviour {
 		m_WinningPoint = go.transform;
 	}
 
+	// Takes the starting distance of each racer that has none yet.
 	private void GetOriginalDistances()
 	{
-		for (int i = 0; i < m_PlayersList.Count; ++i)
+		for (int i = m_OriginalDistances.Count; i < m_PlayersList.Count; ++i)
 		{
 			m_OriginalDistances.Add(m_WinningPoint.position.x - m_PlayersList[i].transform.position.x);
 		}
