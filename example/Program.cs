@@ -121,9 +121,10 @@ public static class Program
 		{
 			if (!go.activeInHierarchy)
 				continue;
-			if (nth == 0 && Engine.PathOf(go) == nameOrPath)
+			string path = Engine.PathOf(go);
+			if (nth == 0 && path == nameOrPath)
 				return go;
-			if (go.name == nameOrPath || Engine.PathOf(go) == nameOrPath || Engine.PathOf(go).EndsWith("/" + nameOrPath))
+			if (go.name == nameOrPath || path == nameOrPath || path.EndsWith("/" + nameOrPath))
 			{
 				byName = go;
 				if (++seen == nth)

@@ -265,9 +265,7 @@ public static class Scenes
 		settings.SetActive(false);
 		menu.m_FacebookLoginLoader.SetActive(false);
 		menu.m_Popup.m_ListenerObject = menu.gameObject;
-		Button(menu.m_Popup.m_OkButton, "OK");
-		Button(menu.m_Popup.m_CancelButton, "Cancel");
-		menu.m_Popup.gameObject.SetActive(false);
+		Popup(menu.m_Popup);
 	}
 
 	static GameObject TutorialPrefab()
@@ -492,8 +490,7 @@ public static class Scenes
 		corner.m_ScorePrefab = Engine.Prefab("Prefabs/FriendsCornerScoreItem");
 		Wiring.Fill(corner);
 		Button(corner.m_BackButton, "Back");
-		Under(corner.m_ScoresGrid, corner.m_ScoresDragablePanel.gameObject);
-		corner.m_ScoresDragablePanel.m_MainGrid = corner.m_ScoresGrid.transform;
+		DragablePanel(corner.m_ScoresDragablePanel, corner.m_ScoresGrid);
 		corner.m_ScoresGrid.gameObject.SetActive(false);
 		corner.m_NoFriendsFoundMessage.text = "No friends found";
 		corner.m_NoFriendsFoundMessage.gameObject.SetActive(false);
@@ -612,18 +609,12 @@ public static class Scenes
 		popup.m_ListenerObject = map.gameObject;
 		popup.m_sOkFunctionName = "OnOkClicked";
 		popup.m_sCancelFunctionName = "OnCancelClicked";
-		Button(popup.m_OkButton, "OK");
-		Button(popup.m_CancelButton, "Cancel");
-		popup.gameObject.SetActive(false);
+		Popup(popup);
 	}
 
 	static void GameModeScene()
 	{
-		Transform root = UiRoot();
-		Initializer();
-		GameModeSection modes = new GameObject("GameModeSection").AddComponent<GameModeSection>();
-		modes.transform.parent = root;
-		modes.m_Hud = HudBar(root);
+		GameModeSection modes = StoreScreen<GameModeSection>();
 		Wiring.Fill(modes);
 		Button(modes.m_SinglePlayerButton, "Solo");
 		Button(modes.m_MultiPlayerButton, "Online");
@@ -694,9 +685,7 @@ public static class Scenes
 		screen.m_UpgradeCharacterButton.SetActive(false);
 		screen.m_FacebookLoginButton.gameObject.AddComponent<BoxCollider>();
 		screen.m_NoFriendsLabel.text = NoFriendsOnLevel;
-		Button(screen.m_Popup.m_OkButton, "OK");
-		Button(screen.m_Popup.m_CancelButton, "Cancel");
-		screen.m_Popup.gameObject.SetActive(false);
+		Popup(screen.m_Popup);
 	}
 
 	static tk2dSpriteAnimation Animations(string name, params string[] clips)
@@ -726,8 +715,9 @@ public static class Scenes
 			player.m_TrailObjectArray[i] = trail.AddComponent<PlayerTrail>();
 			player.m_TrailObjectArray[i].m_ParentSprite = go.GetComponent<tk2dSpriteAnimator>();
 		}
-		Under(new GameObject("FollowTransform"), go);
-		go.transform.Find("FollowTransform").localPosition = new Vector3(250, 100, 0);
+		GameObject follow = new GameObject("FollowTransform");
+		Under(follow, go);
+		follow.transform.localPosition = new Vector3(250, 100, 0);
 		return go;
 	}
 
@@ -816,9 +806,7 @@ public static class Scenes
 			icon.SetActive(false);
 		}
 		hud.m_PowerFrame.AddComponent<TweenAlpha>().enabled = false;
-		Button(hud.m_PopUpWindow.m_OkButton, "OK");
-		Button(hud.m_PopUpWindow.m_CancelButton, "Cancel");
-		hud.m_PopUpWindow.gameObject.SetActive(false);
+		Popup(hud.m_PopUpWindow);
 		Label(hud.m_JumpTutorial, "Tap to jump");
 		Label(hud.m_PowerTutorial, "Pick up a power");
 		hud.m_JumpTutorial.SetActive(false);
@@ -1045,7 +1033,7 @@ public static class Scenes
 
 	#region The stores
 
-	// A store screen under the UI root, with its HUD bar.
+	// A store screen (or the game modes') under the UI root, with its HUD bar.
 	static T StoreScreen<T>(params System.Type[] components) where T : MonoBehaviour
 	{
 		Transform root = UiRoot();
@@ -1066,6 +1054,14 @@ public static class Scenes
 	}
 
 	// The popup of the stores: OK carries the text (or price) and the currency icon; hidden at start.
+	// A popup with OK and Cancel, hidden until shown.
+	static void Popup(PopUp popup)
+	{
+		Button(popup.m_OkButton, "OK");
+		Button(popup.m_CancelButton, "Cancel");
+		popup.gameObject.SetActive(false);
+	}
+
 	static void StorePopup(PopUp popup)
 	{
 		popup.m_OkButton.AddComponent<BoxCollider>().size = new Vector3(200, 80, 1);
@@ -1205,9 +1201,7 @@ public static class Scenes
 		foreach (Component part in new Component[] { map.m_RaceLockPopupCloseButton.transform, map.m_UnlockRaceButton.transform, map.m_UnlockRaceGemsCount, map.m_UnlockRaceGemsText })
 			Under(part, map.m_RaceLockedPopup);
 		map.m_RaceLockedPopup.SetActive(false);
-		Button(map.m_Popup.m_OkButton, "OK");
-		Button(map.m_Popup.m_CancelButton, "Cancel");
-		map.m_Popup.gameObject.SetActive(false);
+		Popup(map.m_Popup);
 	}
 
 	// A zone page: its island, a button for each of its levels (named after the level) and its lock popup.
