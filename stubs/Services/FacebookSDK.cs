@@ -4,7 +4,6 @@
 // this device is not linked to. The invite dialog invites every friend the game-server stand-in knows;
 // the share dialog is printed.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 public class FacebookSDK
@@ -28,34 +27,25 @@ public class FacebookSDK
 	public void Login(Action<FacebookAuthStatus, IDictionary<string, object>> callback)
 	{
 		m_LoggedIn = true;
-		Coroutiner.StartCoroutine(AnswerLogin(callback));
-	}
-
-	// The login's answer comes on the next frame.
-	IEnumerator AnswerLogin(Action<FacebookAuthStatus, IDictionary<string, object>> callback)
-	{
-		yield return null;
-		IDictionary<string, object> online = SocialManager.StoredProfile(LOCAL_PLAYER_ID);
-		if (online != null && !SocialManager.IsDeviceLinked(LOCAL_PLAYER_ID))
+		// The login's answer comes on the next frame.
+		NextFrame.Answer(delegate
 		{
-			callback(FacebookAuthStatus.AlreadyExists, online);
-			yield break;
-		}
-		SocialManager.LinkDevice(LOCAL_PLAYER_ID);
-		callback(FacebookAuthStatus.Success, UserProfile());
+			IDictionary<string, object> online = SocialManager.StoredProfile(LOCAL_PLAYER_ID);
+			if (online != null && !SocialManager.IsDeviceLinked(LOCAL_PLAYER_ID))
+			{
+				callback(FacebookAuthStatus.AlreadyExists, online);
+				return;
+			}
+			SocialManager.LinkDevice(LOCAL_PLAYER_ID);
+			callback(FacebookAuthStatus.Success, UserProfile());
+		});
 	}
 
 	// The invite dialog: the player invites the friends the game server knows; the answer comes on the
 	// next frame with their ids.
 	public void ShowInviteDialog(Action<List<string>> callback)
 	{
-		Coroutiner.StartCoroutine(AnswerInvite(callback));
-	}
-
-	IEnumerator AnswerInvite(Action<List<string>> callback)
-	{
-		yield return null;
-		SocialManager.GetFriendsPlayingForRequest(friends => callback(friends.ConvertAll(f => f.Id)));
+		NextFrame.Answer(delegate { SocialManager.GetFriendsPlayingForRequest(friends => callback(friends.ConvertAll(f => f.Id))); });
 	}
 
 	public void Logout()

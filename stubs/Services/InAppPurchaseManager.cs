@@ -2,7 +2,6 @@
 // purchase answers unpaid, on the next frame as a store does; only a test's own call may set another
 // answer.
 using System;
-using System.Collections;
 
 public class InAppPurchaseManager
 {
@@ -27,13 +26,10 @@ public class InAppPurchaseManager
 
 	public void PurchaseProduct(string productId, Action<PurchaseStatus> callback)
 	{
-		Coroutiner.StartCoroutine(Answer(productId, callback));
-	}
-
-	IEnumerator Answer(string productId, Action<PurchaseStatus> callback)
-	{
-		yield return null;
-		Util.Log("[Billing] purchase of " + productId + ": " + s_Answer);
-		callback(s_Answer);
+		NextFrame.Answer(delegate
+		{
+			Util.Log("[Billing] purchase of " + productId + ": " + s_Answer);
+			callback(s_Answer);
+		});
 	}
 }

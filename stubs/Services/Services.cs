@@ -2,10 +2,24 @@
 // AmazonS3 (the stats upload), RateMeManager (the store's rating page), ImageDownloader (a friend's
 // picture: a blank placeholder texture named after its URL, nothing downloaded), LocalNotificationManager
 // (the device's local notifications: printed). Nothing leaves the machine; each says what it would have
-// done.
+// done. NextFrame runs a stand-in's answer on the next frame, as a remote service's answer comes.
 using System;
 using System.Collections;
 using UnityEngine;
+
+public class NextFrame
+{
+	public static void Answer(Action answer)
+	{
+		Coroutiner.StartCoroutine(Later(answer));
+	}
+
+	static IEnumerator Later(Action answer)
+	{
+		yield return null;
+		answer();
+	}
+}
 
 public class PushNotificationManager
 {

@@ -9,7 +9,6 @@
 // gift calls answer on the next frame, as a server does. A device is linked to a player's online profile
 // once it syncs to it or restores from it (kept in LocalStorage "facebook_user_id").
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 
@@ -160,10 +159,7 @@ public class SocialManager
 
 	public static void SyncAll(Action<bool> callback)
 	{
-		if (GameManager.Instance.Facebook.IsLoggedIn)
-			SyncProfile(callback);
-		else
-			callback(false);
+		SyncProfile(callback);
 	}
 
 	public static void Backup(Action<bool> callback)
@@ -171,25 +167,14 @@ public class SocialManager
 		SyncProfile(callback);
 	}
 
-	static void Answer(Action answer)
-	{
-		Coroutiner.StartCoroutine(AnswerLater(answer));
-	}
-
-	static IEnumerator AnswerLater(Action answer)
-	{
-		yield return null;
-		answer();
-	}
-
 	public static void GetFriendsCorner(Action<List<FacebookFriend>> callback)
 	{
-		Answer(delegate { callback(Friends); });
+		NextFrame.Answer(delegate { callback(Friends); });
 	}
 
 	public static void GetFriendsPlayingForRequest(Action<List<FacebookFriend>> callback)
 	{
-		Answer(delegate { callback(Friends); });
+		NextFrame.Answer(delegate { callback(Friends); });
 	}
 
 	// Each zone gets the friends who are in it now.
@@ -198,7 +183,7 @@ public class SocialManager
 		List<FacebookFriend> friends = Friends;
 		foreach (ZoneInfo zone in ZoneManager.AllZones)
 			zone.Friends = Util.FilterList(friends, f => f.ZoneNumber == zone.Number);
-		Answer(delegate { callback(friends); });
+		NextFrame.Answer(delegate { callback(friends); });
 	}
 
 	// The friends who have raced the level, fastest first, with their best time and challenges there.
@@ -217,7 +202,7 @@ public class SocialManager
 			friends.Add(new FacebookFriend(row));
 		}
 		friends.Sort((a, b) => a.BestTime.CompareTo(b.BestTime));
-		Answer(delegate { callback(friends); });
+		NextFrame.Answer(delegate { callback(friends); });
 	}
 
 	// The energy friends sent comes first; else their requests for energy.
@@ -225,7 +210,7 @@ public class SocialManager
 	{
 		List<Gift> received = Util.FilterList(Gifts, g => !g.IsRequest);
 		List<Gift> requests = Util.FilterList(Gifts, g => g.IsRequest);
-		Answer(delegate
+		NextFrame.Answer(delegate
 		{
 			if (received.Count > 0)
 				callback(GiftPopupType.AcceptGift, received);
@@ -241,7 +226,7 @@ public class SocialManager
 			Gifts.Remove(gift);
 		PlayerProfile.CurrentEnergyPoints = Math.Min(PlayerProfile.MaxEnergyPoints, PlayerProfile.CurrentEnergyPoints + gifts.Count);
 		Util.Log("[Server] " + gifts.Count + " gifts accepted");
-		Answer(delegate { callback(true); });
+		NextFrame.Answer(delegate { callback(true); });
 	}
 
 	// The checked requests are answered with energy; the others are passed over. Both leave the server.
@@ -257,7 +242,7 @@ public class SocialManager
 			foreach (Gift gift in unselected)
 				Gifts.Remove(gift);
 		}
-		Answer(delegate { callback(true); });
+		NextFrame.Answer(delegate { callback(true); });
 	}
 
 	public static void GiftRequest(List<FacebookFriend> friends)

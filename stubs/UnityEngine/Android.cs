@@ -17,9 +17,9 @@ namespace UnityEngine
 
 		public T Call<T>(string methodName, params object[] args)
 		{
-			if (methodName == "getLaunchIntentForPackage" && installedPackages.Contains((string)args[0]))
-				return (T)(object)new AndroidJavaObject("android.content.Intent");
-			if (methodName == "getLaunchIntentForPackage" || typeof(T) != typeof(AndroidJavaObject))
+			if (methodName == "getLaunchIntentForPackage")
+				return installedPackages.Contains((string)args[0]) ? (T)(object)new AndroidJavaObject("android.content.Intent") : default(T);
+			if (typeof(T) != typeof(AndroidJavaObject))
 				return default(T);
 			return (T)(object)new AndroidJavaObject(m_ClassName + "." + methodName);
 		}

@@ -292,8 +292,10 @@ namespace UnityEngine
 				return null;
 			GameObject prefab = Engine.Prefab(path);
 			// A prefab answers for itself and its components; a material or texture of the same path is its own asset.
-			if (prefab != null && (systemTypeInstance.IsInstanceOfType(prefab) || typeof(Component).IsAssignableFrom(systemTypeInstance)))
-				return systemTypeInstance.IsInstanceOfType(prefab) ? prefab : prefab.GetComponent(systemTypeInstance);
+			if (prefab != null && systemTypeInstance.IsInstanceOfType(prefab))
+				return prefab;
+			if (prefab != null && typeof(Component).IsAssignableFrom(systemTypeInstance))
+				return prefab.GetComponent(systemTypeInstance);
 			string key = systemTypeInstance.Name + ":" + path;
 			Object loaded;
 			if (s_Loaded.TryGetValue(key, out loaded))
