@@ -91,7 +91,7 @@ public class MapTests
 		string data = Player();
 		string output = Map(data, "tap Level8;frames 2;show;tap m_UnlockRaceButton;frames 2;show");
 		Assert.Contains("m_RaceLockedPopup/m_UnlockRaceGemsCount: 5", output);
-		Assert.DoesNotContain("Level8/m_LockIcon", output.Substring(output.LastIndexOf("scene:")));
+		Assert.DoesNotContain("Level8/m_LockIcon", Run.LastScreen(output));
 		Assert.Equal(15, Run.Saved(data).GetInt("current_gems"));
 		output = Map(Player("current_gems", 3), "tap Level8;frames 2;tap m_UnlockRaceButton;frames 2;show;tap m_OkButton;wait 1;show");
 		Assert.Contains("m_Popup/m_Message: Out of gems.\\n\\nYou need to purchase 2 more gems.", output);

@@ -125,7 +125,7 @@ public class MenuTests
 		string output = Run.Example(Run.ReturningPlayer(), "tap m_FriendsButton;frames 2;tap m_OkButton;tap m_OkButton;"
 			+ "tap m_SettingsButton;tap m_FacebookButton;tap m_FacebookButton;frames 2;wait 1;show", Run.Server(OnlineProfile));
 		Assert.Contains("FBLogin-Connect PP=VIA:Settings", output);
-		Assert.StartsWith("MainMenu", output.Substring(output.LastIndexOf("scene: ") + 7));
+		Assert.StartsWith("scene: MainMenu", Run.LastScreen(output));
 	}
 
 	[Fact]

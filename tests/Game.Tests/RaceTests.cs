@@ -45,7 +45,7 @@ public class RaceTests
 	}
 
 	// The first race ever, from the tutorial, up to its Go.
-	static void FirstRace()
+	internal static void FirstRace()
 	{
 		Play.Game(Play.Fresh(), "MainMenu");
 		Program.Command("tap m_TestRunButton");
@@ -275,7 +275,7 @@ public class RaceTests
 		return row;
 	}
 
-	static void Storage()
+	internal static void Storage()
 	{
 		Run.Saved(Play.Fresh());
 		Database.MigrateSchemaToLatest();

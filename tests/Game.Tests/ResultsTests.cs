@@ -207,8 +207,7 @@ public class ResultsTests
 	[Fact]
 	public void ARaceAwardsTheLevelsTrophiesForPlacesOneToThreeAndAChallengesTrophiesOnce()
 	{
-		Run.Saved(Play.Fresh());
-		Database.MigrateSchemaToLatest();
+		RaceTests.Storage();
 		List<string> announced = new List<string>();
 		Messenger.AddListener<ChallengeInfo>("ChallengeCompleted", c => announced.Add(c.Name));
 		int[] trophies = { 5 + 2, 3, 1, 0, 5 };

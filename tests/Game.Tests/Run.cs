@@ -33,6 +33,12 @@ public static class Run
 		}
 	}
 
+	// What the last show printed.
+	public static string LastScreen(string output)
+	{
+		return output.Substring(output.LastIndexOf("scene: "));
+	}
+
 	// A game server whose online profile for the local player is the given JSON object, with the given settings.
 	public static string Server(string profileJson, string settingsJson = "{}")
 	{

@@ -8,7 +8,6 @@ using Xunit;
 public class StoreTests
 {
 	const string ToCharacters = "tap m_StoreButton;wait 1;tap m_CharactersButton;wait 1;";
-	const string Grid = "m_CharactersGrid/MyCharacter(Clone)/";
 
 	// A returning player in the zone with the coins and gems, owning the characters ("name|level"),
 	// the first of them current.
@@ -25,16 +24,10 @@ public class StoreTests
 		return data;
 	}
 
-	// What the last show printed.
-	static string LastScreen(string output)
-	{
-		return output.Substring(output.LastIndexOf("scene: "));
-	}
-
 	[Fact]
 	public void StoreFrontButtonsAndTheMapIconGoWhereTheySay()
 	{
-		string output = Run.Example(Player(1, 1000, 20), "tap m_StoreButton;wait 1;tap m_CharactersButton;wait 1;show;tap m_BackButton;wait 1;show;"
+		string output = Run.Example(Player(1, 1000, 20), ToCharacters + "show;tap m_BackButton;wait 1;show;"
 			+ "tap m_ResourcesButton;wait 1;show;tap m_BackButton;wait 1;tap m_BackButton;wait 1;show;"
 			+ ToCharacters + "tap m_AddButton;wait 1;show");
 		Assert.Matches("(?s)scene: StoreMyCharactersScene.*scene: StoreFrontScene.*scene: StoreInAppItemsScene.*scene: MainMenu.*scene: ZoneSelectionScene", output);
@@ -48,7 +41,7 @@ public class StoreTests
 			+ ".*m_AvatarName: Santa.*m_Level: Level_1.*m_BuySticker: tag_selected.*m_StatusLabel: Upgrade"
 			+ ".*m_AvatarName: Early Charlie.*m_Level: Level_2.*m_BuySticker: tag_new.*m_StatusLabel: Unlock"
 			+ ".*m_AvatarName: Viking.*m_Level: Level_3.*m_BuySticker: tag_lock.*m_StatusLabel: Unlock", output.Replace("\r", ""));
-		string details = LastScreen(output);
+		string details = Run.LastScreen(output);
 		Assert.Contains("CharacterDetails/m_LevelTag: Level_3", details);
 		Assert.Contains("CharacterDetails/m_CharacterLevels2: Orange_star", details);
 		Assert.Contains("CharacterDetails/m_CharacterLevels3: Gray_star", details);
@@ -64,7 +57,7 @@ public class StoreTests
 		string data = Player(1, 100, 100);
 		string output = Run.Example(data, ToCharacters + "tap MyCharacter(Clone)#1;wait 1;tap m_PriceButton;show;tap m_OkButton;wait 1;show");
 		Assert.Contains("m_Popup/m_Message: You need more coins.\\n\\nBuy 400 coins for 40 gems?", output);
-		Assert.Contains("HudBar/m_PlayerAvatar: Santa", LastScreen(output));
+		Assert.Contains("HudBar/m_PlayerAvatar: Santa", Run.LastScreen(output));
 		LocalStorage saved = Run.Saved(data);
 		Assert.Equal(0, saved.GetInt("coins"));
 		Assert.Equal(60, saved.GetInt("current_gems"));
@@ -85,7 +78,7 @@ public class StoreTests
 		Assert.Equal("Robot", saved.GetString("current_character"));
 		output = Run.Example(Player(1, 4321, 20, "Santa|1"), ToCharacters + "tap MyCharacter(Clone)#4;wait 1;tap m_PriceButton;show;tap m_OkButton;wait 1;show");
 		Assert.Contains("m_Popup/m_Message: Out of gems.\\n\\nYou need to purchase 130 more gems.", output);
-		Assert.Contains("scene: StoreInAppItemsScene", LastScreen(output));
+		Assert.Contains("scene: StoreInAppItemsScene", Run.LastScreen(output));
 	}
 
 	[Fact]
@@ -97,7 +90,7 @@ public class StoreTests
 		Assert.Contains("CharacterDetails/m_LevelTag: Level_2", output);
 		Assert.Contains("CharacterDetails/m_UpgradeMessage: I am ready to race!", output);
 		Assert.DoesNotContain("[Exception]", output);
-		string grid = LastScreen(output);
+		string grid = Run.LastScreen(output);
 		Assert.Contains("HudBar/m_PlayerAvatar: Pirate", grid);
 		Assert.Matches("(?s)m_AvatarName: Pirate.*m_StatusLabel: Selected\n.*m_AvatarName: Santa.*m_Level: Level_2.*m_StatusLabel: Select\n", grid.Replace("\r", ""));
 		LocalStorage saved = Run.Saved(data);
@@ -113,7 +106,7 @@ public class StoreTests
 		string output = Run.Example(data, "tap m_StoreButton;wait 1;tap m_ResourcesButton;wait 1;show;tap gems_120;frames 2;show");
 		Assert.Contains("m_ItemsGrid/gems_50/m_PriceLabel: $0.99", output);
 		Assert.Contains("m_ItemsGrid/gems_300/m_QuantityLabel: 300", output);
-		Assert.Contains("m_Popup/m_Message: We cannot connect to the Store at the moment.", LastScreen(output));
+		Assert.Contains("m_Popup/m_Message: We cannot connect to the Store at the moment.", Run.LastScreen(output));
 		Assert.DoesNotContain("[Exception]", output);
 		LocalStorage saved = Run.Saved(data);
 		Assert.Equal(20, saved.GetInt("current_gems"));

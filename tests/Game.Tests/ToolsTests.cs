@@ -222,9 +222,7 @@ public class ToolsTests
 	[Fact]
 	public void GhostRecorderSamplesTheRunningPlayerAnewEachRaceAndNothingInAGhostReplay()
 	{
-		Play.Game(Play.Fresh(), "MainMenu");
-		Program.Command("tap m_TestRunButton");
-		Assert.True(Play.Until(() => HUDManager.Instance != null && HUDManager.Instance.m_PauseButton.activeSelf, 5));
+		RaceTests.FirstRace();
 		Play.Seconds(1f);
 		List<DataFeed> samples = GhostingInterface.instance.m_DataFeedList;
 		Transform player = GameManager.Instance.m_IngameHumanPlayer.transform;
