@@ -105,7 +105,7 @@ public class ChallengePopupScript : MonoBehaviour
         {
             float delay = 0.5f;
 
-            bool challengeCompletedFlag = false;
+            bool challengeOpenFlag = false;
             int challengeCount = 0;
 
             foreach ( ChallengeInfo challengeInfo in m_LevelInfo.Challenges )
@@ -130,10 +130,10 @@ public class ChallengePopupScript : MonoBehaviour
                 Invoke( "AnimateChallenge", delay );
 
                 delay += 0.5f;
-                // Despite its name, the flag is set when any challenge is still open; it decides
+                // The flag is set when any challenge is still open; it decides
                 // whether the staggered animation runs.
                 if ( !challengeInfo.IsCompleted )
-                    challengeCompletedFlag = true;
+                    challengeOpenFlag = true;
 
                 if ( !challengeInfo.IsCompleted && challengeInfo.AwardType == "GEM" )
                 {
@@ -144,15 +144,15 @@ public class ChallengePopupScript : MonoBehaviour
 
             // When every challenge is done, the queued animations are cancelled and all used items
             // are shown at once, with Play enabled immediately.
-            if ( !challengeCompletedFlag )
+            if ( !challengeOpenFlag )
             {
                 CancelInvoke( "AnimateChallenge" );
 
                 while ( challengeCount > 0  )
                 {
                     challengeCount--;
-                    UIChallengeItem challengeItem1 = m_ChallengesList[ challengeCount ];
-                    challengeItem1.gameObject.SetActive( true );
+                    UIChallengeItem challengeItem = m_ChallengesList[ challengeCount ];
+                    challengeItem.gameObject.SetActive( true );
                 }
 
                 m_PlayButton.SetActive( true );
