@@ -18,7 +18,7 @@ public class BackgroundManager : MonoBehaviour
     public bool m_bDowntown;
     public List<BgStruct> m_BgLevelsList = new List<BgStruct>();
 
-    List<Transform> list = new List<Transform>();
+    List<Transform> levelBgList = new List<Transform>();
 
     public static BackgroundManager instance
     {
@@ -55,29 +55,29 @@ public class BackgroundManager : MonoBehaviour
             // If no level matches, the previous level's list is reused and the wrong layer is
             // shifted.
             if (parallaxLevel == m_BgLevelsList[i].m_Level)
-                list = m_BgLevelsList[i].m_BgTransformList;
+                levelBgList = m_BgLevelsList[i].m_BgTransformList;
         }
         //Find the reference to the last Bg which will serve as a position for the incoming BG in the current Level
-        Vector3 position = list[list.Count - 1].GetComponent<MovingBackground>().m_EndOfBG.transform.position;
+        Vector3 position = levelBgList[levelBgList.Count - 1].GetComponent<MovingBackground>().m_EndOfBG.transform.position;
 
         // Moves the first element to the last one's end point, then rotates it to the back of the
         // queue.
-        list[0].position = position;
-        Transform firstBg = list[0];
-        list.RemoveAt(0);
+        levelBgList[0].position = position;
+        Transform firstBg = levelBgList[0];
+        levelBgList.RemoveAt(0);
 
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < levelBgList.Count; i++)
         {
             // Drops destroyed entries; i-- keeps the next element from being skipped after the
             // shift.
-            if (list[i] == null)
+            if (levelBgList[i] == null)
             {
-                list.RemoveAt(i);
+                levelBgList.RemoveAt(i);
                 i--;
             }
         }
 
-        list.Add(firstBg);
+        levelBgList.Add(firstBg);
 
 
         m_bUdatingTheQueue = false;
