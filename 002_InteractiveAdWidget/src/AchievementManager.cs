@@ -109,9 +109,9 @@ public class AchievementManager
     /// </summary>
     public static void CheckAlreadyUnlockedAchievements()
     {
-        bool bFlag = LocalStorage.Instance.GetBool("chkdach");
+        bool alreadyChecked = LocalStorage.Instance.GetBool("chkdach");
 
-        if (bFlag == true)
+        if (alreadyChecked == true)
             return;//since already all achievements are checked and unlocked once only need to check afresh profile
 
         // Flag is set before the unlocks, so if they fail they are not retried on later runs.

@@ -29,12 +29,12 @@ public class BuldingMoveScript : MonoBehaviour {
 	void Update () {
 
 		if (m_Scrolling == true) {
-			int directionFlag = (int)m_direction;
+			int directionSign = (int)m_direction;
 			// The enum value is the sign: UP adds m_Speed to y, DOWN subtracts it. Movement is per
 			// frame, not scaled by time.
-			float m_Direction = m_Speed * directionFlag;
+			float step = m_Speed * directionSign;
 			Vector3 pos = transform.localPosition;
-			pos.y +=  m_Direction ;
+			pos.y +=  step ;
 			transform.localPosition = pos;
 
 			// Only the lower edge is checked, so an UP-scrolling building is never hidden by this

@@ -113,8 +113,8 @@ public class CameraSizeControl : MonoBehaviour
 					return false;
 			}
 			
-			var a = m_MainCamera.WorldToViewportPoint(point);
-			if( a.x < 0 || a.x > 1 || a.y < 0 || a.y > 1 )
+			var viewportPoint = m_MainCamera.WorldToViewportPoint(point);
+			if( viewportPoint.x < 0 || viewportPoint.x > 1 || viewportPoint.y < 0 || viewportPoint.y > 1 )
 			{
 					return false;
 			}

@@ -21,10 +21,10 @@ public class ClosedButtonScript : MonoBehaviour {
         // nothing.
         if (Input.GetMouseButtonUp (0) && isTouchActive) {
             m_QuaronexMovieClip = transform.parent.gameObject;
-            Ray rr = m_Camera.ScreenPointToRay (Input.mousePosition);
+            Ray ray = m_Camera.ScreenPointToRay (Input.mousePosition);
 			RaycastHit hit = new RaycastHit();
             
-            if (collider.Raycast(rr,out hit, 1000)) {
+            if (collider.Raycast(ray,out hit, 1000)) {
                 Util.Log ("Collider Hit : " + gameObject.name);
                 
                 Messenger.Broadcast("QUARONEX_CLOSE_BUTTON_TAPPED");
