@@ -209,12 +209,12 @@ public class CameraControl : MonoBehaviour
 			// at once.
 			if(m_Update && _ZoomStatus!=_ZoomType.ZoomOut)
 			{
-				Vector3 m_TargetPose = m_FollowTransform.position;
-				Vector3 _StorePose = new Vector3(m_TargetPose.x,m_TargetPose.y,m_ThisTransform.position.z);
-				m_fCameraVelocity = Vector3.Distance(_StorePose, m_ThisTransform.position);
+				Vector3 followPosition = m_FollowTransform.position;
+				Vector3 goalPosition = new Vector3(followPosition.x,followPosition.y,m_ThisTransform.position.z);
+				m_fCameraVelocity = Vector3.Distance(goalPosition, m_ThisTransform.position);
 				// Moves a fraction of the way each frame, so the camera eases toward the follow
 				// point rather than snapping.
-				m_ThisTransform.position = Vector3.Lerp(m_ThisTransform.position, _StorePose ,Time.deltaTime*5);
+				m_ThisTransform.position = Vector3.Lerp(m_ThisTransform.position, goalPosition ,Time.deltaTime*5);
 			}
 			m_PreviousPosition = m_CurrentPostion;
 		}

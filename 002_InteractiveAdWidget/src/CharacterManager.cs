@@ -115,10 +115,10 @@ public class CharacterManager
 	/// </summary>
 	public static int GetCharacterUpgradeCost(int level)
 	{
-		List<Character> nextLevels = GetCharactersWithLevel(level);
-		nextLevels.Sort((x, y) => x.DefaultCoins.CompareTo(y.DefaultCoins));
+		List<Character> characters = GetCharactersWithLevel(level);
+		characters.Sort((x, y) => x.DefaultCoins.CompareTo(y.DefaultCoins));
 
-		return nextLevels[0].DefaultCoins;
+		return characters[0].DefaultCoins;
 	}
 	
 	public static List<Character> GetCharactersWithLevel(int level)

@@ -9,10 +9,10 @@ public class DecisionMakingPoint
 	public Transform m_Object;
 	public ObjectType m_ObjectType;
 
-	public DecisionMakingPoint(Vector3 position, Transform obj, ObjectType objectType)
+	public DecisionMakingPoint(Vector3 position, Transform objectTransform, ObjectType objectType)
 	{
 		m_vPosition = position;
-		m_Object = obj;
+		m_Object = objectTransform;
 		m_ObjectType = objectType;
 	}
 }
