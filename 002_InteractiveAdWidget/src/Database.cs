@@ -31,7 +31,7 @@ public class Database
 		if (parameters != null)
 		{
 			foreach (KeyValuePair<string, object> p in parameters)
-				command.Parameters.AddWithValue(p.Key, p.Value ?? (object)System.DBNull.Value);
+				command.Parameters.AddWithValue(p.Key, p.Value ?? System.DBNull.Value);
 		}
 		return command;
 	}
