@@ -156,19 +156,19 @@ public class GameControllerScript : MonoBehaviour
     {
         GameObject player;
 
-        string obj = "FireSpinePrefab";
+        string prefabName = "FireSpinePrefab";
         if (SelectedDragon == DragonType.CopperDragon)
-            obj = "CopperSpinePrefab";
+            prefabName = "CopperSpinePrefab";
         else if (SelectedDragon == DragonType.ForgeDragon)
-            obj = "ForgeSpinePrefab";
+            prefabName = "ForgeSpinePrefab";
         else if (SelectedDragon == DragonType.PoisonDragon)
-            obj = "PoisonSpinePrefab";
+            prefabName = "PoisonSpinePrefab";
         else if (SelectedDragon == DragonType.FireDragon)
-            obj = "FireSpinePrefab";
+            prefabName = "FireSpinePrefab";
         else
-            obj = "FireSpinePrefab";
+            prefabName = "FireSpinePrefab";
 
-        player = (GameObject)Instantiate(Resources.Load(obj));
+        player = (GameObject)Instantiate(Resources.Load(prefabName));
         player.transform.position = PlayerGameStartPosition;
         player.tag = "Player";
         player.GetComponent<PlayerScript>().isPlayer = true;
