@@ -63,8 +63,8 @@ public class GameInitializer : MonoBehaviour
 		// AI manager exists only during gameplay.
 		if (GameObject.Find("AIManager") == null && m_AiManagerPrefab != null && GameManager.Instance.m_GameState == GameState.GamePlay)
 		{
-			GameObject kart = (GameObject)Instantiate(m_AiManagerPrefab, Vector3.zero, Quaternion.identity);
-			kart.name = "AIManager";
+			GameObject aiManagerGO = (GameObject)Instantiate(m_AiManagerPrefab, Vector3.zero, Quaternion.identity);
+			aiManagerGO.name = "AIManager";
 		}
 
 		if (GameObject.Find("TrinityPlatformBootStrap") == null && m_TrinityPlatformBootStrap != null)
