@@ -16,7 +16,7 @@ public class GameFinishLineScript : MonoBehaviour {
         // That child is disabled so the same racer cannot trigger again.
         if (other.transform.parent)
         {
-            PlayerScript Script = other.transform.parent.gameObject.GetComponent<PlayerScript>();
+            PlayerScript racer = other.transform.parent.gameObject.GetComponent<PlayerScript>();
 
             GameControllerScript.instance.IncrementPlayersAtFinish(other.transform.parent.tag);
             if (other.transform.parent.tag == "Player")
@@ -32,17 +32,17 @@ public class GameFinishLineScript : MonoBehaviour {
             
                 GameControllerScript.instance.ShowFinishLineFireWorks();
             }
-            Script.PlayerPosition = GameControllerScript.instance.PositionTaken;
-            Script.reachedFinishLine = true;
+            racer.PlayerPosition = GameControllerScript.instance.PositionTaken;
+            racer.reachedFinishLine = true;
             other.gameObject.SetActive(false);
         }
         else if (other.gameObject.GetComponent<PlayerScript>().PlayerPosition == 0)
         {
             // A racer hit without a parent is not disabled; the place it has taken keeps a
             // re-entry from counting it again.
-            PlayerScript Script = other.gameObject.GetComponent<PlayerScript>();
+            PlayerScript racer = other.gameObject.GetComponent<PlayerScript>();
             GameControllerScript.instance.IncrementPlayersAtFinish(other.tag);
-            Script.PlayerPosition = GameControllerScript.instance.PositionTaken;
+            racer.PlayerPosition = GameControllerScript.instance.PositionTaken;
         }
     }
 }
