@@ -52,8 +52,8 @@ public class FriendsGiftPopupScript : MonoBehaviour
 	{
 		if (m_FriendsList != null && m_FriendsList.Count > 0)
 		{
-			foreach(GameObject obj in m_FriendsList)
-				DestroyObject(obj);
+			foreach(GameObject item in m_FriendsList)
+				DestroyObject(item);
 			m_FriendsList.Clear();
 			m_FriendsList = null;
 		}
@@ -95,8 +95,8 @@ public class FriendsGiftPopupScript : MonoBehaviour
 		// duplicates.
 		if (m_FriendsList != null && m_FriendsList.Count > 0)
 		{
-			foreach(GameObject obj in m_FriendsList)
-				DestroyObject(obj);
+			foreach(GameObject item in m_FriendsList)
+				DestroyObject(item);
 			m_FriendsList.Clear();
 			m_FriendsList = null;
 		}
