@@ -13,14 +13,14 @@ public class FriendListItem : MonoBehaviour
     /// Each flag picks a gold or grey star. Slots beyond the array's length keep their current
     /// sprite, and extra flags are ignored.
     /// </summary>
-    public void ShowStars(bool[] starsCount)
+    public void ShowStars(bool[] starsEarned)
     {
         int i = 0;
         foreach (UISprite sprite in m_StarsList)
         {
-            if (i < starsCount.Length)
+            if (i < starsEarned.Length)
             {
-                sprite.spriteName = starsCount[i] ? "Star" : "star_grey";
+                sprite.spriteName = starsEarned[i] ? "Star" : "star_grey";
             }
             i++;
         }
