@@ -657,69 +657,69 @@ public class GameEvents
 	/// </summary>
 	static string GetParameterValue(string parameter)
 	{
-		string val = string.Empty;
+		string value = string.Empty;
 		switch(parameter)
 		{
 			case Parameters.DeviceID:
-				val = Util.DeviceId;
+				value = Util.DeviceId;
 				break;
 			case Parameters.DeviceModel:
-				val = Util.DeviceModel;
+				value = Util.DeviceModel;
 				break;
 			case Parameters.DaysSinceInstall:
-				val = PlayerProfile.DaysSinceInstall.ToString();
+				value = PlayerProfile.DaysSinceInstall.ToString();
 				break;
 			case Parameters.HighestPlayerLevelOwned:
-				val = CharacterManager.HighestCharacterLevelOwned.ToString();
+				value = CharacterManager.HighestCharacterLevelOwned.ToString();
 				break;
 			case Parameters.CurrentAvatarSelected:
-				val = PlayerProfile.CurrentCharacterName;
+				value = PlayerProfile.CurrentCharacterName;
 				break;
 			case Parameters.AvatarPurchasedCount:
 				// Counts the entries of the owned-characters array, not a stored purchase counter.
-				val = PlayerProfile.CharactersOwnedTuple.Length.ToString();
+				value = PlayerProfile.CharactersOwnedTuple.Length.ToString();
 				break;
 			case Parameters.NumberOfGamesCompleted:
-				val = ZoneManager.TotalGamesPlayed.ToString();
+				value = ZoneManager.TotalGamesPlayed.ToString();
 				break;
 			case Parameters.TotalChallengesCompleted:
-				val = ChallengeManager.TotalChallengesCompleted.ToString();
+				value = ChallengeManager.TotalChallengesCompleted.ToString();
 				break;
 			case Parameters.CoinsCount:
-				val = PlayerProfile.Coins.ToString();
+				value = PlayerProfile.Coins.ToString();
 				break;
 			case Parameters.TrophiesCount:
-				val = PlayerProfile.CurrentTrophies.ToString();
+				value = PlayerProfile.CurrentTrophies.ToString();
 				break;
 			case Parameters.GemsCount:
-				val = PlayerProfile.CurrentGems.ToString();
+				value = PlayerProfile.CurrentGems.ToString();
 				break;
 			case Parameters.FacebookCancellationCount:
-				val = FacebookSDK.FacebookFailureCount.ToString();
+				value = FacebookSDK.FacebookFailureCount.ToString();
 				break;
 			case Parameters.AvatarPurchasedCancelCount:
-				val = CharacterManager.CharacterPurchaseCancelCount.ToString();
+				value = CharacterManager.CharacterPurchaseCancelCount.ToString();
 				break;
 			case Parameters.GemsPurchaseCancelCount:
-				val = Store.GemsPurchaseCancelCount.ToString();
+				value = Store.GemsPurchaseCancelCount.ToString();
 				break;
 			case Parameters.CurrentEnergyLevel:
-				val = PlayerProfile.CurrentEnergyPoints.ToString();
+				value = PlayerProfile.CurrentEnergyPoints.ToString();
 				break;
 			// Reads the same value as CurrentEnergyLevel, so events listing both would send it
 			// twice under different keys.
 			case Parameters.LifeRemaining:
-				val = PlayerProfile.CurrentEnergyPoints.ToString();
+				value = PlayerProfile.CurrentEnergyPoints.ToString();
 				break;
 			case Parameters.CharacterLevel_Custom:
-				val = PlayerProfile.CurrentCharacterLevel.ToString();
+				value = PlayerProfile.CurrentCharacterLevel.ToString();
 				break;
 
 			default:
 				break;
 			
 		}
-		return val;
+		return value;
 	}
 
 	/// <summary>
@@ -818,10 +818,10 @@ public class GameEvents
     /// ';' inside a key or value cannot be told apart from the separators. A null value appends
     /// nothing, leaving "key:".
     /// </summary>
-    public static string FlurryParamFromDict(Dictionary<string, string> d)
+    public static string FlurryParamFromDict(Dictionary<string, string> parameters)
     {
         var sb = new System.Text.StringBuilder();
-        foreach (var kvp in d)
+        foreach (var kvp in parameters)
         {
             sb.Append(kvp.Key).Append(":").Append(kvp.Value).Append(';');
         }
