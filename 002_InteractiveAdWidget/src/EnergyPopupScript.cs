@@ -65,8 +65,7 @@ public class EnergyPopupScript : MonoBehaviour
 		
 		// Fraction of the refill interval already elapsed. With 600 s total and 150 s left this is
 		// 450 / 600 = 0.75.
-		float fValue = (float)(m_TimeToRefill - span.TotalSeconds )/ (float)m_TimeToRefill;
-		m_ProgressSlider.value = fValue;
+		m_ProgressSlider.value = (float)(m_TimeToRefill - span.TotalSeconds )/ (float)m_TimeToRefill;
 		
 		// Once energy is full, stop the polling and redraw as full; any other change in energy
 		// also triggers a redraw so the header and buttons follow.
@@ -280,11 +279,11 @@ public class EnergyPopupScript : MonoBehaviour
 		hoverPanelGo.transform.localPosition = Vector3.zero;
 
 		UISprite hoverPanel = NGUITools.AddSprite (hoverPanelGo, refillButtonAtlas, "popupBgTile");
-		Vector3 ns = hoverPanel.transform.localScale;
+		Vector3 scale = hoverPanel.transform.localScale;
 		// Scaled up to 2000 so the sprite and its BoxCollider cover the whole screen and catch
 		// taps outside the button.
-		ns.x = 2000.0f; ns.y = 2000.0f;
-		hoverPanel.transform.localScale = ns;
+		scale.x = 2000.0f; scale.y = 2000.0f;
+		hoverPanel.transform.localScale = scale;
 		hoverPanel.gameObject.AddComponent<BoxCollider>();
 		Vector3 pos = hoverPanel.transform.localPosition;
 		pos.z = -10.0f;
@@ -334,8 +333,7 @@ public class EnergyPopupScript : MonoBehaviour
 
 		//arrow indicating that message is about refill button
 		UITexture arrow = NGUITools.AddWidget<UITexture>(gameObject);
-		Shader shader = Shader.Find("Unlit/Transparent");
-		arrow.shader = shader;
+		arrow.shader = Shader.Find("Unlit/Transparent");
 		arrow.mainTexture = Resources.Load("Textures/Arrow") as Texture2D;
 		arrow.transform.parent = header.transform;
 
