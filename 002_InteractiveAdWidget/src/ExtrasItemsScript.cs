@@ -11,7 +11,7 @@ public class ExtrasItemsScript : MonoBehaviour {
 
   Vector3 startPosition;
   bool shouldMoveDown = true;
-  public float m_speed = 5.0f;
+  public float m_speed = Constants.DEFAULT_GAME_SPEED;
 
 	// Use this for initialization
 	void Start () {
