@@ -399,12 +399,12 @@ public class GameManager : MonoBehaviour {
 		m_CurrentLevelPlatformList.Clear();
 		// FindObjectsOfType returns an empty array when the scene has none, so the list simply
 		// ends up empty.
-		Platform[] temp = FindObjectsOfType(typeof(Platform)) as Platform[];
-		if(temp.Length > 0 )
+		Platform[] platforms = FindObjectsOfType(typeof(Platform)) as Platform[];
+		if(platforms.Length > 0 )
 		{
-			for(int i = 0; i < temp.Length; i++)
+			for(int i = 0; i < platforms.Length; i++)
 			{
-				m_CurrentLevelPlatformList.Add(temp[i].transform);
+				m_CurrentLevelPlatformList.Add(platforms[i].transform);
 			}
 		}
 	}
@@ -659,7 +659,7 @@ public class GameManager : MonoBehaviour {
 		}
 
 		string ExtraCommandParam = string.Empty;
-		string senderRanks = string.Empty;
+		string neutralizedRanks = string.Empty;
 		string playerStates = string.Empty;
 
 		foreach (PlayerController pc in m_InGamePlayers) {
@@ -667,7 +667,7 @@ public class GameManager : MonoBehaviour {
 			if (sender.m_Player.m_iPlayerID != pc.m_iPlayerID) {
 				// Ranks and states are joined with a leading "-" each, e.g. ranks 2 and 4 give
 				// "-2-4".
-				senderRanks += "-" + pc.m_iPlayerCurrentRank.ToString ();
+				neutralizedRanks += "-" + pc.m_iPlayerCurrentRank.ToString ();
 				playerStates += "-" + pc.m_sPlayerState;
 				pc.Neutralize (PowerUpType.TimeFreeze);
 				// Throws when a player in the list has no entry in m_GameStats.
@@ -675,7 +675,7 @@ public class GameManager : MonoBehaviour {
 			}
 		}
 		
-		object[] result = new object[]{sender.m_Player.m_iPlayerCurrentRank, "TimeFreeze", senderRanks, playerStates};
+		object[] result = new object[]{sender.m_Player.m_iPlayerCurrentRank, "TimeFreeze", neutralizedRanks, playerStates};
 		
 		sender.m_Player.BroadcastMessage("PowerHit", result, SendMessageOptions.DontRequireReceiver);
 		
@@ -690,13 +690,13 @@ public class GameManager : MonoBehaviour {
 	//figure this upon the runtime
 	public string GetFamilyNameForCharacter(string characterName)
 	{
-		foreach(var v in m_CharacterSheets)
+		foreach(var characterSheet in m_CharacterSheets)
 		{
 			// Compared without case, but the stored family name is returned, so callers get the
 			// sheet's own casing.
-			if(v.m_sCharacterFamily.ToLower() == characterName.ToLower())
+			if(characterSheet.m_sCharacterFamily.ToLower() == characterName.ToLower())
 			{
-				return v.m_sCharacterFamily;
+				return characterSheet.m_sCharacterFamily;
 			}
 		}
 		
@@ -729,8 +729,7 @@ public class GameManager : MonoBehaviour {
 			{
 				//Load up the CharacterAtlases
 				string path = string.Format("CharacterAtlases/{0}/{1}", cs.m_CollectionName, cs.m_CollectionName);
-				GameObject temp = (GameObject)Resources.Load(path);
-				return temp;
+				return (GameObject)Resources.Load(path);
 			}
 		}
 		
