@@ -92,14 +92,14 @@ public class GameOverRewardsPopup : MonoBehaviour
             }
         }
 
-		var val = ZoneManager.GetLevelInfoByLevelNumber(GameManager.Instance.m_CurrentGamePlayLevelNumber);
+		var levelInfo = ZoneManager.GetLevelInfoByLevelNumber(GameManager.Instance.m_CurrentGamePlayLevelNumber);
 		GameStats stats = GameManager.Instance.m_HumanStats;
 
 		// Assumes TrophiesAwarded holds at least three entries, one per podium place.
-		m_FirstPlaceTrophy.text = val.TrophiesAwarded[0].ToString();
-		m_SecondPlaceTrophy.text = val.TrophiesAwarded[1].ToString();
-		m_ThirdPlaceTrophy.text = val.TrophiesAwarded[2].ToString();
-		m_MapName.text = val.MapName;
+		m_FirstPlaceTrophy.text = levelInfo.TrophiesAwarded[0].ToString();
+		m_SecondPlaceTrophy.text = levelInfo.TrophiesAwarded[1].ToString();
+		m_ThirdPlaceTrophy.text = levelInfo.TrophiesAwarded[2].ToString();
+		m_MapName.text = levelInfo.MapName;
 
 		int i = 0;
 		// Clears and hides every slot first so slots left over from a previous race with more
@@ -153,16 +153,15 @@ public class GameOverRewardsPopup : MonoBehaviour
 
 		// The penalty fields are stored negative; flipping the sign lets them count up as positive
 		// numbers shown with a "-" prefix.
-		int deathCount = GameManager.Instance.m_HumanStats.coins_earned_hit_by_opponents * -1;
-		int killedOpponentCount = GameManager.Instance.m_HumanStats.coins_earned_deaths * -1;
+		int coinsLostToHits = GameManager.Instance.m_HumanStats.coins_earned_hit_by_opponents * -1;
+		int coinsLostToDeaths = GameManager.Instance.m_HumanStats.coins_earned_deaths * -1;
 
         AnimateNumber(m_PowersCollected, GameManager.Instance.m_HumanStats.coins_earned_powers_collected, "+");
         AnimateNumber(m_EarlyCompletion, GameManager.Instance.m_HumanStats.coins_earned_early_completion, "+");
         AnimateNumber(m_OpponentsHit, GameManager.Instance.m_HumanStats.coins_earned_opponents_hit, "+");
-        AnimateNumber(m_HitByOpponents, deathCount, "-");
-        AnimateNumber(m_Deaths, killedOpponentCount, "-");
-        int coinsCount = GameManager.Instance.m_HumanStats.coins_earned_in_race;
-        AnimateNumber(m_TrophiesEarned, coinsCount, "+");
+        AnimateNumber(m_HitByOpponents, coinsLostToHits, "-");
+        AnimateNumber(m_Deaths, coinsLostToDeaths, "-");
+        AnimateNumber(m_TrophiesEarned, GameManager.Instance.m_HumanStats.coins_earned_in_race, "+");
 	}
 
 	void OnBackSelect(GameObject go)
