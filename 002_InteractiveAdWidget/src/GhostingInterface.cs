@@ -52,9 +52,9 @@ public class GhostingInterface : MonoBehaviour
 		}
 	}
 
-	public void PlayerSpawn(GameObject arg1)
+	public void PlayerSpawn(GameObject player)
 	{
-		m_Player = arg1.GetComponent<PlatformerController>();
+		m_Player = player.GetComponent<PlatformerController>();
 		if(m_Player != null)
 		{
 			// Recording in FixedUpdate starts only once the spawned object has a
