@@ -104,8 +104,8 @@ public class HUDManager : MonoBehaviour
        // PowerIntroOnClose. Otherwise the countdown and tutorial start right away.
        if (GameManager.Instance.m_GameMode == GameMode.SinglePlayer)
        {
-           var tutorial = LocalStorage.Instance.GetBool("is_tutorial_race_played");
-           if (tutorial && !GameManager.Instance.m_CurrentLevel.Zone.PowerIntroShown)
+           var tutorialPlayed = LocalStorage.Instance.GetBool("is_tutorial_race_played");
+           if (tutorialPlayed && !GameManager.Instance.m_CurrentLevel.Zone.PowerIntroShown)
            {
                GameManager.Instance.m_CurrentLevel.Zone.PowerIntroShown = true;
                ShowPowerIntro();
@@ -153,9 +153,9 @@ public class HUDManager : MonoBehaviour
        Messenger.AddListener<float>("Loading", Loading);
    }
 
-   void PlayerSpawnComplete(GameObject arg1)
+   void PlayerSpawnComplete(GameObject player)
    {
-       m_Player = arg1;
+       m_Player = player;
    }
    
    /// <summary>
@@ -413,8 +413,8 @@ public class HUDManager : MonoBehaviour
            
            // move to zone selection screen
            GameManager.Instance.ChangeGameState(GameState.Menu);
-           var tutorial = LocalStorage.Instance.GetBool("is_tutorial_race_played");
-           if (tutorial)
+           var tutorialPlayed = LocalStorage.Instance.GetBool("is_tutorial_race_played");
+           if (tutorialPlayed)
            {
                SceneManager.PopSceneTo("ZoneSelectionScene", true);
            }
@@ -599,12 +599,12 @@ public class HUDManager : MonoBehaviour
     {
         if (levelInfo != null && m_ChallengesList != null)
         {
-            foreach (var challenge in m_ChallengesList)
+            foreach (var challengeItem in m_ChallengesList)
             {
-                if (null != challenge)
+                if (null != challengeItem)
                 {
-                    challenge.m_ChallengeText.text = string.Empty;
-                    challenge.gameObject.active = false;
+                    challengeItem.m_ChallengeText.text = string.Empty;
+                    challengeItem.gameObject.active = false;
                 }
             }
             var count = 0;
