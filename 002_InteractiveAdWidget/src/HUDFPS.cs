@@ -32,8 +32,7 @@ public class HUDFPS : MonoBehaviour
 		{
 			// display two fractional digits (f2 format)
 			float fps = accum/frames;
-			string format = System.String.Format("{0:F2} FPS",fps);
-			m_FPSLabel.text = format;
+			m_FPSLabel.text = System.String.Format("{0:F2} FPS",fps);
 			
 			// Colour bands: under 10 red, under 30 yellow, otherwise green.
 			if(fps < 10)
