@@ -56,8 +56,7 @@ public class HudBarScript : MonoBehaviour
         float totalLengthOccupied = 0.0f;
         for (int i = 0; i < m_HudWidgets.Count; i++)
         {
-            GameObject _go = m_HudWidgets[i];
-            totalLengthOccupied += NGUIMath.CalculateRelativeWidgetBounds(_go.transform).extents.x * 2;
+            totalLengthOccupied += NGUIMath.CalculateRelativeWidgetBounds(m_HudWidgets[i].transform).extents.x * 2;
         }
         // Leftover width is split into six equal gaps. For example, 900 available minus 600
         // occupied gives gaps of 50. If the widgets are wider than the space, the gap goes
