@@ -22,10 +22,10 @@ public class InstallNowButtonScript : MonoBehaviour {
         // all later taps.
         if (Input.GetMouseButtonUp (0) && isTouchActive) {
             m_QuaronexMovieClip = transform.parent.gameObject;
-            Ray rr = m_Camera.ScreenPointToRay (Input.mousePosition);
+            Ray ray = m_Camera.ScreenPointToRay (Input.mousePosition);
 			RaycastHit hit = new RaycastHit();
             
-            if (collider.Raycast(rr,out hit, 1000)) {
+            if (collider.Raycast(ray,out hit, 1000)) {
                 Util.Log ("Collider Hit : " + gameObject.name);
 
                 Messenger.Broadcast("QUARONEX_INSTALL_BUTTON_TAPPED");
