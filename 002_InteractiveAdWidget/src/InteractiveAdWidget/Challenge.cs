@@ -21,7 +21,7 @@ namespace InteractiveAdWidget
             CHARACTER = 4,
         };
 
-        public Challenge(IDictionary<string, object> friendDoc) : base(friendDoc) { }
+        public Challenge(IDictionary<string, object> document) : base(document) { }
 
         public string TypeString { get { return this.GetString("ct"); } }
 
@@ -79,9 +79,9 @@ namespace InteractiveAdWidget
         {
             // A challenge of another type never counts as reached here, and the missed text is
             // still filled in with the gap to its target.
-            var flag = (this.Type == ChallengeType.RUN || this.Type == ChallengeType.CHARACTER) && value >= this.TargetNumber;
+            var reached = (this.Type == ChallengeType.RUN || this.Type == ChallengeType.CHARACTER) && value >= this.TargetNumber;
             missedByText = string.Empty;
-            if (!flag)
+            if (!reached)
             {
                 var missedBy = this.TargetNumber - value;
                 // Gaps under one meter keep two decimals so they do not read as 0; for example
@@ -92,7 +92,7 @@ namespace InteractiveAdWidget
                 else
                     missedByText = string.Format("You fell short by {0:0} meters", missedBy);
             }
-            return flag;
+            return reached;
         }
 
         public bool ReachedGoalForJumps(int value)
@@ -104,13 +104,13 @@ namespace InteractiveAdWidget
         public bool ReachedGoalForJumps(int value, out string missedByText)
         {
             // Only JUMP challenges can pass; for example target 10 and value 7 gives "3 jumps".
-            var flag = (this.Type == ChallengeType.JUMP) && (value >= this.TargetNumber);
+            var reached = (this.Type == ChallengeType.JUMP) && (value >= this.TargetNumber);
             var missedBy = this.TargetNumber - value;
             missedByText = string.Empty;
 
-            if (!flag)
+            if (!reached)
                 missedByText = string.Format("You fell short by {0} jump{1}", missedBy, (missedBy == 1 ? string.Empty : "s"));
-            return flag;
+            return reached;
         }
 
         public bool ReachedGoalForKills(int value)
@@ -123,12 +123,12 @@ namespace InteractiveAdWidget
         {
             // Only KILL challenges can pass; the gap is computed even when reached but used only
             // on failure.
-            var flag = (this.Type == ChallengeType.KILL) && (value >= this.TargetNumber);
+            var reached = (this.Type == ChallengeType.KILL) && (value >= this.TargetNumber);
             var missedBy = this.TargetNumber - value;
             missedByText = string.Empty;
-            if (!flag)
+            if (!reached)
                 missedByText = string.Format("{0} {1} left to kill.", missedBy, (missedBy == 1 ? "enemy" : "enemies"));
-            return flag;
+            return reached;
         }
     }
 }

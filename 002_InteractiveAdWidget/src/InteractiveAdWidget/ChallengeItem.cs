@@ -52,9 +52,9 @@ namespace InteractiveAdWidget
             // At most one check can pass because each accepts only its own type. The jump check
             // runs only if the distance check fails, so missedbyTextJumps stays null when the
             // distance goal is met.
-            var flag = _challenge.ReachedGoalForDistance(distance, out missedByTextDistance) || _challenge.ReachedGoalForJumps(jumps, out missedbyTextJumps);
+            var reached = _challenge.ReachedGoalForDistance(distance, out missedByTextDistance) || _challenge.ReachedGoalForJumps(jumps, out missedbyTextJumps);
 
-            if (flag)
+            if (reached)
             {
                 TickMark.enabled = true;
 
