@@ -25,10 +25,8 @@ namespace InteractiveAdWidget
         void Awake()
         {
             // Throws if the resource is missing or has no "challenges" array.
-            TextAsset bindata= (TextAsset)Resources.Load("Challenges", typeof(TextAsset));
-            string bindatastring=bindata.text;
-            var obj = SimpleJson.SimpleJson.DeserializeObject(bindatastring);
-            var data = (IDictionary<string, object>) obj;
+            TextAsset challengesAsset= (TextAsset)Resources.Load("Challenges", typeof(TextAsset));
+            var data = (IDictionary<string, object>) SimpleJson.SimpleJson.DeserializeObject(challengesAsset.text);
             var allChallenges = new ChallengeCollection((SimpleJson.JsonArray)data["challenges"]);
             ConvertToDictionary(allChallenges);
             characterChallengeCompleted = LocalStorage.Instance.GetBool(CHARACTER_CHALLENGE_COMPLETED);
@@ -47,8 +45,7 @@ namespace InteractiveAdWidget
                 List<Challenge> list = null;
                 if (_DictChallenges.ContainsKey(c.TypeString))
                 {
-                    var x = _DictChallenges[c.TypeString];
-                    list = x;
+                    list = _DictChallenges[c.TypeString];
                 }
 
                 if (list == null)
@@ -158,8 +155,8 @@ namespace InteractiveAdWidget
                 ci.ShowChallengeStatus(distance, jumps);
                 // Repeats the goal check to count completions; it does not read back what the item
                 // showed.
-                var flag = challenge.ReachedGoalForDistance(distance) || challenge.ReachedGoalForJumps(jumps);
-                if (flag)
+                var completed = challenge.ReachedGoalForDistance(distance) || challenge.ReachedGoalForJumps(jumps);
+                if (completed)
                     numberOfCompletedChallenges++;
             }
         }
