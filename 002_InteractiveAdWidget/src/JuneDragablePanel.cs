@@ -66,10 +66,10 @@ public class JuneDragablePanel : UIScrollView
 
             if (target != null)
             {
-                StoreUICharacterDetails component = cont.GetComponent<StoreUICharacterDetails>();
-                if (component != null)
+                StoreUICharacterDetails characterDetails = cont.GetComponent<StoreUICharacterDetails>();
+                if (characterDetails != null)
                 {
-                    component.m_Target = target;
+                    characterDetails.m_Target = target;
                 }
             }
             m_MainGrid.GetComponent<UIGrid>().Reposition();
