@@ -209,10 +209,10 @@ public class MainMenu : MonoBehaviour
     /// </summary>
     bool CheckIfFirstTimeRun()
     {
-        int runCount = LocalStorage.Instance.GetInt(FirstTimeTutorialScript.CURRENT_TUTORIAL_KEY);
-        if (runCount > -1 && runCount <= 3)
+        int tutorialStep = LocalStorage.Instance.GetInt(FirstTimeTutorialScript.CURRENT_TUTORIAL_KEY);
+        if (tutorialStep > -1 && tutorialStep <= 3)
         {
-            if (runCount == 1)
+            if (tutorialStep == 1)
             {
                 PlayerProfile.CharactersOwnedTuple = new Tuple<string, int>[0];
                 PlayerProfile.CurrentCharacterName = string.Empty;
