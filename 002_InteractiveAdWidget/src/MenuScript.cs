@@ -351,7 +351,7 @@ public class MenuScript : MonoBehaviour {
 	void ShowDFPadOREveryPlayVideo()
     {
         int adToShow = AdManagerScript.AdToShow();
-        if (adToShow == 1 || adToShow == 3 || adToShow == 5 || adToShow == 7 || adToShow == 9)
+        if (adToShow == AdManagerScript.AD_DFP_1 || adToShow == AdManagerScript.AD_DFP_2 || adToShow == AdManagerScript.AD_DFP_3 || adToShow == AdManagerScript.AD_DFP_4 || adToShow == AdManagerScript.AD_DFP_5)
         {
             System.Action callback = delegate() { Util.Log("callback about to be called"); };
             AdHandler.ShowDFPAd(callback);
