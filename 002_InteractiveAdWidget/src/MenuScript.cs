@@ -202,7 +202,7 @@ public class MenuScript : MonoBehaviour {
 					
 					if(playerData.m_sPlayerTag == "Player")
 					{
-						int total_collected_coins = GameManager.m_PlayerStats.m_iTotalPointsScored;
+						int total_points_scored = GameManager.m_PlayerStats.m_iTotalPointsScored;
 						if(GameManager.Instance.m_GameMode != GameMode.SinglePlayer)
 						{
 							string sMessageToDisplay = "Lost by {0} seconds";
@@ -226,7 +226,7 @@ public class MenuScript : MonoBehaviour {
 							// shows as an empty string and 0.5 shows as ".5".
 							m_Message1.text = string.Format(sMessageToDisplay, fDifference.ToString("##.##"));
                             int opponentsHit = GameManager.Instance.m_HumanStats.egg_hit + GameManager.Instance.m_HumanStats.portal_hit + GameManager.Instance.m_HumanStats.punchbox_hits;
-                            m_Score.text = "Your Score: " + total_collected_coins;
+                            m_Score.text = "Your Score: " + total_points_scored;
                             m_Message2.text = string.Format("Opponents Hit: {0}", opponentsHit);
                             m_Message3.text = string.Format("Deaths: {0}", GameManager.Instance.m_HumanStats.num_of_deaths);
 						}
@@ -519,9 +519,9 @@ public class MenuScript : MonoBehaviour {
 	{
 		// The first call to any navigation handler marks the tutorial race as played and goes to
 		// the main menu. The button's own action is skipped that one time.
-		bool bIsTutorialRace = LocalStorage.Instance.GetBool("is_tutorial_race_played");
+		bool bTutorialRacePlayed = LocalStorage.Instance.GetBool("is_tutorial_race_played");
 		
-		if(!bIsTutorialRace)
+		if(!bTutorialRacePlayed)
 		{			
 			LocalStorage.Instance.SetBool("is_tutorial_race_played", true);
 			
@@ -541,8 +541,8 @@ public class MenuScript : MonoBehaviour {
         // each call. Calling it twice on the same animator moves it twice.
         if (characterName == "Santa")
         {
-            Vector3 temp = sprite.gameObject.transform.localPosition;
-            sprite.gameObject.transform.localPosition = new Vector3(temp.x - 20, temp.y + 24, temp.z);
+            Vector3 localPosition = sprite.gameObject.transform.localPosition;
+            sprite.gameObject.transform.localPosition = new Vector3(localPosition.x - 20, localPosition.y + 24, localPosition.z);
         }
         // The animation library path is built from the family name. If no resource exists at that
         // path, Load returns null and GetComponent then throws.
@@ -813,10 +813,10 @@ public class MessageDisplay : MonoBehaviour {
 	{
 		// The seed is the current millisecond, 0 to 999, so two calls in the same millisecond pick
 		// the same message.
-		System.Random ram = new System.Random(DateTime.Now.Millisecond);
+		System.Random random = new System.Random(DateTime.Now.Millisecond);
 		// The upper bound is exclusive, so any index in the array can be chosen. An empty array
 		// makes the indexing throw.
-		int iVal = ram.Next(0,m_sMesseges.Length);
-		m_MessageLabel.text = m_sMesseges[iVal];
+		int iMessageIndex = random.Next(0,m_sMesseges.Length);
+		m_MessageLabel.text = m_sMesseges[iMessageIndex];
 	}
 }
