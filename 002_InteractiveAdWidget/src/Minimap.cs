@@ -82,15 +82,15 @@ public class Minimap : MonoBehaviour {
 		}
 	}
 	
-	void UpdateMinimap(System.Guid playerId, float val)
+	void UpdateMinimap(System.Guid playerId, float progress)
 	{
 		Transform t;
 		if (m_ThumbsList.TryGetValue(playerId, out t))
 		{
 			m_UISlider.thumb = t;
-			m_UISlider.value = val ;
+			m_UISlider.value = progress ;
 			// The thumb x is progress times 800. For example, 0.5 places it at 400.
-			m_UISlider.thumb.localPosition = new Vector3(val * 800, m_UISlider.thumb.localPosition.y, m_UISlider.thumb.localPosition.z);
+			m_UISlider.thumb.localPosition = new Vector3(progress * 800, m_UISlider.thumb.localPosition.y, m_UISlider.thumb.localPosition.z);
 		}
 	}
 	
@@ -136,8 +136,8 @@ public class Minimap : MonoBehaviour {
 				}
 				// Example: a starting distance of 200 and a current distance of 50 give 0.75. The
 				// clamp keeps overshoot at 1 and backward movement at 0.
-				float val = Mathf.Clamp(1 - (pDist / m_OriginalDistances[i]), 0f, 1f);
-				UpdateMinimap(m_PlayersList[i].m_iPlayerID, val);
+				float progress = Mathf.Clamp(1 - (pDist / m_OriginalDistances[i]), 0f, 1f);
+				UpdateMinimap(m_PlayersList[i].m_iPlayerID, progress);
 
 			}
 
@@ -172,21 +172,20 @@ public class Minimap : MonoBehaviour {
 		// The two seconds let spawn and ghost events register racers before thumbs and starting
 		// distances are captured.
 		yield return new WaitForSeconds(2);
-		int m_iPrevoiusPlayerID = 0;
-		foreach (PlayerController kp in m_PlayersList)
+		foreach (PlayerController player in m_PlayersList)
 		{
 			if (null != m_ThumbSpritePrefab)
 			{
 				GameObject  go = Instantiate(m_ThumbSpritePrefab, Vector3.zero, Quaternion.identity) as GameObject;
-				go.name = kp.name;
+				go.name = player.name;
 				go.transform.parent = transform;
 				go.transform.localPosition = Vector3.zero;
 				go.transform.localScale = m_ThumbSpritePrefab.transform.localScale;
 				go.GetComponent<UISprite>().width = m_ThumbSpritePrefab.GetComponent<UISprite>().width;
 				go.GetComponent<UISprite>().height = m_ThumbSpritePrefab.GetComponent<UISprite>().height;
-				go.GetComponent<UISprite>().spriteName = kp.m_sCharacterName;
+				go.GetComponent<UISprite>().spriteName = player.m_sCharacterName;
 				// Dictionary.Add throws if two racers share a player id.
-				m_ThumbsList.Add(kp.m_iPlayerID, go.transform);
+				m_ThumbsList.Add(player.m_iPlayerID, go.transform);
 			}
 		}
 		m_PosArray = new Transform[m_PlayersList.Count];
