@@ -167,7 +167,7 @@ public class MapProgressionScript : MonoBehaviour {
             
             
             Vector3 newTarget;
-            Transform toReturn = null;
+            Transform levelNode = null;
             //  if non - important waypoint exists, move to waypoint
             Transform waypoint = m_MapContainer.FindChild(newLevel + "_waypoint_" + m_iWayPointIndex);
             // A waypoint the marker already sits on is skipped, so the marker goes straight on to
@@ -180,8 +180,8 @@ public class MapProgressionScript : MonoBehaviour {
             else
             {
                 // else move to actual level number
-                toReturn = m_MapContainer.FindChild(newLevel.ToString());
-                newTarget = toReturn.localPosition;
+                levelNode = m_MapContainer.FindChild(newLevel.ToString());
+                newTarget = levelNode.localPosition;
             }
             float distance = Vector3.Distance(m_CurrentLevel.transform.localPosition,newTarget);
             // Speed is fixed at 120 units per second. A distance of 240 gives a 2-second tween.
@@ -194,7 +194,7 @@ public class MapProgressionScript : MonoBehaviour {
             tweenPos.to = newTarget;
             tweenPos.Play(true);
 
-            if (toReturn != null)
+            if (levelNode != null)
             {
                 m_iWayPointIndex = 1;
             }
