@@ -17,10 +17,10 @@ public class NextButtonScript : MonoBehaviour {
     void Update () {
         if (Input.GetMouseButtonUp (0)) {
             m_QuaronexMovieClip = transform.parent.gameObject;
-            Ray rr = m_Camera.ScreenPointToRay (Input.mousePosition);
+            Ray ray = m_Camera.ScreenPointToRay (Input.mousePosition);
 			RaycastHit hit = new RaycastHit();
             
-            if (collider.Raycast(rr,out hit, 1000)) {
+            if (collider.Raycast(ray,out hit, 1000)) {
                 Util.Log ("Collider Hit : " + gameObject.name);
                 
                 Messenger.Broadcast("QUARONEX_NEXT_BUTTON_TAPPED");
