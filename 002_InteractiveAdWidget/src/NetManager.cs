@@ -17,7 +17,7 @@ public class NetManager : MonoBehaviour {
 	public bool m_bIncludeBots;
 	public int m_iAIPlayersCount;
 	
-	int m_sCurrentLevelNumber;
+	int m_iCurrentLevelNumber;
 	#endregion
 	
 	#region Player Lists
@@ -70,9 +70,9 @@ public class NetManager : MonoBehaviour {
 		m_PlayersConnected.Clear();
 	}
 	
-	public void IncludeBots(bool isTrue)
+	public void IncludeBots(bool includeBots)
 	{
-		m_bIncludeBots = isTrue;
+		m_bIncludeBots = includeBots;
 	}
 
 
