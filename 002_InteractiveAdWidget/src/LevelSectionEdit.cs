@@ -664,21 +664,21 @@ public class LevelSectionEdit : MonoBehaviour
 
     private void FindLevelSections()
     {
-        GameObject[] tempArray = GameObject.FindGameObjectsWithTag("LevelSection");
+        GameObject[] taggedSections = GameObject.FindGameObjectsWithTag("LevelSection");
 
         // The list only grows: tagged sections get added when the count changes or the list is
         // empty, and destroyed ones are pruned in CollectPlatformsInEachLevelSection.
-        if (tempArray.Length <= 0 || m_iPreviousCount != tempArray.Length || m_LevelSectionsInTheSceneList.Count <= 0)
+        if (taggedSections.Length <= 0 || m_iPreviousCount != taggedSections.Length || m_LevelSectionsInTheSceneList.Count <= 0)
         {
-            for (int iIndex = 0; iIndex < tempArray.Length; iIndex++)
+            for (int iIndex = 0; iIndex < taggedSections.Length; iIndex++)
             {
-                if (!m_LevelSectionsInTheSceneList.Contains(tempArray[iIndex]))
+                if (!m_LevelSectionsInTheSceneList.Contains(taggedSections[iIndex]))
                 {
-                    m_LevelSectionsInTheSceneList.Add(tempArray[iIndex]);
+                    m_LevelSectionsInTheSceneList.Add(taggedSections[iIndex]);
                 }
             }
 
-            m_iPreviousCount = tempArray.Length;
+            m_iPreviousCount = taggedSections.Length;
         }
 
         // Runs on every editor update, so checkpoints and section ends keep following the
@@ -698,20 +698,20 @@ public class LevelSectionEdit : MonoBehaviour
                 return;
             }
 
-            Platform[] tempArray = m_LevelSectionsInTheSceneList[iLevelSectionIndex].GetComponentsInChildren<Platform>(true);
+            Platform[] platforms = m_LevelSectionsInTheSceneList[iLevelSectionIndex].GetComponentsInChildren<Platform>(true);
 
             SortedList<float, GameObject> sortedList = m_LevelSectionsInTheSceneList[iLevelSectionIndex].GetComponent<LevelSection>().m_PlatformList;
 
             sortedList.Clear();
 
-            for (int iPlatformsIndex = 0; iPlatformsIndex < tempArray.Length; iPlatformsIndex++)
+            for (int iPlatformsIndex = 0; iPlatformsIndex < platforms.Length; iPlatformsIndex++)
             {
                 Vector3 centerofSectionPos = m_LevelSectionsInTheSceneList[iLevelSectionIndex].transform.position;
-                Vector3 rightOfPlatformPos = tempArray[iPlatformsIndex].m_OutOfScreenCheckObject.transform.position;
+                Vector3 rightOfPlatformPos = platforms[iPlatformsIndex].m_OutOfScreenCheckObject.transform.position;
 
                 // Keys are distances from the section centre to each platform's right edge point;
                 // platforms at an equal distance share one key.
-                sortedList[Vector3.Distance(centerofSectionPos, rightOfPlatformPos)] = tempArray[iPlatformsIndex].gameObject;
+                sortedList[Vector3.Distance(centerofSectionPos, rightOfPlatformPos)] = platforms[iPlatformsIndex].gameObject;
 
             }
 
