@@ -60,7 +60,7 @@ public class PowerUps : PickUp
 
         power = new Power();
 
-        int num = 0;
+        int roll = 0;
 
         // With retention on, a racer already holding a power keeps it and no pickup sound plays.
         if (pController.m_CurrentPower.m_PowerType != PowerUpType.None && GameManager.Instance.m_bRetainPower == true)
@@ -81,18 +81,18 @@ public class PowerUps : PickUp
 
             // Last place always uses table 3; other ranks use rank-1. With 6 players, rank 2 uses
             // table 1 and rank 6 uses table 3. Ranks above 4 that are not last index past 3.
-            int idex = (numberOfPlayers == pController.m_iPlayerCurrentRank) ? 3 : (pController.m_iPlayerCurrentRank - 1);
+            int tableIndex = (numberOfPlayers == pController.m_iPlayerCurrentRank) ? 3 : (pController.m_iPlayerCurrentRank - 1);
 
-            System.Collections.Generic.List<Power> list;
-            list = m_PowerStructList[idex].m_PowerList;
-            // Int Random.Range excludes the upper bound, so num runs 1 to the last entry's m_fMax;
+            System.Collections.Generic.List<Power> powers;
+            powers = m_PowerStructList[tableIndex].m_PowerList;
+            // Int Random.Range excludes the upper bound, so roll runs 1 to the last entry's m_fMax;
             // the list must be sorted by range with the last holding the highest max.
-            num = Random.Range(1, (list[list.Count - 1].m_fMax + 1));
+            roll = Random.Range(1, (powers[powers.Count - 1].m_fMax + 1));
 
-            foreach (Power p in list)
+            foreach (Power p in powers)
             {
-                // Ranges are (min, max]; a num in no range leaves the racer's power unchanged.
-                if (num > p.m_fMin && num <= p.m_fMax)
+                // Ranges are (min, max]; a roll in no range leaves the racer's power unchanged.
+                if (roll > p.m_fMin && roll <= p.m_fMax)
                 {
                     power.m_PowerType = p.m_PowerType;
                     pController.AssignNewPower(power);
@@ -123,7 +123,7 @@ public class PowerUps : PickUp
         m_ThisSprite.AnimationCompleted = CompleteDelegate;
     }
 
-    void CompleteDelegate(tk2dSpriteAnimator arg1, tk2dSpriteAnimationClip arg2)
+    void CompleteDelegate(tk2dSpriteAnimator animator, tk2dSpriteAnimationClip clip)
     {
         m_ThisSprite.Play("PickUp");
         // Clears the callback so it does not fire again after the idle clip completes.
