@@ -55,14 +55,14 @@ public class ResolutionIndependence : MonoBehaviour {
     /// </summary>
     void ChangeScale ()
     {
-        foreach (Transform item in m_ScalableWidgetList)
+        foreach (Transform widget in m_ScalableWidgetList)
         {
-            Vector3 widgetScale = item.localScale;
+            Vector3 widgetScale = widget.localScale;
             Vector3 newScale = Vector3.zero;
             newScale = new Vector3(widgetScale.x * Screen.width / m_fBaseWidth,
                                     widgetScale.y * Screen.height / m_fBaseHeight,
                                     widgetScale.z);
-            item.localScale = newScale;
+            widget.localScale = newScale;
         }
     }
 
@@ -74,11 +74,11 @@ public class ResolutionIndependence : MonoBehaviour {
     {
         foreach (Transform widget in m_PositionWidgetList)
         {
-            Vector3 objPosition = widget.position;
+            Vector3 widgetPosition = widget.position;
             Vector3 newPosition = Vector3.zero;
-            newPosition = new Vector3(objPosition.x * Screen.width / m_fBaseWidth,
-                                        objPosition.y * Screen.height / m_fBaseHeight,
-                                        objPosition.z);
+            newPosition = new Vector3(widgetPosition.x * Screen.width / m_fBaseWidth,
+                                        widgetPosition.y * Screen.height / m_fBaseHeight,
+                                        widgetPosition.z);
             widget.position = newPosition;
         }
     }
