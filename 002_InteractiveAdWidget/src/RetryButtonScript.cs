@@ -16,10 +16,10 @@ public class RetryButtonScript : MonoBehaviour {
     void Update () {
         if (Input.GetMouseButtonUp (0)) {
             m_QuaronexMovieClip = transform.parent.gameObject;
-            Ray rr = m_Camera.ScreenPointToRay (Input.mousePosition);
+            Ray ray = m_Camera.ScreenPointToRay (Input.mousePosition);
 			RaycastHit hit = new RaycastHit();
             
-            if (collider.Raycast(rr,out hit, 1000)) {
+            if (collider.Raycast(ray,out hit, 1000)) {
                 Util.Log ("Collider Hit : " + gameObject.name);
                 
                 Messenger.Broadcast("QUARONEX_RETRY_BUTTON_TAPPED");
