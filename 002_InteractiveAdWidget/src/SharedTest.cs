@@ -9,7 +9,7 @@ public class SharedTest : MonoBehaviour {
 		// Builds a quad spanning twice width by twice height, centred on the origin.
 		Mesh big = new Mesh();
 		
-		(this.GetComponent<MeshFilter>() as MeshFilter).mesh = big;
+		this.GetComponent<MeshFilter>().mesh = big;
 		
 		Vector3[] big_vertices = new Vector3[]
 		{
