@@ -19,8 +19,7 @@ public class SpeedBoost : MonoBehaviour
         // The racer must carry a PlayerController or this throws.
         if (collision.tag == "Player" || collision.tag == "Ghost" || collision.tag == "AIPlayer")
         {
-            PlayerController player = incomingPlayer.GetComponent<PlayerController>();
-            player.ApplySpeedBoost();
+            incomingPlayer.GetComponent<PlayerController>().ApplySpeedBoost();
         }
     }
 
