@@ -95,10 +95,10 @@ public class StoreMyCharactersScene : MonoBehaviour
 	/// </summary>
 	private void AlignDragpanelTo(int charIndex)
 	{
-		GameObject obj = m_MyCharactersList[charIndex];
+		GameObject cardObject = m_MyCharactersList[charIndex];
 		
 		Vector3 position = m_CharactersDragablePanel.gameObject.transform.localPosition;
-		position = new Vector3(-obj.GetComponent<BoxCollider>().size.x*charIndex, position.y, position.z);
+		position = new Vector3(-cardObject.GetComponent<BoxCollider>().size.x*charIndex, position.y, position.z);
 		
 		m_CharactersDragablePanel.gameObject.transform.localPosition = position;
 		
@@ -235,21 +235,21 @@ public class StoreMyCharactersScene : MonoBehaviour
 			
 			// Clears the "Selected" tag from the card that had it. Only one card carries it, so
 			// the loop stops at the first match.
-			foreach(GameObject obj in m_MyCharactersList)
+			foreach(GameObject cardObject in m_MyCharactersList)
 			{
-				StoreUIMyCharacter smc2 = obj.GetComponent<StoreUIMyCharacter>();
-				if(smc2.m_BuySticker.enabled && smc2.m_BuySticker.spriteName == "tag_selected")
+				StoreUIMyCharacter card = cardObject.GetComponent<StoreUIMyCharacter>();
+				if(card.m_BuySticker.enabled && card.m_BuySticker.spriteName == "tag_selected")
 				{
-					smc2.m_BuySticker.enabled = false;
-					smc2.m_StatusLabel.text = "Select";
+					card.m_BuySticker.enabled = false;
+					card.m_StatusLabel.text = "Select";
 					break;
 				}
 			}
 			
-			StoreUIMyCharacter smc3 = m_SelectedCharacterObj.GetComponent<StoreUIMyCharacter>();
-			smc3.m_BuySticker.enabled = true;
-			smc3.m_BuySticker.spriteName = "tag_selected";
-			smc3.m_StatusLabel.text = "Selected";
+			StoreUIMyCharacter selectedCard = m_SelectedCharacterObj.GetComponent<StoreUIMyCharacter>();
+			selectedCard.m_BuySticker.enabled = true;
+			selectedCard.m_BuySticker.spriteName = "tag_selected";
+			selectedCard.m_StatusLabel.text = "Selected";
 			
 			string eventId = "Avatar-Change";
 			Dictionary<string, string> attributes = new Dictionary<string, string>();
@@ -604,8 +604,7 @@ public class StoreMyCharactersScene : MonoBehaviour
 	{
 		m_Particles.SetActive(true);
 		
-		ParticleSystem[] partcleSystems = m_Particles.GetComponentsInChildren<ParticleSystem>();
-		foreach (ParticleSystem ps in partcleSystems) 
+		foreach (ParticleSystem ps in m_Particles.GetComponentsInChildren<ParticleSystem>()) 
 		{
 			ps.Play();
 		}
@@ -675,13 +674,13 @@ public class StoreMyCharactersScene : MonoBehaviour
 		
 		m_Hud.Refresh();
 		
-		string eventId2 = "Store-InsufficientCoins-Buy";
-		Dictionary<string, string> attributes2 = new Dictionary<string, string>();
-		attributes2.Add("VIA", SceneManager.SceneAttributes["viaScene"].ToString());
-		attributes2.Add("ET", "Coin");
-		attributes2.Add("EN", offerredCoins.ToString());
-		attributes2.Add("CL", PlayerProfile.CurrentCharacterLevel.ToString());
-		GameEvents.LogEvent(eventId2, attributes2);
+		string buyEventId = "Store-InsufficientCoins-Buy";
+		Dictionary<string, string> buyAttributes = new Dictionary<string, string>();
+		buyAttributes.Add("VIA", SceneManager.SceneAttributes["viaScene"].ToString());
+		buyAttributes.Add("ET", "Coin");
+		buyAttributes.Add("EN", offerredCoins.ToString());
+		buyAttributes.Add("CL", PlayerProfile.CurrentCharacterLevel.ToString());
+		GameEvents.LogEvent(buyEventId, buyAttributes);
 	}
 	
 	/// <summary>
