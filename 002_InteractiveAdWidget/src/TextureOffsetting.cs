@@ -31,10 +31,10 @@ public class TextureOffsetting : MonoBehaviour
 	void Update ()
     {
 
-            float offset = scrollSpeed*Time.deltaTime;
+            float step = scrollSpeed*Time.deltaTime;
             if (on)
             {
-                this.offset += offset;
+                this.offset += step;
                 if (!upwords)
                     _material.mainTextureOffset = new Vector2(this.offset, 0);
                 else
@@ -45,7 +45,7 @@ public class TextureOffsetting : MonoBehaviour
 
                 // When off, eases the x offset back toward 0 and clamps there: from 0.5 at 0.002/s
                 // it takes 250 s.
-                this.offset = Mathf.Max(0, this.offset - offset);
+                this.offset = Mathf.Max(0, this.offset - step);
                 _material.mainTextureOffset = new Vector2(this.offset, 0);
             }
 	}
