@@ -60,8 +60,7 @@ public class WorldLockPopupScript : MonoBehaviour
                 m_ProgressBar.sliderValue = progressValue;
                 TimeSpan t = TimeSpan.FromSeconds(m_ZoneInfo.TimeRemainingToPlay);
                 // Whole hours are printed, days included; 90000 seconds shows 25h:00m:00s.
-                string answer = string.Format("{0:D2}h:{1:D2}m:{2:D2}s", (int)t.TotalHours, t.Minutes, t.Seconds);
-                m_TrophiesCount.text = answer;
+                m_TrophiesCount.text = string.Format("{0:D2}h:{1:D2}m:{2:D2}s", (int)t.TotalHours, t.Minutes, t.Seconds);
                 m_FinishButton.GetComponentInChildren<UILabel>().text = m_ZoneInfo.GemsRequiredToUnlock.ToString();
             }
 
@@ -87,7 +86,6 @@ public class WorldLockPopupScript : MonoBehaviour
 		m_ProgressBar.sliderValue = progressValue;
 
 
-        int trophiesToBeCollected = m_ZoneInfo.TrophiesToUnlock - PlayerProfile.CurrentTrophies;
 		if (m_ZoneInfo.IsRecentlyUnlocked) 
 		{
 			m_DescriptionLabel.text = "You can unlock this world now.";
@@ -136,8 +134,7 @@ public class WorldLockPopupScript : MonoBehaviour
 
 		// Shows the full unlock duration until the first poll replaces it with the time remaining.
 		TimeSpan t = TimeSpan.FromSeconds(m_ZoneInfo.SecondsToUnlock);
-		string answer = string.Format("{0:D2}h:{1:D2}m:{2:D2}s",t.Hours,t.Minutes,t.Seconds);
-		m_TrophiesCount.text = answer;
+		m_TrophiesCount.text = string.Format("{0:D2}h:{1:D2}m:{2:D2}s",t.Hours,t.Minutes,t.Seconds);
 
 
         InvokeRepeating("ZoneUnlockUpdate", 0.1f, 0.1f);
@@ -239,7 +236,7 @@ public class WorldLockPopupScript : MonoBehaviour
 		m_NoFriendsLabel.gameObject.SetActive(false);
         m_FriendsGrid.SetActive(true);
 
-        List<FacebookFriend> m_FacebookFriends = m_ZoneInfo.Friends;
+        List<FacebookFriend> friends = m_ZoneInfo.Friends;
 
         
         // Fills as many slots as there are friends and hides the rest; friends beyond the slot
@@ -247,9 +244,9 @@ public class WorldLockPopupScript : MonoBehaviour
         int i = 0;
         foreach (GameObject go in m_FriendsList)
         {
-            if (i < m_FacebookFriends.Count)
+            if (i < friends.Count)
             {
-                FacebookFriend friend = m_FacebookFriends[i];
+                FacebookFriend friend = friends[i];
                 go.SetActive(true);
                 go.GetComponent<ImageDownloader>().ShowImageFromURL(friend.ImageURL);
                 i++;
@@ -370,8 +367,7 @@ public class WorldLockPopupScript : MonoBehaviour
 
 		//4th step arrow placement
 		var arrow = NGUITools.AddWidget<UITexture>(this.gameObject);
-		Shader shader = Shader.Find("Unlit/TransparentColored");
-		arrow.shader = shader;
+		arrow.shader = Shader.Find("Unlit/TransparentColored");
 		arrow.mainTexture = Resources.Load("Textures/Arrow") as Texture2D;
 		arrow.transform.parent = overlayPanelGO.transform;
 		pos = arrow.transform.localPosition;
