@@ -226,11 +226,11 @@ public class ZoneSelectionScene : MonoBehaviour
         if (!_IsShowingAPopup && !Settings.IsRated && Settings.RateUsFrequency > 0 && Settings.RaceCount > 0 && Settings.RaceCount % Settings.RateUsFrequency == 0)
         {
             Util.Log("Show RateUs popup");
-            GameObject rateUsPopup = (GameObject)Resources.Load("Prefabs/RateUsPrefab");
-            GameObject rateUsPopup_ = (GameObject)Instantiate(rateUsPopup, rateUsPopup.transform.localPosition, Quaternion.identity);
-            rateUsPopup_.transform.parent = gameObject.transform;
-            rateUsPopup_.transform.localScale = new Vector3(1, 1, 1);
-            rateUsPopup_.transform.localPosition = new Vector3(0f, 0f, -250f);
+            GameObject rateUsPrefab = (GameObject)Resources.Load("Prefabs/RateUsPrefab");
+            GameObject rateUsPopup = (GameObject)Instantiate(rateUsPrefab, rateUsPrefab.transform.localPosition, Quaternion.identity);
+            rateUsPopup.transform.parent = gameObject.transform;
+            rateUsPopup.transform.localScale = new Vector3(1, 1, 1);
+            rateUsPopup.transform.localPosition = new Vector3(0f, 0f, -250f);
         }
 
         SocialManager.SyncAll((bool status) => { });
@@ -584,10 +584,10 @@ public class ZoneSelectionScene : MonoBehaviour
             {
                 UISprite sprite = eachZone.GetComponentInChildren<UISprite>();
                 sprite.spriteName = worldName + "IslandLocked";
-                UISpriteData xx = sprite.GetAtlasSprite();
+                UISpriteData spriteData = sprite.GetAtlasSprite();
                 // The sprite is scaled to the pixel size of its atlas entry so the locked image
                 // keeps its own size.
-                sprite.transform.localScale = new Vector3(xx.width, xx.height, 0);
+                sprite.transform.localScale = new Vector3(spriteData.width, spriteData.height, 0);
                 break;
             }
         }
@@ -730,11 +730,8 @@ public class ZoneSelectionScene : MonoBehaviour
     {
         CancelInvoke("ScrollMapToCurrentIndex");
         // The index must be inside m_ZonesList. At start it comes from local storage.
-        GameObject gameObj = m_ZonesList[m_iCurrentZoneIndex];
-        UICenterOnChild uiCenterChild =
-            m_MainGrid.GetComponent<UICenterOnChild>();
-
-        uiCenterChild.CenterOn(gameObj.transform);
+        GameObject zoneObj = m_ZonesList[m_iCurrentZoneIndex];
+        m_MainGrid.GetComponent<UICenterOnChild>().CenterOn(zoneObj.transform);
         UpdateGridPageControl();
         UpdateLeaderBoardButton();
         CheckForFirstTimeWorldUnlock();
@@ -825,8 +822,8 @@ public class ZoneSelectionScene : MonoBehaviour
         {
             return;
         }
-        GameObject gameObj = m_ZonesList[m_iCurrentZoneIndex];
-        string zoneName = gameObj.name;
+        GameObject zoneObj = m_ZonesList[m_iCurrentZoneIndex];
+        string zoneName = zoneObj.name;
 
         // Only the zone object named "Zone2" triggers the first-time unlock tutorial.
         if (zoneName == "Zone2")
@@ -845,8 +842,8 @@ public class ZoneSelectionScene : MonoBehaviour
     #region Daily Rewards and Level Card Reward
     void ShowDailyRewardsPopup(DailyReward reward)
     {
-        GameObject CoinsRewardPopup = (GameObject)Resources.Load("Prefabs/DailyAwardsPopup");
-        GameObject rewardPopup = (GameObject)Instantiate(CoinsRewardPopup, Vector3.one, Quaternion.identity);
+        GameObject rewardPrefab = (GameObject)Resources.Load("Prefabs/DailyAwardsPopup");
+        GameObject rewardPopup = (GameObject)Instantiate(rewardPrefab, Vector3.one, Quaternion.identity);
         rewardPopup.transform.parent = gameObject.transform;
         rewardPopup.transform.localPosition = new Vector3(0f, 0f, -20f);
         rewardPopup.transform.localScale = Vector3.one;
@@ -861,8 +858,8 @@ public class ZoneSelectionScene : MonoBehaviour
 
     void ShowAwardsFor(ZoneInfo zoneInfo)
     {
-        GameObject CoinsRewardPopup = (GameObject)Resources.Load("Prefabs/CoinsRewardPopup");
-        GameObject rewardPopup = (GameObject)Instantiate(CoinsRewardPopup, Vector3.one, Quaternion.identity);
+        GameObject rewardPrefab = (GameObject)Resources.Load("Prefabs/CoinsRewardPopup");
+        GameObject rewardPopup = (GameObject)Instantiate(rewardPrefab, Vector3.one, Quaternion.identity);
         rewardPopup.transform.parent = gameObject.transform;
         rewardPopup.transform.localPosition = new Vector3(0f, 0f, -200f);
 
@@ -875,16 +872,16 @@ public class ZoneSelectionScene : MonoBehaviour
 
     void ShowOfferPopup(GameObject go)
     {
-        GameObject offerPopup = (GameObject)Resources.Load("Prefabs/OfferPopup");
+        GameObject offerPrefab = (GameObject)Resources.Load("Prefabs/OfferPopup");
 
-        GameObject offerPopup_ = (GameObject)Instantiate(offerPopup, Vector3.one, Quaternion.identity);
+        GameObject offerPopup = (GameObject)Instantiate(offerPrefab, Vector3.one, Quaternion.identity);
 
-        offerPopup_.transform.parent = gameObject.transform;
-        offerPopup_.transform.localPosition = new Vector3(0f, 0f, -25);
-        offerPopup_.GetComponent<UIPanel>().depth = 15;
-        offerPopup_.transform.localScale = Vector3.one;
-        offerPopup_.GetComponent<OfferPopupScript>().m_Target = this;
-        offerPopup_.GetComponent<OfferPopupScript>().ShowOffer();
+        offerPopup.transform.parent = gameObject.transform;
+        offerPopup.transform.localPosition = new Vector3(0f, 0f, -25);
+        offerPopup.GetComponent<UIPanel>().depth = 15;
+        offerPopup.transform.localScale = Vector3.one;
+        offerPopup.GetComponent<OfferPopupScript>().m_Target = this;
+        offerPopup.GetComponent<OfferPopupScript>().ShowOffer();
         GameEvents.LogEvent("Offer-Button-Tap");
     }
 
@@ -970,14 +967,14 @@ public class ZoneSelectionScene : MonoBehaviour
         // Reset all gameobjects in zones with higher number also
         for (int index = 0; index < m_ZonesList.Count; index++)
         {
-            GameObject obj = m_ZonesList[index];
+            GameObject zoneObj = m_ZonesList[index];
 
             // Zone1 is skipped by object name.
-            if (obj.name == "Zone1")
+            if (zoneObj.name == "Zone1")
             {
                 continue;
             }
-            WorldLockPopupScript nextPopup = obj.GetComponentInChildren<WorldLockPopupScript>();
+            WorldLockPopupScript nextPopup = zoneObj.GetComponentInChildren<WorldLockPopupScript>();
 
             if (nextPopup != null && nextPopup.gameObject.activeInHierarchy && nextPopup.m_ZoneInfo.Number <= popup.m_ZoneInfo.Number)
             {
@@ -1182,8 +1179,7 @@ public class ZoneSelectionScene : MonoBehaviour
         if (GameManager.Instance.m_bSoundFXOn)
         {
             // The AudioSource is taken from the parent object, not from this object.
-            AudioSource audioSrc = this.gameObject.transform.parent.GetComponent<AudioSource>();
-            audioSrc.PlayOneShot(sound);
+            this.gameObject.transform.parent.GetComponent<AudioSource>().PlayOneShot(sound);
         }
     }
 
