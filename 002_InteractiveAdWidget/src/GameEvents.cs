@@ -657,69 +657,69 @@ public class GameEvents
 	/// </summary>
 	static string GetParameterValue(string parameter)
 	{
-		string value = string.Empty;
+		string val = string.Empty;
 		switch(parameter)
 		{
 			case Parameters.DeviceID:
-				value = Util.DeviceId;
+				val = Util.DeviceId;
 				break;
 			case Parameters.DeviceModel:
-				value = Util.DeviceModel;
+				val = Util.DeviceModel;
 				break;
 			case Parameters.DaysSinceInstall:
-				value = PlayerProfile.DaysSinceInstall.ToString();
+				val = PlayerProfile.DaysSinceInstall.ToString();
 				break;
 			case Parameters.HighestPlayerLevelOwned:
-				value = CharacterManager.HighestCharacterLevelOwned.ToString();
+				val = CharacterManager.HighestCharacterLevelOwned.ToString();
 				break;
 			case Parameters.CurrentAvatarSelected:
-				value = PlayerProfile.CurrentCharacterName;
+				val = PlayerProfile.CurrentCharacterName;
 				break;
 			case Parameters.AvatarPurchasedCount:
 				// Counts the entries of the owned-characters array, not a stored purchase counter.
-				value = PlayerProfile.CharactersOwnedTuple.Length.ToString();
+				val = PlayerProfile.CharactersOwnedTuple.Length.ToString();
 				break;
 			case Parameters.NumberOfGamesCompleted:
-				value = ZoneManager.TotalGamesPlayed.ToString();
+				val = ZoneManager.TotalGamesPlayed.ToString();
 				break;
 			case Parameters.TotalChallengesCompleted:
-				value = ChallengeManager.TotalChallengesCompleted.ToString();
+				val = ChallengeManager.TotalChallengesCompleted.ToString();
 				break;
 			case Parameters.CoinsCount:
-				value = PlayerProfile.Coins.ToString();
+				val = PlayerProfile.Coins.ToString();
 				break;
 			case Parameters.TrophiesCount:
-				value = PlayerProfile.CurrentTrophies.ToString();
+				val = PlayerProfile.CurrentTrophies.ToString();
 				break;
 			case Parameters.GemsCount:
-				value = PlayerProfile.CurrentGems.ToString();
+				val = PlayerProfile.CurrentGems.ToString();
 				break;
 			case Parameters.FacebookCancellationCount:
-				value = FacebookSDK.FacebookFailureCount.ToString();
+				val = FacebookSDK.FacebookFailureCount.ToString();
 				break;
 			case Parameters.AvatarPurchasedCancelCount:
-				value = CharacterManager.CharacterPurchaseCancelCount.ToString();
+				val = CharacterManager.CharacterPurchaseCancelCount.ToString();
 				break;
 			case Parameters.GemsPurchaseCancelCount:
-				value = Store.GemsPurchaseCancelCount.ToString();
+				val = Store.GemsPurchaseCancelCount.ToString();
 				break;
 			case Parameters.CurrentEnergyLevel:
-				value = PlayerProfile.CurrentEnergyPoints.ToString();
+				val = PlayerProfile.CurrentEnergyPoints.ToString();
 				break;
 			// Reads the same value as CurrentEnergyLevel, so events listing both would send it
 			// twice under different keys.
 			case Parameters.LifeRemaining:
-				value = PlayerProfile.CurrentEnergyPoints.ToString();
+				val = PlayerProfile.CurrentEnergyPoints.ToString();
 				break;
 			case Parameters.CharacterLevel_Custom:
-				value = PlayerProfile.CurrentCharacterLevel.ToString();
+				val = PlayerProfile.CurrentCharacterLevel.ToString();
 				break;
 
 			default:
 				break;
 			
 		}
-		return value;
+		return val;
 	}
 
 	/// <summary>
