@@ -60,7 +60,7 @@ public class GameManager : MonoBehaviour {
 	public bool m_IsKindle;
 	public bool m_bGive10000Coins;
 	
-	// [x] PlayerStats
+	// PlayerStats
 	[HideInInspector] public int m_iCoinsCollectedByPlayer;
 	[HideInInspector] public int m_iDistanceTravelled;
 	[HideInInspector] public string m_sTimeTaken;
@@ -625,7 +625,6 @@ public class GameManager : MonoBehaviour {
 		m_bIsMenuMusicPlaying = false;
 	}
 	
-	// [x] Checking
 	public void StartMusic(string fileName, float volume) {
 		// Shares the playing flag with the menu music, so it does nothing while menu music plays,
 		// and StopMenuMusic also stops this track.
@@ -743,7 +742,7 @@ public class GameManager : MonoBehaviour {
 	{
 		GameObject playerPrefab = GetGenericPlayerPrefabByMode(gameMode, isPlayerAI);
 
-		// [x] Set character name
+		// Set character name
 		PlayerController playerNew = playerPrefab.GetComponent<PlayerController>();
 		playerNew.m_sCharacterName = playerInfo.m_sCharacterName;
 		
